@@ -1,0 +1,459 @@
+internal class Crossing
+{
+	public static short[] m_my;
+
+	public static short[] m_mx;
+
+	public static short[] m_aNI;
+
+	public static short[] m_aNT;
+
+	public static int add(int my, int mx)
+	{
+		int num = 0;
+		while (true)
+		{
+			if (num >= Crossing.size())
+			{
+				break;
+			}
+			if (Crossing.isValid(num) != 0 && (int)Crossing.m_my[num] == my)
+			{
+				if ((int)Crossing.m_mx[num] == mx)
+				{
+					Crossing.scanNeighbor(num);
+					return num;
+				}
+			}
+			num = checked(num + 1);
+		}
+		int num2 = 0;
+		while (num2 < Crossing.size() && Crossing.isValid(num2) != 0)
+		{
+			num2 = checked(num2 + 1);
+		}
+		if (num2 == Crossing.size())
+		{
+			Crossing.resize(checked(num2 + 1));
+		}
+		Crossing.m_my[num2] = (short)my;
+		Crossing.m_mx[num2] = (short)mx;
+		Crossing.scanNeighbor(num2);
+		return num2;
+	}
+
+	public static int count()
+	{
+		int num = 0;
+		for (int num2 = Crossing.size() - 1; num2 >= 0; num2 = checked(num2 - 1))
+		{
+			if (Crossing.isValid(num2) != 0)
+			{
+				num = checked(num + 1);
+			}
+		}
+		return num;
+	}
+
+	public static int getNI(int n, int d4)
+	{
+		return unchecked(Crossing.m_aNI[checked(n * 4 + d4)]);
+	}
+
+	public static int getNT(int n, int d4)
+	{
+		return unchecked(Crossing.m_aNT[checked(n * 4 + d4)]);
+	}
+
+	public static int getRoadConnectD4(int my, int mx, int ci)
+	{
+		int result;
+		if (Map.isRoadCross(my, mx) != 0)
+		{
+			int num = Crossing.searchIndex(my, mx);
+			if (Crossing.getNI(num, 0) == ci)
+			{
+				result = 0;
+			}
+			else if (Crossing.getNI(num, 1) == ci)
+			{
+				result = 1;
+			}
+			else if (Crossing.getNI(num, 2) == ci)
+			{
+				result = 2;
+			}
+			else
+			{
+				result = 3;
+			}
+		}
+		else
+		{
+			result = Map.getRoadConnectD4(my, mx, ci);
+		}
+		return result;
+	}
+
+	public static int[] getRoadNextMRYX(int my, int mx, int ci)
+	{
+		return Map.getRoadNext(Crossing.getRoadConnectD4(my, mx, ci));
+	}
+
+	public static int[] getRoadNextRYX(int my, int mx, int cy, int cx)
+	{
+		int[] array = null;
+		checked
+		{
+			int[] result;
+			if (my == cy && mx == cx)
+			{
+				result = null;
+			}
+			else
+			{
+				int num = cy - my;
+				int num2 = cx - mx;
+				if (TUJLib.abs(num) + TUJLib.abs(num2) == 1)
+				{
+					array = Map.getRoadNext(num, num2);
+				}
+				else
+				{
+					array = Crossing.getRoadNextMRYX(my, mx, Crossing.searchIndex(cy, cx));
+				}
+				array[0] += my * Map.m_ms;
+				array[1] += mx * Map.m_ms;
+				result = array;
+			}
+			return result;
+		}
+	}
+
+	public static int[] getViaList(int fmy, int fmx, int tmy, int tmx)
+	{
+		checked
+		{
+			int[] array = null;
+			int[] array2 = Map.getCrossingShortest(fmy, fmx);
+			int[] array3 = Map.getCrossingShortest(tmy, tmx);
+			array = null;
+			int num = 0;
+			while (num < 2)
+			{
+				if (array2[num] >= 0)
+				{
+					int num2 = 0;
+					while (num2 < 2)
+					{
+						if (array3[num2] >= 0)
+						{
+							int index = array3[num2];
+							int index2 = array3[1 - num2];
+							int[] array4 = Crossing.getTimeNeed(array2[num], index);
+							if (array4 != null && (array == null || unchecked(array4[0]) < unchecked(array[0])))
+							{
+								array = TUJLib.arrayadd(array4, Crossing.searchNI(index, index2));
+							}
+						}
+						num2++;
+					}
+				}
+				num++;
+			}
+			return array;
+		}
+	}
+
+	public static int[] getTimeNeed(int si, int di)
+	{
+		int[] array = null;
+		int[] array2 = null;
+		int[] array3 = null;
+		int[] result;
+		int[] array4;
+		if (Crossing.size() == 0)
+		{
+			result = null;
+		}
+		else
+		{
+			array = new int[Crossing.size()];
+			array2 = new int[Crossing.size()];
+			checked
+			{
+				array[si] = 1;
+				int num = 1;
+				int num2 = int.MaxValue;
+				while (array[di] == 0)
+				{
+					for (int i = 0; i < Crossing.size(); i++)
+					{
+						if (unchecked(num2 > array[i] && array[i] > num))
+						{
+							num2 = array[i];
+						}
+						if (array[i] != num)
+						{
+							continue;
+						}
+						for (int j = 0; j < 4; j++)
+						{
+							int num3 = Crossing.getNI(i, j);
+							if (num3 >= 0 && array[num3] == 0)
+							{
+								array[num3] = array[i] + Crossing.getNT(i, j);
+								array2[num3] = i;
+								if (num2 > unchecked(array[num3]))
+								{
+									num2 = array[num3];
+								}
+							}
+						}
+					}
+					if (num == num2)
+					{
+						break;
+					}
+					num = num2;
+				}
+				if (array[di] == 0)
+				{
+					result = null;
+				}
+				else
+				{
+					array3 = new int[Crossing.size()];
+					int num4 = 0;
+					int num5 = di;
+					while (num5 != si)
+					{
+						array3[num4] = array2[num5];
+						num5 = array3[num4];
+						num4++;
+					}
+					if (num4 < 2)
+					{
+						result = null;
+					}
+					else
+					{
+						array4 = new int[num4 + 2];
+						array4[0] = array[di];
+						for (int k = 1; k <= num4; k++)
+						{
+							array4[k] = array3[num4 - k];
+						}
+						array4[num4 + 1] = di;
+						result = array4;
+					}
+				}
+			}
+		}
+		return result;
+	}
+
+	public static void init(int n)
+	{
+		Crossing.m_my = new short[n];
+		Crossing.m_mx = new short[n];
+		Crossing.m_aNI = new short[n * 4];
+		Crossing.m_aNT = new short[n * 4];
+	}
+
+	public static void scanNeighbor(int n)
+	{
+		int num = Crossing.scanNeighbor_main(n, 0);
+		if (num >= 0)
+		{
+			Crossing.scanNeighbor_main(num >> 2, num & 1);
+		}
+		num = Crossing.scanNeighbor_main(n, 1);
+		if (num >= 0)
+		{
+			Crossing.scanNeighbor_main(num >> 2, num & 1);
+		}
+		num = Crossing.scanNeighbor_main(n, 2);
+		if (num >= 0)
+		{
+			Crossing.scanNeighbor_main(num >> 2, num & 1);
+		}
+		num = Crossing.scanNeighbor_main(n, 3);
+		if (num >= 0)
+		{
+			Crossing.scanNeighbor_main(num >> 2, num & 1);
+		}
+	}
+
+	public static int scanNeighbor_main(int n, int d4)
+	{
+		int result;
+		checked
+		{
+			int num = d4;
+			int num2 = Crossing.m_my[n];
+			int num3 = Crossing.m_mx[n];
+			while (d4 >= 0)
+			{
+				int vY = Sub.getVY4(d4);
+				int vX = Sub.getVX4(d4);
+				num2 += vY;
+				num3 += vX;
+				if (Map.isRoad(num2, num3) == 0)
+				{
+					Crossing.setNI(n, d4, -1);
+					result = -1;
+					return result;
+				}
+				if (Map.isRoadCross(num2, num3) != 0)
+				{
+					int num4 = Crossing.searchIndex(num2, num3);
+					Crossing.setNI(n, num, num4);
+					int num5 = (TUJLib.abs(num2 - Crossing.m_my[n]) + TUJLib.abs(num3 - Crossing.m_mx[n])) * 2;
+					Crossing.setNT(n, num, num5);
+					d4 = (d4 + 2) % 4;
+					Crossing.setNI(num4, d4, n);
+					Crossing.setNT(num4, d4, num5);
+					result = num4 << 2 | d4;
+					return result;
+				}
+				int num6 = Map.searchRoadNei4(num2, num3, d4);
+				if (num6 == d4)
+				{
+					continue;
+				}
+				num6 = Map.searchRoadNei4(num2, num3, 0);
+				if (num6 == (d4 + 2) % 4)
+				{
+					d4 = Map.searchRoadNei4(num2, num3, num6 + 1);
+				}
+				else
+				{
+					d4 = num6;
+				}
+			}
+		}
+		result = 0;
+		return result;
+	}
+
+	public static int searchIndex(int my, int mx)
+	{
+		int num = 0;
+		while (true)
+		{
+			if (num >= Crossing.size())
+			{
+				break;
+			}
+			if (Crossing.isValid(num) != 0 && (int)Crossing.m_my[num] == my)
+			{
+				if ((int)Crossing.m_mx[num] == mx)
+				{
+					return num;
+				}
+			}
+			num = checked(num + 1);
+		}
+		return -1;
+	}
+
+	public static int searchNI(int n, int t)
+	{
+		int num = 0;
+		while (true)
+		{
+			if (num < 4)
+			{
+				if (Crossing.getNI(n, num) == t)
+				{
+					break;
+				}
+				num = checked(num + 1);
+				continue;
+			}
+			return -1;
+		}
+		return num;
+	}
+
+	public static void setNI(int n, int d4, int v)
+	{
+		if (Crossing.isValid(n) != 0)
+		{
+			Crossing.m_aNI[unchecked(n * 4 + d4)] = (short)v;
+		}
+	}
+
+	public static void setNT(int n, int d4, int v)
+	{
+		if (Crossing.isValid(n) != 0)
+		{
+			Crossing.m_aNT[unchecked(n * 4 + d4)] = (short)v;
+		}
+	}
+
+	public static byte isValid(int n)
+	{
+		checked
+		{
+			byte result;
+			if (n < 0 || n >= Crossing.size())
+			{
+				result = 0;
+			}
+			else
+			{
+				if (Crossing.m_my[n] >= 0)
+				{
+					result = 1;
+				}
+				else
+				{
+					result = 0;
+				}
+			}
+			return result;
+		}
+	}
+
+	public static void resize(int n)
+	{
+		checked
+		{
+			Crossing.m_my = TUJLib.arrayresize(Crossing.m_my, n);
+			Crossing.m_mx = TUJLib.arrayresize(Crossing.m_mx, n);
+			Crossing.m_aNI = TUJLib.arrayresize(Crossing.m_aNI, n * 4);
+			Crossing.m_aNT = TUJLib.arrayresize(Crossing.m_aNT, n * 4);
+		}
+	}
+
+	public static void setRoadCrossing(int n, int d4)
+	{
+		if (Crossing.isValid(n) != 0)
+		{
+			Map.setRoadCrossingFollow(Crossing.m_my[n], Crossing.m_mx[n], d4, Crossing.getNI(n, d4));
+		}
+	}
+
+	public static void setRoadCrossing(int n)
+	{
+		for (int i = 0; i < 4; i++)
+		{
+			Crossing.setRoadCrossing(n, i);
+		}
+	}
+
+	public static void setRoadCrossingAll()
+	{
+		for (int num = 0; num < Crossing.size(); num = checked(num + 1))
+		{
+			Crossing.setRoadCrossing(num);
+		}
+	}
+
+	public static int size()
+	{
+		return checked((int)Crossing.m_my.LongLength);
+	}
+}

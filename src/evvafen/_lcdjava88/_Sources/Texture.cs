@@ -1,0 +1,5 @@
+class Texture:Object3D
+{
+	/*constructor*/
+	public Texture(){}
+}

@@ -1,0 +1,7 @@
+class EOFException
+{
+	/*constructor*/
+	public EOFException()
+	{
+	}
+}

@@ -1,0 +1,27 @@
+class Calendar
+{
+public static int YEAR=1;
+public static int MONTH=2;
+public static int DATE=3;
+public static int HOUR_OF_DAY=4;
+public static int MINUTE=5;
+public static int SECOND=6;
+public static int MILLISECOND=7;
+public long m_i64MS;
+public Calendar(Calendar obj):base()
+{
+}
+public Calendar():base()
+{
+}
+public static Calendar getInstance()
+{
+Calendar r;
+r=new Calendar();
+return r;
+}
+public void setTimeInMillis(long millis)
+{
+m_i64MS=millis;
+}
+}

@@ -186,7 +186,7 @@ class Building
         m_type = TUJLib.arrayresize(m_type, i, -1);
         m_my = TUJLib.arrayresize(m_my, i);
         m_mx = TUJLib.arrayresize(m_mx, i);
-        m_id = TUJLib.afq(m_id, i);
+        m_id = TUJLib.arrayresize(m_id, i);
         m_owner = TUJLib.arrayresize(m_owner, i, -1);
         m_uiDL = TUJLib.arrayresize(m_uiDL, i);
         m_bDL = TUJLib.arrayresize(m_bDL, i);

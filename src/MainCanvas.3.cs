@@ -1,6 +1,6 @@
 partial class MainCanvas : Canvas
 {
-    public void startGame_main2()
+    public unsafe void startGame_main2()
 	{
 		int i;
 		long lt;

@@ -8,7 +8,7 @@ internal partial class MainCanvas : Canvas {
 		if (my < 0 || mx < 0) {
 			result = (-1);
 		} else {
-			a = Station.addStBuild((int)yard, my, mx, si, getYM());
+			a = Station.addStBuild(yard, my, mx, si, getYM());
 			if (a == (-1)) {
 				result = (-1);
 			} else {
@@ -118,7 +118,7 @@ internal partial class MainCanvas : Canvas {
 
 	public int constructFoBuild(byte yard, int fz, int fy, int fx, int tz, int ty, int tx, int si, int fi) {
 		int[] ba = null;
-		int a = Heisoku.addFoBuild((int)yard, fz, fy, fx, tz, ty, tx, si, fi, getYM());
+		int a = Heisoku.addFoBuild(yard, fz, fy, fx, tz, ty, tx, si, fi, getYM());
 		int result;
 		if (a < 0) {
 			result = a;

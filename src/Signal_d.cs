@@ -1,4 +1,3 @@
-namespace melbedor;
 
 internal class Signal
 {

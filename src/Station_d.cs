@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace melbedor;
 
 internal partial class Station
 {
@@ -176,6 +175,20 @@ internal partial class Station
 		return getName(searchIndex_myx(my, mx));
 	}
 
+	public static J_String getName(int n)
+	{
+		if (n < 0 || size() <= n)
+		{
+			return new J_String();
+		}
+		int i = 0;
+		while (i < 18 && m_sName[n * 18 + i] != 0)
+		{
+			i++;
+		}
+		return new J_String(m_sName, n * 18, i);
+	}
+
 	[CLSCompliant(false)]
 	public unsafe static sbyte* getNamecp(sbyte* cp, int n)
 	{
@@ -273,6 +286,16 @@ internal partial class Station
 		return result;
 	}
 
+	public static byte remove(int n)
+	{
+		if (isValid(n) == 0)
+		{
+			return 0;
+		}
+		m_y[n] = -1;
+		return 1;
+	}
+
 	public static int remove(int y, int x)
 	{
 		int num = searchIndex_myx(y, x);
@@ -368,10 +391,10 @@ internal partial class Station
 	{
 		m_y = TUJLib.arrayresize(m_y, i);
 		m_x = TUJLib.arrayresize(m_x, i);
-		m_PDH = TUJLib.afq(m_PDH, i);
-		m_PDO = TUJLib.afq(m_PDO, i);
-		m_PLM = TUJLib.afq(m_PLM, i);
-		m_PTM = TUJLib.afq(m_PTM, i);
+		m_PDH = TUJLib.arrayresize(m_PDH, i);
+		m_PDO = TUJLib.arrayresize(m_PDO, i);
+		m_PLM = TUJLib.arrayresize(m_PLM, i);
+		m_PTM = TUJLib.arrayresize(m_PTM, i);
 		m_sName = TUJLib.arrayresize(m_sName, i * 18);
 		m_wrT = Station.arrayresize(m_wrT, i);
 	}

@@ -2390,6 +2390,14 @@
         return len;
     }
 
+    static public int toByteAry(sbyte[] sba, int idx, string s, int len) {
+
+        J_String js = new J_String();
+        js.op_Assign(s);
+
+        return toByteAry(sba, idx, js, len);
+    }
+
     //最後に０を加える ０はないかもしれない
     static public sbyte[] toByteAryNull(sbyte[] sba, int idx, string s, int len) {
 

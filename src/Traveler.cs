@@ -447,7 +447,7 @@ internal class Traveler {
 		m_swDI = TUJLib.arrayresize(m_swDI,n);
 		m_sbDTI = TUJLib.arrayresize(m_sbDTI,n);
 		m_sbTRI = TUJLib.arrayresize(m_sbTRI,n);
-		m_sdwFT = TUJLib.afq(m_sdwFT,n);
+		m_sdwFT = TUJLib.arrayresize(m_sdwFT,n);
 		m_swNP = TUJLib.arrayresize(m_swNP,n);
 	}
 

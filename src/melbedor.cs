@@ -76,10 +76,10 @@ partial class MainCanvas : Canvas {
     }
 
     public int getVY8(int d8) {
-        return (QUABEREXLib.getSign(FastMath.sin(d8 * 45)));
+        return (TUJLib.getSign(FastMath.sin(d8 * 45)));
     }
     public int getVX8(int d8) {
-        return (QUABEREXLib.getSign(FastMath.cos(d8 * 45)));
+        return (TUJLib.getSign(FastMath.cos(d8 * 45)));
     }
 
 

@@ -540,6 +540,18 @@ unsafe partial class Train
 		return getName(toIndex(no), m);
 	}
 
+	public static J_String getName(int ti, int m)
+	{
+		if (ti < 0)
+			return new J_String();
+
+		int i = 0;
+		while (i < Dia.LSZ && m_sName[ti * Dia.LSZ + i] != 0)
+			++i;
+
+		return new J_String(m_sName, ti * Dia.LSZ, i);
+	}
+
 	public static int getRotationDay(int ti)
 	{
 		int dt = (getDiaLe_Last(ti) - getDiaLe(ti, 0)) / Sub.dDay;
@@ -806,20 +818,20 @@ unsafe partial class Train
 		m_NF = TUJLib.arrayresize(m_NF, i);
 		m_NP = TUJLib.arrayresize(m_NP, i);
 		m_di = TUJLib.arrayresize(m_di, i);
-		m_SP = TUJLib.arrayresizeInt(m_SP, i);
+		m_SP = TUJLib.arrayresize(m_SP, i);
 		m_ac = TUJLib.arrayresize(m_ac, i);
 		m_lLastMS = TUJLib.arrayresize(m_lLastMS, i);
 
 		m_Typ = TUJLib.arrayresize(m_Typ, i);
-		m_Clr = TUJLib.arrayresizeInt(m_Clr, i);
+		m_Clr = TUJLib.arrayresize(m_Clr, i);
 		m_IncomeD = TUJLib.arrayresize(m_IncomeD, i);
 		m_IncomeM = TUJLib.arrayresize(m_IncomeM, i);
 		m_IncomeY = TUJLib.arrayresize(m_IncomeY, i);
 
 		m_DiaIdx = TUJLib.arrayresize(m_DiaIdx, i);
 		m_aDiaFo = TUJLib.arrayresize(m_aDiaFo, i * Dia.LFD);
-		m_aDiaAr = TUJLib.arrayresizeInt(m_aDiaAr, i * Dia.LFD);
-		m_aDiaLe = TUJLib.arrayresizeInt(m_aDiaLe, i * Dia.LFD);
+		m_aDiaAr = TUJLib.arrayresize(m_aDiaAr, i * Dia.LFD);
+		m_aDiaLe = TUJLib.arrayresize(m_aDiaLe, i * Dia.LFD);
 		m_sName = TUJLib.arrayresize(m_sName, i * Dia.LSZ);
 
 		m_iPassenger = TUJLib.arrayresize(m_iPassenger, i);
@@ -881,7 +893,7 @@ unsafe partial class Train
 				}
 			}
 
-			long q = Math.Min(Train_rs.m_arp[m_rs[i] << 1], m_NP[i]);
+			long q = System.Math.Min(Train_rs.m_arp[m_rs[i] << 1], m_NP[i]);
 			if (q <= 0)
 				return(0);
 
@@ -890,7 +902,7 @@ unsafe partial class Train
 			// ブレーキ中
 			if (m_ac[i] == 5)
 			{
-				ms = Math.Min(m_SP[i]/ac, ms);
+				ms = System.Math.Min(m_SP[i]/ac, ms);
 				ac = -ac;
 			}
 			else
@@ -908,7 +920,7 @@ unsafe partial class Train
 				if (sptmp * ac != mssp)
 					++sptmp;
 
-				ms = Math.Min(sptmp, ms);
+				ms = System.Math.Min(sptmp, ms);
 			}
 			long u = q * 2 * ac + (long)m_SP[i] * m_SP[i];
 			long v = ms * ac + m_SP[i];
@@ -923,8 +935,8 @@ unsafe partial class Train
 			if (nextCount * ac != sp)
 				++nextCount;
 
-			ms = Math.Min(ms, nextCount);
-			ms = Math.Max(1, ms);
+			ms = System.Math.Min(ms, nextCount);
+			ms = System.Math.Max(1, ms);
 
 			m_iNextCount[i] = nextCount;
 		}//for i

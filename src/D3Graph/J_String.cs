@@ -54,6 +54,14 @@ class J_String
             m_ca[i] = *(s + i);
         }
     }
+    // 文字列代入（Shift-JIS に変換）
+    [System.Runtime.CompilerServices.SpecialName]
+    public void op_Assign(string s)
+    {
+        byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(s);
+        m_ca = new sbyte[b.Length];
+        System.Buffer.BlockCopy(b, 0, m_ca, 0, b.Length);
+    }
     // オブジェクト代入
     [System.Runtime.CompilerServices.SpecialName]
     public void op_Assign(J_String obj)		//<! 
@@ -70,9 +78,15 @@ class J_String
     [System.Runtime.CompilerServices.SpecialName]
     unsafe public void op_AdditionAssignment(string s)		//<! 
     {
-        sbyte* s2 = (sbyte*)Marshal.StringToHGlobalAnsi(s);
-        addString(s2);
-        Marshal.FreeHGlobal(new IntPtr(s2));
+        J_String s2 = new J_String();
+        s2.op_Assign(s);
+        op_AdditionAssignment(s2);
+    }
+    // 数値加算代入（10進数）
+    [System.Runtime.CompilerServices.SpecialName]
+    public void op_AdditionAssignment(int n)
+    {
+        op_AdditionAssignment(n.ToString());
     }
 
     // オブジェクト加算代入（左辺がオブジェクトバージョン）
@@ -115,6 +129,15 @@ class J_String
             i=i+1;
         }
         m_ca=wrkstr;
+    }
+    // 0 で終わる文字列へのポインタ
+    unsafe public sbyte* _toCP()
+    {
+        sbyte* p = (sbyte*)Marshal.AllocHGlobal(m_ca.Length + 1);
+        for (int i = 0; i < m_ca.Length; i = i+1)
+            p[i] = m_ca[i];
+        p[m_ca.Length] = 0;
+        return p;
     }
     // charAt
 	public ushort charAt(int index)		//<! 

@@ -140,8 +140,8 @@ internal class Antenna
 	{
 		Antenna.m_t = TUJLib.arrayresize(Antenna.m_t, n, -1);
 		Antenna.m_z = TUJLib.arrayresize(Antenna.m_z, n);
-		Antenna.m_y = TUJLib.afq(Antenna.m_y, n);
-		Antenna.m_x = TUJLib.afq(Antenna.m_x, n);
+		Antenna.m_y = TUJLib.arrayresize(Antenna.m_y, n);
+		Antenna.m_x = TUJLib.arrayresize(Antenna.m_x, n);
 	}
 
 	public static int searchIndex(int z, int y, int x)

@@ -585,11 +585,11 @@ class FoBuild {
 		m_fo=TUJLib.arrayresize (m_fo, i, -1);
 		m_ri=TUJLib.arrayresize (m_ri, i);
 		m_fz=TUJLib.arrayresize (m_fz, i);
-		m_fy=TUJLib.afq (m_fy, i);
-		m_fx=TUJLib.afq (m_fx, i);
+		m_fy=TUJLib.arrayresize(m_fy, i);
+		m_fx=TUJLib.arrayresize(m_fx, i);
 		m_tz=TUJLib.arrayresize (m_tz, i);
-		m_ty=TUJLib.afq (m_ty, i);
-		m_tx=TUJLib.afq (m_tx, i);
+		m_ty=TUJLib.arrayresize(m_ty, i);
+		m_tx=TUJLib.arrayresize(m_tx, i);
 		m_gym=TUJLib.arrayresize (m_gym, i);
 		m_uiDL=TUJLib.arrayresize (m_uiDL, i);
 		m_bDL=TUJLib.arrayresize (m_bDL, i);

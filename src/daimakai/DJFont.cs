@@ -69,7 +69,7 @@ class DJFont : System.IDisposable
             fw = 700;
         }
         // 128: SHIFTJIS_CHARSET
-        m_hf = Module1.CreateFontA(size1, 0, 0, 0, fw, 0, 0, 0, 128, 0, 0, 0, 1, 0);
+        m_hf = Module1.CreateFontA(size1, 0, 0, 0, fw, 0, 0, 0, 128, 0, 0, 0, 1, null);
     }
     // dispose
     unsafe private void disposeFont()

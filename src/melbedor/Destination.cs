@@ -1,5 +1,4 @@
 using System;
-using tuj;
 
 /// <summary>
 /// 終着情報

@@ -82,7 +82,7 @@ internal partial class MainCanvas : Canvas
       if (leftAccel > 0)
       {
         this.m_swa[4] += (short) leftAccel;
-        if (this.getCursorY((int) this.m_swa[4]) >= MainCanvas.Frame.getHeight() - this.getFontSize() - this.m_iBlockSize)
+        if (this.getCursorY((int) this.m_swa[4]) >= Frame.getHeight() - this.getFontSize() - this.m_iBlockSize)
           this.m_sdwa[15] += leftAccel * (int) this.m_swa[6];
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
@@ -107,7 +107,7 @@ internal partial class MainCanvas : Canvas
       if (downAccel > 0)
       {
         this.m_swa[5] += (short) downAccel;
-        if (this.getCursorX((int) this.m_swa[5]) > MainCanvas.Frame.getWidth() - this.m_iBlockSize * 2)
+        if (this.getCursorX((int) this.m_swa[5]) > Frame.getWidth() - this.m_iBlockSize * 2)
           this.m_sdwa[16] += downAccel * (int) this.m_swa[6];
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
@@ -117,23 +117,23 @@ internal partial class MainCanvas : Canvas
         if ((int) this.m_sba[5] < 2)
         {
           this.m_bMouseMove = (byte) 0;
-          this.m_swa[4] = (short) this.getMYfromSY(MainCanvas.Frame.getHeight() - this.m_iMouseY - 1);
+          this.m_swa[4] = (short) this.getMYfromSY(Frame.getHeight() - this.m_iMouseY - 1);
           this.m_swa[5] = (short) this.getMXfromSX(this.m_iMouseX);
           int num4 = (int) this.m_swa[4] <= 0 ? 0 : (int) this.m_swa[4];
           this.m_swa[4] = (short) num4;
           int num5 = (int) this.m_swa[5] <= 0 ? 0 : (int) this.m_swa[5];
           this.m_swa[5] = (short) num5;
           int cy2;
-          if ((int) this.m_swa[4] < (int) (short) MainCanvas.Map.m_my)
+          if ((int) this.m_swa[4] < (int) (short) Map.m_my)
             cy2 = (int) this.m_swa[4];
           else
-            cy2 = (int) (short) MainCanvas.Map.m_my;
+            cy2 = (int) (short) Map.m_my;
           this.m_swa[4] = (short) cy2;
           int cx5;
-          if ((int) this.m_swa[5] < (int) (short) MainCanvas.Map.m_mx)
+          if ((int) this.m_swa[5] < (int) (short) Map.m_mx)
             cx5 = (int) this.m_swa[5];
           else
-            cx5 = (int) (short) MainCanvas.Map.m_mx;
+            cx5 = (int) (short) Map.m_mx;
           this.m_swa[5] = (short) cx5;
         }
         this.m_bRepaint = (byte) 1;
@@ -218,14 +218,14 @@ internal partial class MainCanvas : Canvas
         this.m_la[17] += (long) dx;
         this.m_la[18] += (long) dy;
         long clampY;
-        if ((long) (MainCanvas.Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[17])
-          clampY = (long) (MainCanvas.Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
+        if ((long) (Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[17])
+          clampY = (long) (Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
         else
           clampY = this.m_la[17];
         this.m_la[17] = clampY;
         long clampX;
-        if ((long) (MainCanvas.Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[18])
-          clampX = (long) (MainCanvas.Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
+        if ((long) (Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[18])
+          clampX = (long) (Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
         else
           clampX = this.m_la[18];
         this.m_la[18] = clampX;
@@ -241,7 +241,7 @@ internal partial class MainCanvas : Canvas
         this.m_swa[5] = (short) (this.m_la[16] / (long) this.m_swa[6] / 1000L);
         this.m_sdwa[13] = (int) ((this.m_la[15] / 1000L + (long) this.m_swa[7] / 2L) / (long) this.m_swa[7] * (long) this.m_swa[7]);
         this.m_sdwa[14] = (int) ((this.m_la[16] / 1000L + (long) this.m_swa[7] / 2L) / (long) this.m_swa[7] * (long) this.m_swa[7]);
-        this.m_lMCZ = MainCanvas.Map.getZ((int) this.m_swa[4], (int) this.m_swa[5]) * (int) this.m_swa[6] * 10;
+        this.m_lMCZ = Map.getZ((int) this.m_swa[4], (int) this.m_swa[5]) * (int) this.m_swa[6] * 10;
         long num8 = this.m_lMCZ <= 0L ? 0L : this.m_lMCZ;
         this.m_lMCZ = num8;
         this.m_iMsgWait = 0;
@@ -300,7 +300,7 @@ internal partial class MainCanvas : Canvas
       }
       if (this.isMouseClickL() != 0)
       {
-        ret = MainCanvas.TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
+        ret = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
         if (ret == 0)
         {
           this.addRailSpd(-1);
@@ -386,17 +386,17 @@ internal partial class MainCanvas : Canvas
       int cx4 = 0;
       int cy1 = 0;
       int num1;
-      if (forwardAccel1 > 0 && (int) this.m_sdwa[13] < MainCanvas.Map.getRYMax())
+      if (forwardAccel1 > 0 && (int) this.m_sdwa[13] < Map.getRYMax())
       {
         int num2 = forwardAccel1 * (int) this.m_swa[7];
         int cy2;
-        if (num2 < MainCanvas.Map.getRYMax() - (int) this.m_sdwa[13])
+        if (num2 < Map.getRYMax() - (int) this.m_sdwa[13])
           cy2 = num2;
         else
-          cy2 = MainCanvas.Map.getRYMax() - (int) this.m_sdwa[13];
+          cy2 = Map.getRYMax() - (int) this.m_sdwa[13];
         int num3 = cy2;
         this.m_sdwa[13] += num3;
-        if (this.getSYfromRY((int) this.m_sdwa[13]) >= MainCanvas.Frame.getHeight() - this.getFontSize() - this.m_iBlockSize)
+        if (this.getSYfromRY((int) this.m_sdwa[13]) >= Frame.getHeight() - this.getFontSize() - this.m_iBlockSize)
           this.m_sdwa[15] += num3;
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
@@ -441,18 +441,18 @@ internal partial class MainCanvas : Canvas
       else
         num7 = cy1;
       int num8 = num7;
-      if (crossAccel1 > 0 && (int) this.m_sdwa[14] < MainCanvas.Map.getRXMax())
+      if (crossAccel1 > 0 && (int) this.m_sdwa[14] < Map.getRXMax())
       {
         int num2 = crossAccel1 * (int) this.m_swa[7];
         int cy2;
-        if (num2 < MainCanvas.Map.getRXMax() - (int) this.m_sdwa[14])
+        if (num2 < Map.getRXMax() - (int) this.m_sdwa[14])
           cy2 = num2;
         else
-          cy2 = MainCanvas.Map.getRXMax() - (int) this.m_sdwa[14];
+          cy2 = Map.getRXMax() - (int) this.m_sdwa[14];
         int num3 = cy2;
         num8 = num3;
         this.m_sdwa[14] += num3;
-        if (this.getSXfromRX((int) this.m_sdwa[14]) > MainCanvas.Frame.getWidth() - this.m_iBlockSize * 2)
+        if (this.getSXfromRX((int) this.m_sdwa[14]) > Frame.getWidth() - this.m_iBlockSize * 2)
           this.m_sdwa[16] += num3;
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
@@ -460,7 +460,7 @@ internal partial class MainCanvas : Canvas
       if ((int) this.m_bMouseMove != 0 && (int) this.m_sba[5] < 2)
       {
         this.m_bMouseMove = (byte) 0;
-        int cx5 = this.getRYfromSY(MainCanvas.Frame.getHeight() - this.m_iMouseY - 1);
+        int cx5 = this.getRYfromSY(Frame.getHeight() - this.m_iMouseY - 1);
         int cy2 = this.getRXfromSX(this.m_iMouseX);
         this.m_sdwa[13] = (cx5 + (int) this.m_swa[7] / 2) / (int) this.m_swa[7] * (int) this.m_swa[7];
         this.m_sdwa[14] = (cy2 + (int) this.m_swa[7] / 2) / (int) this.m_swa[7] * (int) this.m_swa[7];
@@ -469,16 +469,16 @@ internal partial class MainCanvas : Canvas
         int cy4 = (int) this.m_sdwa[14] <= 0 ? 0 : (int) this.m_sdwa[14];
         this.m_sdwa[14] = cy4;
         int cx6;
-        if ((int) this.m_sdwa[13] < MainCanvas.Map.getRYMax())
+        if ((int) this.m_sdwa[13] < Map.getRYMax())
           cx6 = (int) this.m_sdwa[13];
         else
-          cx6 = MainCanvas.Map.getRYMax();
+          cx6 = Map.getRYMax();
         this.m_sdwa[13] = cx6;
         int cx7;
-        if ((int) this.m_sdwa[14] < MainCanvas.Map.getRXMax())
+        if ((int) this.m_sdwa[14] < Map.getRXMax())
           cx7 = (int) this.m_sdwa[14];
         else
-          cx7 = MainCanvas.Map.getRXMax();
+          cx7 = Map.getRXMax();
         this.m_sdwa[14] = cx7;
         this.m_bRepaint = (byte) 1;
       }
@@ -578,14 +578,14 @@ internal partial class MainCanvas : Canvas
           this.m_la[18] *= (long) num1;
         }
         long cy2;
-        if ((long) (MainCanvas.Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[17])
-          cy2 = (long) (MainCanvas.Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
+        if ((long) (Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[17])
+          cy2 = (long) (Map.m_my * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
         else
           cy2 = this.m_la[17];
         this.m_la[17] = cy2;
         long num2;
-        if ((long) (MainCanvas.Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[18])
-          num2 = (long) (MainCanvas.Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
+        if ((long) (Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10) < this.m_la[18])
+          num2 = (long) (Map.m_mx * (int) this.m_swa[6] * (int) this.m_swa[6] * 10);
         else
           num2 = this.m_la[18];
         this.m_la[18] = num2;
@@ -601,7 +601,7 @@ internal partial class MainCanvas : Canvas
         this.m_swa[5] = (short) (this.m_la[16] / (long) this.m_swa[6] / 1000L);
         this.m_sdwa[13] = (int) ((this.m_la[15] / 1000L + (long) this.m_swa[7] / 2L) / (long) this.m_swa[7] * (long) this.m_swa[7]);
         this.m_sdwa[14] = (int) ((this.m_la[16] / 1000L + (long) this.m_swa[7] / 2L) / (long) this.m_swa[7] * (long) this.m_swa[7]);
-        this.m_lMCZ = MainCanvas.Map.getZ((int) this.m_swa[4], (int) this.m_swa[5]) * (int) this.m_swa[6] * 10;
+        this.m_lMCZ = Map.getZ((int) this.m_swa[4], (int) this.m_swa[5]) * (int) this.m_swa[6] * 10;
         long num5 = this.m_lMCZ <= 0L ? 0L : this.m_lMCZ;
         this.m_lMCZ = num5;
         this.m_iMsgWait = 0;
@@ -668,7 +668,7 @@ internal partial class MainCanvas : Canvas
         ;
       this.m_bRepaint = (byte) 1;
     }
-    this.m_sdwa[12] = (int) (double) MainCanvas.Map.getZ_RYX((int) this.m_sdwa[13], (int) this.m_sdwa[14]);
+    this.m_sdwa[12] = (int) (double) Map.getZ_RYX((int) this.m_sdwa[13], (int) this.m_sdwa[14]);
     if ((int) this.m_bRailTyp != 0)
     {
       int ret;
@@ -684,7 +684,7 @@ internal partial class MainCanvas : Canvas
       }
       if (this.isMouseClickL() != 0)
       {
-        ret = MainCanvas.TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
+        ret = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
         if (ret == 0)
         {
           this.addRailSpd(-1);

@@ -7,6 +7,8 @@ static public  short[] m_swa;
 static public  int[] m_sdwa;
 static public  long[] m_la;
 static public  int RND_type,RND_count;
+public const int dDay=86400000;//1日[ms]
+public const int dWeek=604800000;//7日間[ms]
 static public  void create(sbyte[] sba,short[] swa,int[] sdwa,long[] la){
     m_sba	= sba;
     m_swa	= swa;

@@ -94,7 +94,7 @@ int byteCount;
 byteCount=bytes.Length;
 if(v==0||byteCount*m_f.getHeight()/2<=v)
 {
-m_g.afs(str,x,y);
+m_g.drawString(str,x,y);
 return;
 }
 int perLine;

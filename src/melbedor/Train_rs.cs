@@ -1,4 +1,3 @@
-using VallaNexPackage;
 
 
 internal class Train_rs
@@ -650,9 +649,9 @@ internal class Train_rs
 		m_ari = TUJLib.arrayresize(m_ari, i * 2);
 		m_arp = TUJLib.arrayresize(m_arp, i * 2);
 		m_gym = TUJLib.arrayresize(m_gym, i);
-		m_az = TUJLib.afq(m_az, i * 2);
-		m_ay = TUJLib.afq(m_ay, i * 2);
-		m_ax = TUJLib.afq(m_ax, i * 2);
+		m_az = TUJLib.arrayresize(m_az, i * 2);
+		m_ay = TUJLib.arrayresize(m_ay, i * 2);
+		m_ax = TUJLib.arrayresize(m_ax, i * 2);
 		m_as4 = TUJLib.arrayresize(m_as4, i * 8);
 	}
 

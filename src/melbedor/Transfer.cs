@@ -1,5 +1,4 @@
 using System;
-using tuj;
 
 /// <summary>
 /// 乗り継ぎ情報の管理クラス

@@ -88,11 +88,11 @@ partial class Rail
 	public static void checkSize()
 	{
 		if (m_iLenC == null || m_iLenC.Length < size()) {
-			m_iLenC = QUABEREXLib.arrayresize(m_iLenC, size());
+			m_iLenC = TUJLib.arrayresize(m_iLenC, size());
 		}
 
 		if (m_ia4Con == null || m_ia4Con.Length < size() * 4) {
-			m_ia4Con = QUABEREXLib.arrayresize(m_ia4Con, size() * 4, -2);
+			m_ia4Con = TUJLib.arrayresize(m_ia4Con, size() * 4, -2);
 		}
 	}
 
@@ -123,13 +123,13 @@ partial class Rail
 	//座標の向きとレールの角度の差。
 	public static int diffAngleYX360(int y, int x, int n)
 	{
-		return QUABEREXLib.diffAngle360(QUABEREXLib.getAngleYX360(y, x), getAngleYX360(n));
+		return TUJLib.diffAngle360(TUJLib.getAngleYX360(y, x), getAngleYX360(n));
 	}
 
 	//レール同士の角度の差。
 	public static int diffAngleYX360(int n0, int n1)
 	{
-		return QUABEREXLib.diffAngle360(getAngleYX360(n0), getAngleYX360(n1));
+		return TUJLib.diffAngle360(getAngleYX360(n0), getAngleYX360(n1));
 	}
 
 	//指定した座標でレールを分割する。
@@ -206,7 +206,7 @@ partial class Rail
 	//座標がレールの矩形内にあるか。
 	public static byte isPointInRectangle_yx(int y, int x, int n)
 	{
-		return QUABEREXLib.isPointInRectangle_yx(y, x, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
+		return TUJLib.isPointInRectangle_yx(y, x, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
 	}
 
 	//同じ向きのレールがあれば延長する。
@@ -220,7 +220,7 @@ partial class Rail
 		v[0] = tz - fz;
 		v[1] = ty - fy;
 		v[2] = tx - fx;
-		QUABEREXLib.reduction(v);
+		TUJLib.reduction(v);
 
 		n = extend_main(v, typ, spd, fz, fy, fx, tz, ty, tx);
 		if (n != -1)
@@ -282,7 +282,7 @@ partial class Rail
 	{
 		n = n & 16383;
 
-		if (QUABEREXLib.compareVector(v, QUABEREXLib.reduction(getVectorZYX(n))) == 0)
+		if (TUJLib.compareVector(v, TUJLib.reduction(getVectorZYX(n))) == 0)
 			return 0;
 
 		//フォームビルダーが使っているレールは延長しない。
@@ -312,11 +312,11 @@ partial class Rail
 		a = new int[r.Length * 2];
 		for (n = 0; n < r.Length; n++) {
 			d = getAngleYX360(r[n]);
-			a[n * 2] = QUABEREXLib.getAngle16from360(d);
-			a[n * 2 + 1] = QUABEREXLib.getAngle16from360((d + 180) % 360);
+			a[n * 2] = TUJLib.getAngle16from360(d);
+			a[n * 2 + 1] = TUJLib.getAngle16from360((d + 180) % 360);
 		}
 
-		return QUABEREXLib.eraseRepeat(a);
+		return TUJLib.eraseRepeat(a);
 	}
 
 	//縦横の角度のレールを擦る差分ベクトル。
@@ -348,16 +348,16 @@ partial class Rail
 		for (i = 0; i < n.Length; i++) {
 			n1 = n[i];
 			if (isEnd(n1, z, y, x) == 0) {
-				a = QUABEREXLib.arrayadd(a, getVectorY(n1));
-				a = QUABEREXLib.arrayadd(a, getVectorX(n1));
+				a = TUJLib.arrayadd(a, getVectorY(n1));
+				a = TUJLib.arrayadd(a, getVectorX(n1));
 			}
 			if (isStart(n1, z, y, x) == 0) {
-				a = QUABEREXLib.arrayadd(a, -getVectorY(n1));
-				a = QUABEREXLib.arrayadd(a, -getVectorX(n1));
+				a = TUJLib.arrayadd(a, -getVectorY(n1));
+				a = TUJLib.arrayadd(a, -getVectorX(n1));
 			}
 		}
 
-		return QUABEREXLib.eraseRepeatN(a, 2);
+		return TUJLib.eraseRepeatN(a, 2);
 	}
 
 	//領域内をとおるレール。
@@ -367,11 +367,11 @@ partial class Rail
 		int[] n = null;
 		//横。
 		n = getAll_Cross(fy, fx, ty, fx, lo, hi);
-		n = QUABEREXLib.arrayadd(n, getAll_Cross(fy, fx, fy, tx, lo, hi));
-		n = QUABEREXLib.arrayadd(n, getAll_Cross(fy, tx, ty, tx, lo, hi));
-		n = QUABEREXLib.arrayadd(n, getAll_Cross(ty, fx, ty, tx, lo, hi));
+		n = TUJLib.arrayadd(n, getAll_Cross(fy, fx, fy, tx, lo, hi));
+		n = TUJLib.arrayadd(n, getAll_Cross(fy, tx, ty, tx, lo, hi));
+		n = TUJLib.arrayadd(n, getAll_Cross(ty, fx, ty, tx, lo, hi));
 
-		return QUABEREXLib.getManyList(n, 2);
+		return TUJLib.getManyList(n, 2);
 	}
 
 	//領域内をとおるレール。
@@ -381,11 +381,11 @@ partial class Rail
 		int[] n = null;
 		//横。
 		n = getAll_Cross(fy, fx, ty, fx);
-		n = QUABEREXLib.arrayadd(n, getAll_Cross(fy, fx, fy, tx));
-		n = QUABEREXLib.arrayadd(n, getAll_Cross(fy, tx, ty, tx));
-		n = QUABEREXLib.arrayadd(n, getAll_Cross(ty, fx, ty, tx));
+		n = TUJLib.arrayadd(n, getAll_Cross(fy, fx, fy, tx));
+		n = TUJLib.arrayadd(n, getAll_Cross(fy, tx, ty, tx));
+		n = TUJLib.arrayadd(n, getAll_Cross(ty, fx, ty, tx));
 
-		return QUABEREXLib.getManyList(n, 2);
+		return TUJLib.getManyList(n, 2);
 	}
 
 
@@ -401,7 +401,7 @@ partial class Rail
 				continue;
 
 			if (isPointOnLine(n, z, y, x) != 0) 
-				r = QUABEREXLib.arrayadd(r, n);
+				r = TUJLib.arrayadd(r, n);
 
 		}
 
@@ -434,7 +434,7 @@ partial class Rail
 		if (r == 0)
 			return null;
 
-		return QUABEREXLib.arrayresize(a, r);
+		return TUJLib.arrayresize(a, r);
 	}
 
 	//始点終点を調べる。
@@ -461,7 +461,7 @@ partial class Rail
 		if (r == 0)
 			return null;
 
-		return QUABEREXLib.arrayresize(a, r);
+		return TUJLib.arrayresize(a, r);
 	}
 
 	//始点終点を調べる。
@@ -476,9 +476,9 @@ partial class Rail
 				continue;
 
 			if (isStart(n, z, y, x) != 0) {
-				a = QUABEREXLib.arrayadd(a, n);
+				a = TUJLib.arrayadd(a, n);
 			} else if (isEnd(n, z, y, x) != 0) {
-				a = QUABEREXLib.arrayadd(a, n + 16384);
+				a = TUJLib.arrayadd(a, n + 16384);
 			}
 		}
 
@@ -507,7 +507,7 @@ partial class Rail
 			if (isValid(n) == 0)
 				continue;		
 
-			d = QUABEREXLib.getCrossOfSegment(fy, fx, ty, tx, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
+			d = TUJLib.getCrossOfSegment(fy, fx, ty, tx, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
 
 			if (d != null) {
 				z = getZ(n, (int)(d[1] / d[0]), (int)(d[2] / d[0]));
@@ -518,7 +518,7 @@ partial class Rail
 			}
 		}
 
-		return QUABEREXLib.arrayresize(a, r);
+		return TUJLib.arrayresize(a, r);
 	}
 
 	//ある領域内の、直線と交差するレール。
@@ -534,13 +534,13 @@ partial class Rail
 			if (isValid(n) == 0)
 				continue;		
 
-			if (QUABEREXLib.getCrossOfSegment(fy, fx, ty, tx, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]) != null) {
+			if (TUJLib.getCrossOfSegment(fy, fx, ty, tx, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]) != null) {
 				a[r] = n;
 				r++;
 			}
 		}
 
-		return QUABEREXLib.arrayresize(a, r);
+		return TUJLib.arrayresize(a, r);
 	}
 
 	//コストを計算する。
@@ -557,7 +557,7 @@ partial class Rail
 		long[] D = null;
 		int[] r = null;
 
-		D = QUABEREXLib.getCrossOfSegment(
+		D = TUJLib.getCrossOfSegment(
 			m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n],
 			fy, fx, ty, tx);
 		if (D == null) {
@@ -583,11 +583,11 @@ partial class Rail
 		TX = (mx + 1) * Map.m_ms;
 
 		r = getCrossOfSegment(n, FY, FX, FY, TX);
-		r = QUABEREXLib.arrayadd(r, getCrossOfSegment(n, FY, FX, TY, FX));
-		r = QUABEREXLib.arrayadd(r, getCrossOfSegment(n, FY, TX, TY, TX));
-		r = QUABEREXLib.arrayadd(r, getCrossOfSegment(n, TY, FX, TY, TX));
+		r = TUJLib.arrayadd(r, getCrossOfSegment(n, FY, FX, TY, FX));
+		r = TUJLib.arrayadd(r, getCrossOfSegment(n, FY, TX, TY, TX));
+		r = TUJLib.arrayadd(r, getCrossOfSegment(n, TY, FX, TY, TX));
 
-		r = QUABEREXLib.eraseRepeat2(r);
+		r = TUJLib.eraseRepeat2(r);
 		if (r == null || r.Length != 4) {
 			return null;
 		} 
@@ -609,7 +609,7 @@ partial class Rail
 		a2 = new int[0];
 		for (int i = 0; i < a.Length; i++) {
 			if (isElevated(a[i]) == be) {
-				a2 = QUABEREXLib.arrayadd(a2, a[i]);
+				a2 = TUJLib.arrayadd(a2, a[i]);
 			}
 		}
 		return a2;
@@ -626,7 +626,7 @@ partial class Rail
 		r = new int[0];
 		for (i = 0; i < n.Length; i++) {
 			if (getCrossM(n[i], my, mx) != null) {
-				r = QUABEREXLib.arrayadd(r, n[i]);
+				r = TUJLib.arrayadd(r, n[i]);
 			}
 		}
 
@@ -656,7 +656,7 @@ partial class Rail
 				continue;
 
 			if (isLineInRectangle2_yx(i, fy, fx, ty, tx) != 0) {
-				a = QUABEREXLib.arrayadd(a, i);
+				a = TUJLib.arrayadd(a, i);
 			}
 		}
 
@@ -678,7 +678,7 @@ partial class Rail
 				continue;
 
 			if (isPointOnLine(i, y, x) != 0) {
-				a = QUABEREXLib.arrayadd(a, i);
+				a = TUJLib.arrayadd(a, i);
 			}
 		}
 
@@ -690,43 +690,43 @@ partial class Rail
 	//地図座標。
 	public static byte isLineInRectangle2_yx(int n, int fy, int fx, int ty, int tx)
 	{
-		return QUABEREXLib.isLineInRectangle2_yx(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n], fy, fx, ty, tx);
+		return TUJLib.isLineInRectangle2_yx(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n], fy, fx, ty, tx);
 	}
 
 	//角度を取得。水平方向からの。
 	public static float getAngle(int n)
 	{
-		return QUABEREXLib.getAngle(getVectorY(n), getVectorX(n));
+		return TUJLib.getAngle(getVectorY(n), getVectorX(n));
 	}
 
 	//Z方向の角度を取得。
 	public static float getAngleZ(int nb)
 	{
-		return QUABEREXLib.getAngle(getVectorZ(nb), length_cm(nb));
+		return TUJLib.getAngle(getVectorZ(nb), length_cm(nb));
 	}
 
 	//角度を取得。北を0゜としてn°。
 	public static int getAngleYX360(int n, int y, int x)
 	{
-		return QUABEREXLib.getAngleYX360(getVectorYX(n, y, x));
+		return TUJLib.getAngleYX360(getVectorYX(n, y, x));
 	}
 
 	//角度を取得。北を0゜としてn°。
 	public static int getAngleYX360(int n, int[] yx)
 	{
-		return QUABEREXLib.getAngleYX360(getVectorYX(n, yx));
+		return TUJLib.getAngleYX360(getVectorYX(n, yx));
 	}
 	
 	//角度を取得。北を0゜としてn°。
 	public static int getAngleYX360(int n)
 	{
-		return QUABEREXLib.getAngleYX360(getVectorYX(n));
+		return TUJLib.getAngleYX360(getVectorYX(n));
 	}
 
 	//より正確な浮動小数で。小数点表現。
 	public static float getAngleYX360f(int n)
 	{
-		return QUABEREXLib.getAngleYX360f(getVectorYX(n));
+		return TUJLib.getAngleYX360f(getVectorYX(n));
 	}
 
 	//アンテナの取得。
@@ -740,7 +740,7 @@ partial class Rail
 	{
 		int[] n = null;
 		n = getPosRZYX_um_Form(fo, 0);
-		return QUABEREXLib.arrayadd(n, getPosRZYX_um_Form(fo, 1));
+		return TUJLib.arrayadd(n, getPosRZYX_um_Form(fo, 1));
 	}
 	public static int[] getFormRZYX(int z, int y, int x)
 	{
@@ -1040,7 +1040,7 @@ partial class Rail
 	//タテ、ヨコ、奥行き。
 	public static int[] getPosRZYX(int nb, int l)
 	{
-		return QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), l);
+		return TUJLib.addVector(getStartZYX(nb), getVectorZYX(nb), l);
 	}
 	//高さ、タテ、ヨコ。
 	//cm
@@ -1084,11 +1084,11 @@ partial class Rail
 	//メートルではない。
 	public static int[] getPosRZYX_um(int nb, long p)
 	{
-		return QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 1.8e6));
+		return TUJLib.addVector(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 1.8e6));
 	}
 	public static float[] getPosRZYXf_um(int nb, long p)
 	{
-		return QUABEREXLib.addVector_f(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 1.8e6));
+		return TUJLib.addVector_f(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 1.8e6));
 	}
 	public static float getPosRZf_um(int nb, long p)
 	{
@@ -1108,11 +1108,11 @@ partial class Rail
 	//縦横の座標
 	public static int[] getPosRYX(int nb, int l)
 	{
-		return QUABEREXLib.addVector(getStartRYX(nb), getVectorYX(nb), l);
+		return TUJLib.addVector(getStartRYX(nb), getVectorYX(nb), l);
 	}
 	public static float[] getPosRYXf(int nb, float l)
 	{
-		return QUABEREXLib.addVector_f(getStartRYX(nb), getVectorYX(nb), l);
+		return TUJLib.addVector_f(getStartRYX(nb), getVectorYX(nb), l);
 	}
 
 	//Z座標を調べる。
@@ -1138,7 +1138,7 @@ partial class Rail
 		if (a == null) {
 			return -1;
 		}
-		return QUABEREXLib.getLength(a[0], a[1], a[2], z, y, x);
+		return TUJLib.getLength(a[0], a[1], a[2], z, y, x);
 	}
 	public static int getPos_cm_yx(int nb, int y, int x)
 	{
@@ -1154,7 +1154,7 @@ partial class Rail
 		if (a == null) {
 			return -1;
 		}
-		return QUABEREXLib.getLength(a[0], a[1], y, x);
+		return TUJLib.getLength(a[0], a[1], y, x);
 	}
 
 	//座標から長さを逆算。ショートメートル単位。
@@ -1178,7 +1178,7 @@ partial class Rail
 		if (a == null) {
 			return -1;
 		}
-		return (long)(QUABEREXLib.getLength_f(a, zyx) * 1.8e6);
+		return (long)(TUJLib.getLength_f(a, zyx) * 1.8e6);
 	}
 	public static long getPos_um_ryx(int nb, int y, int x)
 	{
@@ -1192,7 +1192,7 @@ partial class Rail
 		long[] D = null;
 
 		R = null;
-		D = QUABEREXLib.getCrossOfRect((my) * Map.m_ms, (mx) * Map.m_ms, (my + 1) * Map.m_ms, (mx + 1) * Map.m_ms, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
+		D = TUJLib.getCrossOfRect((my) * Map.m_ms, (mx) * Map.m_ms, (my + 1) * Map.m_ms, (mx + 1) * Map.m_ms, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
 		R = new int[6];
 		R[1] = (int)(D[1] / D[0]);
 		R[2] = (int)(D[2] / D[0]);
@@ -1664,7 +1664,7 @@ partial class Rail
 			return -1;
 		L = length_h_cm(n);
 		D = (int)m_iTZ[n] - (int)m_iFZ[n];
-		z = (int)m_iFZ[n] + (D * getPos_h_cm(n, y, x) + L / 2 * QUABEREXLib.getSign(D)) / L;
+		z = (int)m_iFZ[n] + (D * getPos_h_cm(n, y, x) + L / 2 * TUJLib.getSign(D)) / L;
 		return z;
 	}
 	//メッシュは何の変哲もないので無視できる。
@@ -1768,13 +1768,13 @@ partial class Rail
 		a[0] = w;
 		a[1] = v;
 
-		return QUABEREXLib.isParallel(getVectorYX(n), a);
+		return TUJLib.isParallel(getVectorYX(n), a);
 	}
 
 	//座標とレールが重なっているか。
 	public static byte isPointOnLine(int n, int y, int x)
 	{
-		return QUABEREXLib.isPointOnLine_yx(y, x, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
+		return TUJLib.isPointOnLine_yx(y, x, m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
 	}
 
 	public static byte isPointOnLine(int n, int z, int y, int x)
@@ -1914,7 +1914,7 @@ partial class Rail
 		}
 
 		if (m_iLenC[n] == 0) {
-			m_iLenC[n] = QUABEREXLib.getLength((int)m_iFZ[n], m_iFY[n], m_iFX[n], (int)m_iTZ[n], m_iTY[n], m_iTX[n]);
+			m_iLenC[n] = TUJLib.getLength((int)m_iFZ[n], m_iFY[n], m_iFX[n], (int)m_iTZ[n], m_iTY[n], m_iTX[n]);
 		}
 		return m_iLenC[n];
 	}
@@ -1926,7 +1926,7 @@ partial class Rail
 		if (isValid(nb) == 0)
 			return -1;
 		n = nb & 16383;
-		return QUABEREXLib.getLength(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
+		return TUJLib.getLength(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n]);
 	}
 
 	//よりこまかい距離。ショートメートル単位。
@@ -1941,7 +1941,7 @@ partial class Rail
 	{
 		int y, x;
 		long[] d = null;
-		d = QUABEREXLib.getCrossOfSegment(
+		d = TUJLib.getCrossOfSegment(
 			m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n],
 			fy, fx, ty, tx);
 
@@ -1967,7 +1967,7 @@ partial class Rail
 		f = n[0];
 		t = n[1];
 
-		if (extend_check(QUABEREXLib.reduction(getVectorZYX(f)), t) == 0) {
+		if (extend_check(TUJLib.reduction(getVectorZYX(f)), t) == 0) {
 			return -1;
 		}
 
@@ -2055,7 +2055,7 @@ partial class Rail
 
 		//小さくしたので、消す時は注意。
 		erase(getAllM(my, mx, be));
-		return QUABEREXLib.arrayresize(A, a);
+		return TUJLib.arrayresize(A, a);
 	}
 
 	//信号があれば削除する。
@@ -2125,7 +2125,7 @@ partial class Rail
 		}
 
 		for (n = 0; n < ri.Length; n++) {
-			tmp = QUABEREXLib.diffAngle90(getAngleYX360(ri[n]), d);
+			tmp = TUJLib.diffAngle90(getAngleYX360(ri[n]), d);
 			if (tmp <= 30) {
 				return 0;
 			}
@@ -2411,7 +2411,7 @@ partial class Rail
 					continue;
 				}
 
-				if (QUABEREXLib.isLineInRectangle_yx(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n], my, mx, ty, tx) == 0) {
+				if (TUJLib.isLineInRectangle_yx(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n], my, mx, ty, tx) == 0) {
 					continue;
 				}
 
@@ -2428,7 +2428,7 @@ partial class Rail
 				r[9] = length_cm(n);
 				r[10] = getSignal(n, 0);
 				r[11] = getSignal(n, 1);
-				m_iaPutList = QUABEREXLib.arrayadd(m_iaPutList, r);
+				m_iaPutList = TUJLib.arrayadd(m_iaPutList, r);
 			}
 		}
 	}
@@ -2447,19 +2447,19 @@ partial class Rail
 			return 0;
 		}
 
-		m_typ = QUABEREXLib.arrayresize(m_typ, i);
-		m_spd = QUABEREXLib.arrayresize(m_spd, i);
-		m_iFZ = QUABEREXLib.arrayresize(m_iFZ, i);
-		m_iFY = QUABEREXLib.afq(m_iFY, i);
-		m_iFX = QUABEREXLib.afq(m_iFX, i);
-		m_iTZ = QUABEREXLib.arrayresize(m_iTZ, i);
-		m_iTY = QUABEREXLib.afq(m_iTY, i);
-		m_iTX = QUABEREXLib.afq(m_iTX, i);
-		m_iHS = QUABEREXLib.arrayresize(m_iHS, i);
-		m_iSS = QUABEREXLib.arrayresize(m_iSS, i);
-		m_iSE = QUABEREXLib.arrayresize(m_iSE, i);
-		m_iLenC = QUABEREXLib.arrayresize(m_iLenC, i);
-		m_ia4Con = QUABEREXLib.arrayresize(m_ia4Con, i * 4, -2);
+		m_typ = TUJLib.arrayresize(m_typ, i);
+		m_spd = TUJLib.arrayresize(m_spd, i);
+		m_iFZ = TUJLib.arrayresize(m_iFZ, i);
+		m_iFY = TUJLib.arrayresize(m_iFY, i);
+		m_iFX = TUJLib.arrayresize(m_iFX, i);
+		m_iTZ = TUJLib.arrayresize(m_iTZ, i);
+		m_iTY = TUJLib.arrayresize(m_iTY, i);
+		m_iTX = TUJLib.arrayresize(m_iTX, i);
+		m_iHS = TUJLib.arrayresize(m_iHS, i);
+		m_iSS = TUJLib.arrayresize(m_iSS, i);
+		m_iSE = TUJLib.arrayresize(m_iSE, i);
+		m_iLenC = TUJLib.arrayresize(m_iLenC, i);
+		m_ia4Con = TUJLib.arrayresize(m_ia4Con, i * 4, -2);
 
 		return 1;
 	}
@@ -2509,7 +2509,7 @@ partial class Rail
 		int angle_rs;
 		int angle_re;
 
-		angle_rs = QUABEREXLib.getAngleYX360(w, v);
+		angle_rs = TUJLib.getAngleYX360(w, v);
 		angle_re = (angle_rs + 180) % 360;
 
 		for (i = 0; i < r.Length; i++) {
@@ -2556,7 +2556,7 @@ partial class Rail
 			}
 		}
 
-		return QUABEREXLib.arrayresize(a, t);
+		return TUJLib.arrayresize(a, t);
 	}
 
 	//メッシュのレールと、それに接しているレール。
@@ -2567,7 +2567,7 @@ partial class Rail
 		a = new int[1];
 		a[0] = searchIndexM(my, mx);
 
-		return QUABEREXLib.arrayadd(a, searchConnect(a[0]));
+		return TUJLib.arrayadd(a, searchConnect(a[0]));
 	}
 
 	//兵站線にある信号を取得。
@@ -2600,7 +2600,7 @@ partial class Rail
 			}
 		}
 
-		return QUABEREXLib.arrayresize(s, t);
+		return TUJLib.arrayresize(s, t);
 
 	}
 
@@ -2710,7 +2710,7 @@ partial class Rail
 		if (d == 0)
 			return null;
 
-		return QUABEREXLib.arrayresize(s, d);
+		return TUJLib.arrayresize(s, d);
 	}
 
 	public static int[] searchRailEnd(int[] zyx)
@@ -2751,7 +2751,7 @@ partial class Rail
 		if (n2 == 0) {
 			return null;
 		} 
-		return QUABEREXLib.arrayresize(R, n2);
+		return TUJLib.arrayresize(R, n2);
 	}
 
 	//線路は含まれていてもよい。
@@ -2779,7 +2779,7 @@ partial class Rail
 		if (cn == 0) {
 			return null;
 		} 
-		return QUABEREXLib.arrayresize(r2, cn);
+		return TUJLib.arrayresize(r2, cn);
 	}
 
 	//メッシュの中にあるレールを調べる。

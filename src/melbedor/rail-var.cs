@@ -1,5 +1,7 @@
 partial class Rail
 {
+	public const int IFC=16383;		//レール番号のマスク
+	public const int LFC0000=16384;	//向き・駅のフラグ
 	//型
 	//0…地上
 	//1…高架

@@ -1,47 +1,6 @@
 using System;
 
 internal partial class MainCanvas : Canvas {
-    public int m_iWndTrainStateC;
-    public int m_iWndYesNo;
-    public byte m_bRepaint;
-    public int m_bPaint;
-    public int m_iIdx;
-    public int m_iCmdPrm;
-    public int m_iYesNoY;
-    public long m_sqwCost;
-    public int m_iFZ;
-    public int m_iFY;
-    public int m_iFX;
-    public int m_iNZ;
-    public int m_iNY;
-    public int m_iNX;
-    public int m_iVV;
-    public int m_iVH;
-    public int m_iVR;
-    public int m_iVA;
-    public int m_bYesNo;
-    public int m_iTrainIdx;
-    public int m_bTrainLock;
-    public int m_bTravelerLock;
-    public int m_bCarLock;
-    public int m_iTrainView;
-    public int m_bTravelerView;
-    public int m_bCarView;
-    public byte m_bPutTrainStC;
-    public int m_iPutTrainStC;
-    public int[] m_iaTrainPassenger;
-    public PutObj[] m_poa;
-    public Primitive[] m_praTrain;
-    public byte[] m_baGroundP_DL;
-    public Object3D[] m_texTrain;
-    public int[] m_iaTrainClr;
-    public byte m_bBuNorNow;
-    public sbyte[] m_sba;
-    public short[] m_swa;
-    public int[] m_sdwa;
-    public long[] m_la;
-    public int[] m_sdwaMapIdx;
-    public int[] BuyTrainClr;
     public void removeFoBuild_setIdx(int my, int mx, int s) {
         int y = ((0 > my - s) ? (0) : (my - s));
         for (; y < ((my + s < m_swa[0]) ? (my + s) : (m_swa[0])); y++) {
@@ -560,12 +519,12 @@ internal partial class MainCanvas : Canvas {
             createTrainClr(typ, c);
         }
         if (typ == 0) {
-            m_praTrain[0].setTexture(m_texTrain[i]);
+            m_praTrain[0].setTexture((Texture)m_texTrain[i]);
         } else {
             int t;
             t = (typ >= 3) ? (3) : (1);
-            m_praTrain[t].setTexture(m_texTrain[i]);
-            m_praTrain[t + 1].setTexture(m_texTrain[i]);
+            m_praTrain[t].setTexture((Texture)m_texTrain[i]);
+            m_praTrain[t + 1].setTexture((Texture)m_texTrain[i]);
         }
     }
     public void setRYXfromAYX() {
@@ -600,7 +559,7 @@ internal partial class MainCanvas : Canvas {
             m_bPutTrainStC = 1;
             m_iPutTrainStC = fo;
             j_String = Station.getName(Form.m_st[fo]);
-            TUWnd.afv(m_iWndTrainStateC, 0, j_String);
+            TUWnd.setString(m_iWndTrainStateC, 0, j_String);
             TUWnd.m_iaX[m_iWndTrainStateC] = (Frame.getWidth() - 2 - getFontSize() * j_String.getBytes().Length / 2);
             TUWnd.m_iaY[m_iWndTrainStateC] = (Frame.getHeight() - getFontSize() * ((m_sba[4] & 3) * 13 + 6) / 6);
         }

@@ -1,4 +1,4 @@
-class EOFException
+class EOFException:IOException
 {
 	/*constructor*/
 	public EOFException()

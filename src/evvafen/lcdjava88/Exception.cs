@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 
-class Exception:IDisposable
+class Exception:System.Exception,IDisposable
 {
-        private Exception()
+        protected Exception()
         {
             
         }

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.IO;
 
-class IOException:IDisposable
+class IOException:Exception,IDisposable
 {
 
 	/*constructor*/

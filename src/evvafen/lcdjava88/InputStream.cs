@@ -23,4 +23,20 @@ unsafe partial class InputStream
 			return m_ca;
 		}
 	public int m_iPos;
+	public void _ReadFile()
+	{
+		uint n=0;
+		m_ca=new sbyte[Module1.GetFileSize(m_h,null)];
+		fixed(sbyte *p=m_ca)Win32.ReadFile(m_h,p,(uint)m_ca.Length,&n,null);
+		m_iPos=0;
+	}
+	public int read(sbyte[]b)
+	{
+		sbyte[]ca=_getPtr();
+		int n=System.Math.Min(b.Length,ca.Length-m_iPos);
+		if(n<=0)return -1;
+		System.Array.Copy(ca,m_iPos,b,0,n);
+		m_iPos+=n;
+		return n;
+	}
 }

@@ -13,4 +13,9 @@ unsafe partial class Connector
 		dos.m_h=CreateFile_write(s+20);
 		return dos;
 	}
+	public static void *CreateFile_write(sbyte *name)
+	{
+		//GENERIC_WRITE, CREATE_ALWAYS, FILE_ATTRIBUTE_NORMAL
+		return Module1.CreateFileA(name,0x40000000,0,null,2,128,null);
+	}
 }

@@ -14,6 +14,37 @@ unsafe partial class HttpConnection
 			J_String p=new J_String(url);
 			init(p);
 		}
+	//http://server[:port]/object
+	public int init(J_String url)
+	{
+		string s=System.Text.Encoding.GetEncoding(932).GetString((byte[])(System.Array)url.getBytes());
+		System.Uri u;
+		if(!System.Uri.TryCreate(s,System.UriKind.Absolute,out u))return 0;
+		J_String host=new J_String(),path=new J_String(),post=new J_String();
+		host.op_Assign(u.Host);
+		path.op_Assign(u.PathAndQuery);
+		post.op_Assign("POST");
+		sbyte *h=host._toCP(),p=path._toCP(),v=post._toCP();
+		m_hInternet=Win32.InternetOpenA(null,0,null,null,0);
+		m_hHttpSession=Win32.InternetConnectA(m_hInternet,h,(ushort)u.Port,null,null,3,0,null);
+		m_hHttpRequest=Win32.HttpOpenRequestA(m_hHttpSession,v,p,null,null,null,0,null);
+		return m_hHttpRequest==null?0:1;
+	}
+	public void connect()
+	{
+		sbyte[]body=m_dos.m_ca==null?new sbyte[0]:m_dos.m_ca;
+		sbyte[]buf=new sbyte[4096];
+		uint n=1;
+		m_dis.m_ca=new sbyte[0];
+		m_dis.m_iPos=0;
+		fixed(sbyte *b=body)if(Win32.HttpSendRequestA(m_hHttpRequest,null,0,b,(uint)body.Length)==0)throw new IOException();
+		fixed(sbyte *b=buf)while(Win32.InternetReadFile(m_hHttpRequest,b,(uint)buf.Length,&n)!=0&&n>0)
+		{
+			int l=m_dis.m_ca.Length;
+			m_dis.m_ca=TUJLib.arrayresize(m_dis.m_ca,l+(int)n);
+			System.Array.Copy(buf,0,m_dis.m_ca,l,(int)n);
+		}
+	}
 	public void setRequestMethod(int a){}
 	public void setRequestProperty(sbyte *a,sbyte *b){}
 	public InputStream openInputStream()
@@ -55,6 +86,6 @@ unsafe partial class HttpConnection
 			J_String p=null;
 			p=new J_String(url);
 			J_String cc=new J_String(p);
-			if(init(cc)==0)throw new System.IO.IOException();
+			if(init(cc)==0)throw new IOException();
 		}
 }

@@ -66,6 +66,45 @@ unsafe partial class Graphics
 		Win32.SelectObject(m_hDC,pfont_old);
 	}
 
+	public virtual void drawString(J_String str,int x,int y)
+	{
+		sbyte[] sz=new sbyte[str.getBytes().Length+1];
+		System.Array.Copy(str.getBytes(),sz,sz.Length-1);
+		fixed(sbyte *p=sz)drawString(p,x,y);
+	}
+
+	public virtual void drawRect(int x,int y,int width,int height)
+	{
+		drawPolyline(new int[]{x,x+width,x+width,x,x},new int[]{y,y,y+height,y+height,y},5);
+	}
+
+	public virtual void fillRect(int x,int y,int width,int height)
+	{
+		for(int i=0;i<height;i++)drawLine(x,y+i,x+width-1,y+i);
+	}
+
+	public virtual void drawPolyline(int []xPoints,int []yPoints,int nPoints)
+	{
+		for(int i=1;i<nPoints;i++)drawLine(xPoints[i-1],yPoints[i-1],xPoints[i],yPoints[i]);
+	}
+
+	public virtual void fillPolygon(int []xPoints,int []yPoints,int nPoints)
+	{
+		int top=int.MaxValue,bottom=int.MinValue;
+		for(int i=0;i<nPoints;i++){top=System.Math.Min(top,yPoints[i]);bottom=System.Math.Max(bottom,yPoints[i]);}
+		for(int y=top;y<=bottom;y++)
+		{
+			int l=int.MaxValue,r=int.MinValue;
+			for(int i=0,j=nPoints-1;i<nPoints;j=i++)
+			{
+				if((yPoints[i]<=y)==(yPoints[j]<=y)&&yPoints[i]!=y)continue;
+				int x=yPoints[i]==yPoints[j]?xPoints[i]:xPoints[j]+(y-yPoints[j])*(xPoints[i]-xPoints[j])/(yPoints[i]-yPoints[j]);
+				l=System.Math.Min(l,x);r=System.Math.Max(r,x);
+			}
+			if(l<=r)drawLine(l,y,r,y);
+		}
+	}
+
 	public static int getColorOfRGB(int r,int g,int b)
 	{
 		int col=(byte)r|(byte)g<<8|(byte)b<<16;

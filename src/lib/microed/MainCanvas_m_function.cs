@@ -2,7 +2,6 @@
 // * Main表示クラス
 // */
 partial class MainCanvas : Canvas {
-	public readonly TUGrph m_tug;
 
 	///**
 	// * 道を拡張

@@ -1,5 +1,4 @@
 using System.IO;
-using melbedorP;
 
 partial class MainCanvas : Canvas
 {
@@ -540,14 +539,14 @@ partial class MainCanvas : Canvas
 						j=ms;
 					else
 						j=m_swaKey[i]+32768;
-					m_swaKey[i]-=j;
+					m_swaKey[i]-=(short)j;
 				}
 				m_sbaKey[i]=0;
 			}else if(m_sbaKey[i]==0 && m_swaKey[i]<=0){
 				m_sbaKey[i]=1;	// 長押し許可
 				m_swaKey[i]=(short)ms;
 			}else{
-				m_swaKey[i]+=ms;
+				m_swaKey[i]+=(short)ms;
 				if(m_swaKey[i]<192){
 					m_sbaKey[i]=0;	// 長押し未
 				}else{

@@ -17,7 +17,7 @@ public Graphics getGraphics()
 }
 public unsafe void repaint()
 {
-    Module1.InvalidateRect(this.m_hWnd,0,0);
+    Module1.InvalidateRect(this.m_hWnd,null,0);
 }
 public int getKeypadState()
 {

@@ -37,6 +37,18 @@ partial class Graphics3D
 
 		Win32.glNormal3f(v[i],v[i+1],v[i+2]);
 	}
+	public static void m_glColor3f(int rgb)
+	{
+		Win32.glColor3f((rgb>>16&0xff)/255f,(rgb>>8&0xff)/255f,(rgb&0xff)/255f);
+	}
+	public static void m_glColor4f(int rgb,float transparency)
+	{
+		Win32.glColor4f((rgb>>16&0xff)/255f,(rgb>>8&0xff)/255f,(rgb&0xff)/255f,1-transparency/100);
+	}
+	public static void m_glMaterialfv(int rgb)
+	{
+		Win32.glMaterialfv(Win32.GL_FRONT_AND_BACK,Win32.GL_AMBIENT_AND_DIFFUSE,new float[]{(rgb>>16&0xff)/255f,(rgb>>8&0xff)/255f,(rgb&0xff)/255f,1});
+	}
 	public static void m_glVertex3iv(int[]v,int i)
 	{
 		Win32.glVertex3i(v[i],v[i+1],v[i+2]);

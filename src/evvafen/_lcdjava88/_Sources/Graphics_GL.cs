@@ -65,6 +65,21 @@ unsafe class Graphics_GL:Graphics
 		Win32.glEnd();
 	}
 
+	public override void fillPolygon(int []xPoints,int []yPoints,int nPoints)
+	{
+		Win32.glMatrixMode(Win32.GL_PROJECTION);
+		Win32.glLoadIdentity();
+		Win32.glOrtho(0,m_iSizeX-1,0,m_iSizeY-1,0,32767.0);
+		Win32.glMatrixMode(Win32.GL_MODELVIEW);
+		Win32.glLoadIdentity();
+
+		Graphics3D.m_glColor3f(toGLColor(m_iColor));
+		Win32.glBegin(Win32.GL_POLYGON);
+		int z=m_iDSCnt++;
+		for(int i=0;i<nPoints;i++)Win32.glVertex3i(xPoints[i],m_iSizeY-yPoints[i],z);
+		Win32.glEnd();
+	}
+
 	/*virtual*/ public override void @lock()
 	{
 		m_iDSCnt=-500;

@@ -112,7 +112,7 @@ class Primitive:DrawableObject3D
 		z=ary[index+2];
 
 		len=x*x+y*y+z*z;
-		len=(float)Math.Sqrt(4096*4096/len);
+		len=(float)System.Math.Sqrt(4096*4096/len);
 
 		ary[index]=(int)(x*len);
 		ary[index+1]=(int)(y*len);

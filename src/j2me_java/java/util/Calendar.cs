@@ -20,6 +20,12 @@ Calendar r;
 r=new Calendar();
 return r;
 }
+public int get(int field)
+{
+System.DateTime t=new System.DateTime(1970,1,1).AddMilliseconds(m_i64MS);
+int[] v={0,t.Year,t.Month-1,t.Day,t.Hour,t.Minute,t.Second,t.Millisecond};
+return v[field];
+}
 public void setTimeInMillis(long millis)
 {
 m_i64MS=millis;

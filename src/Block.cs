@@ -351,7 +351,7 @@ class Block
 
     public static void setDestinationH(int n, int d)
     {
-        m_swaDH[n*8 + getDIH(n)] = (short)d;
+        m_swaDH[n*8 + getDestinationIdxH(n)] = (short)d;
         if ( d >= 0 ) {
             incDIH(n);
         }
@@ -359,7 +359,7 @@ class Block
 
     public static void setDestinationO(int n, int d)
     {
-        m_swaDO[n*8 + getDIO(n)] = (short)d;
+        m_swaDO[n*8 + getDestinationIdxO(n)] = (short)d;
         if ( d >= 0 ) {
             incDIO(n);
         }

@@ -809,6 +809,47 @@ internal partial class MainCanvas : Canvas
         return pr;
     }
 
+    // 形状データの無い建物：階層に応じた箱（壁4面と屋根）を並べる
+    public Primitive createPrimitive(int t, int p)
+    {
+        int n = (t == 26) ? 4 : (t == 37) ? 2 : 1;
+        int lv = (t < 37) ? t - 25 : t - 37;
+        int h = (t < 37) ? 20 + lv * 10 : 40 + lv * 40;
+        int r = (n == 1) ? ((t < 37) ? 30 : 40) : 20;
+        int[] ia = new int[0];
+        for (int i = 0; i < n; i++)
+        {
+            int cx = (n == 1) ? 0 : (i % 2 * 50 - 25);
+            int cy = (n == 4) ? (i / 2 * 50 - 25) : 0;
+            int[] vx = { cx - r, cx + r, cx + r, cx - r };
+            int[] vy = { cy - r, cy - r, cy + r, cy + r };
+            for (int j = 0; j < 4; j++)
+            {
+                int k = (j + 1) % 4;
+                ia = TUJLib.arrayadd(ia, new int[] { 4, vx[j], vy[j], 0, vx[k], vy[k], 0, vx[k], vy[k], h, vx[j], vy[j], h });
+            }
+            ia = TUJLib.arrayadd(ia, new int[] { 4, vx[0], vy[0], h, vx[1], vy[1], h, vx[2], vy[2], h, vx[3], vy[3], h });
+        }
+        return createPrimitive(ia, p);
+    }
+
+    // 建物と道路のモデルを、法線の有無に合わせて作り直す
+    public void setPrimitiveBuilding(byte nor)
+    {
+        m_bBuNorNow = nor;
+        m_modelBuilding = new Model[49];
+        for (int t = 25; t <= 48; t++)
+        {
+            m_modelBuilding[t] = createModel(t);
+        }
+        m_modelBuilding[4] = createModel(4);
+        m_moRoadH = createModel(13);
+        m_moRoadL = createModel(20);
+        m_moRoadT = createModel(15);
+        m_moRoadC = createModel(23);
+        Building.clearDL();
+    }
+
     public Primitive createPrimitive_Po(int[] ia, int type, int[] light, int nor)
     {
         int k = 0;

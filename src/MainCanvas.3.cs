@@ -304,6 +304,27 @@ partial class MainCanvas : Canvas
 			}
 		}
 	}
+	// 終着diへ旅行者を出す。一度に出すのはha人まで。出した人数を返す
+	public int createTraveler(int di,int p,int ha)
+	{
+		int np=p<ha?p:ha;
+		if(Traveler.add(di,0,np)<0){
+			return 0;
+		}
+		int f=Destination.getBI(di,0);
+		int t=Destination.getBI(di,1);
+		if(Map.isHouse(Destination.getTypeStart(di))!=0){
+			Block.addHOut(f,np);
+		}else{
+			Block.addOOut(f,np);
+		}
+		if(Map.isHouse(Destination.getTypeEnd(di))!=0){
+			Block.addHIn(t,np);
+		}else{
+			Block.addOIn(t,np);
+		}
+		return np;
+	}
 	public int rndHouse(int bi)
 	{
 		int[] x=null;
@@ -403,6 +424,84 @@ partial class MainCanvas : Canvas
 		IntToString(ref x2,s,2,48);
 		x.op_AdditionAssignment(x2);
 		a=new J_String(x);
+	}
+	public void createTimeString(ref J_String a, int h, int m)
+	{
+		J_String x=null;
+		IntToString(ref x,h,2,32);
+		x.op_AdditionAssignment(":");
+		J_String x2=null;
+		IntToString(ref x2,m,2,48);
+		x.op_AdditionAssignment(x2);
+		a=new J_String(x);
+	}
+	public void IntToString(ref J_String a, int v, int k, int c)
+	{
+		a=toJ_String(v.ToString().PadLeft(k,(char)c));
+	}
+	public void IntToHex(ref J_String a, int v, int k, int c)
+	{
+		a=toJ_String(v.ToString("X").PadLeft(k,(char)c));
+	}
+	public void LongToFundString(ref J_String a, long v, int k)
+	{
+		a=toJ_String((v.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture)+"円").PadLeft(k-1));
+	}
+	public J_String toJ_String(string s)
+	{
+		J_String x=new J_String();
+		x.op_Assign(s);
+		return x;
+	}
+	public void putDT()
+	{
+		Calendar c=Calendar.getInstance();
+		c.setTimeInMillis(m_la[0]);
+		m_iBeforeYear=c.get(1);
+		m_iBeforeMonth=c.get(2)+1;
+		m_iBeforeDay=c.get(3);
+		m_iBeforeHour=c.get(4);
+		m_iBeforeMinute=c.get(5);
+		m_iBeforeSecond=c.get(6);
+		TUWnd.setString(m_iWndDate,0,toJ_String((m_iBeforeYear-1969)+"年"+m_iBeforeMonth.ToString().PadLeft(2)+"月"+m_iBeforeDay.ToString().PadLeft(2)+"日"));
+		TUWnd.setString(m_iWndDate,1,toJ_String(m_sba[2]!=0?"停止":"x"+pow_2(m_sba[3]-1)));
+		J_String t=null;
+		getTimeString_main(ref t,c);
+		TUWnd.setString(m_iWndTime,0,t);
+	}
+	public void putBalanceName()
+	{
+		string[] n={"日","月","年"};
+		for(int i=0;i<3;i++){
+			TUWnd.setString(m_iWndIncome,i*3,toJ_String("今"+n[i]+"の収入"));
+			TUWnd.setString(m_iWndIncome,i*3+1,toJ_String("今"+n[i]+"の支出"));
+			TUWnd.setString(m_iWndIncome,i*3+2,toJ_String("今"+n[i]+"の列車収支"));
+		}
+	}
+	public void putCoordinateR()
+	{
+		J_String x=null;
+		IntToString(ref x,m_sdwa[14]/m_swa[7],4,32);
+		x.op_AdditionAssignment(",");
+		J_String y=null;
+		IntToString(ref y,m_sdwa[13]/m_swa[7],4,32);
+		x.op_AdditionAssignment(y);
+		x.op_AdditionAssignment(" 高さ");
+		IntToString(ref y,m_sdwa[12],4,32);
+		x.op_AdditionAssignment(y);
+		TUWnd.setString(m_iWndCoordinateR,0,x);
+	}
+	public void setWndCost(long l)
+	{
+		J_String x=null;
+		if(l<0){
+			x=toJ_String("　　　×");
+			TUWnd.setTextFC(m_iWndCost,1,16711680);
+		}else{
+			LongToFundString(ref x,l,16);
+			TUWnd.setTextFC(m_iWndCost,1,16777215);
+		}
+		TUWnd.setString(m_iWndCost,1,x);
 	}
 	public void checkPutObj()
 	{
@@ -862,6 +961,119 @@ partial class MainCanvas : Canvas
 		TUWnd.setTextFC(m_iWndBuyTrainPrm,11,c|0x2000000);
 		LongToFundString(ref f,(long)Train.getPrice(v)*(m_iBuyTrainCom+1),13);
 		TUWnd.setString(m_iWndBuyTrainPrm,11,f);
+	}
+	// WM_PAINT
+	public void paint(Graphics g)
+	{
+		m_bPaint=1;
+		m_bWaitingPaint=0;
+		g.@lock();
+		m_tug.m_g=g;
+		m_tug.setFont(getDJFont());
+		Win32.glClear(Win32.GL_COLOR_BUFFER_BIT|Win32.GL_DEPTH_BUFFER_BIT);
+		Win32.glDisable(Win32.GL_DEPTH_TEST);
+		if(m_iState<15){
+			TUWnd2.put(m_iWndBG);
+			TUWnd2.put(m_iWndTitleBG);
+			if(m_iState<14){
+				TUWnd2.put(m_iWndTitleMenu);
+			}
+			if(m_iState==1){
+				TUWnd2.put(m_iWndTitleHajime);
+			}
+			if(m_iState==14){
+				TUWnd.setString(m_iWndMsg,0,toJ_String("マップを作っています"));
+				TUWnd2.put(m_iWndMsg);
+			}
+		}else{
+			if(m_bPutMap!=0){
+				putMapS(g);
+			}else{
+				paint2D(g);
+			}
+			paintWnd(g);
+		}
+		g.unlock(1);
+		Win32.glEnable(Win32.GL_DEPTH_TEST);
+		m_bPaint=0;
+		m_bWaitNF=0;
+		m_dwLastRefresh=Module1.timeGetTime();
+	}
+	// 2Dの地図：メッシュ、線路、信号、列車、カーソル
+	public void paint2D(Graphics g)
+	{
+		int my,mx,i;
+		int s=m_iBlockSize;
+		int fy=getMYfromSY(0)-1;
+		int ty=getMYfromSY(Frame.getHeight())+1;
+		int fx=getMXfromSX(0)-1;
+		int tx=getMXfromSX(Frame.getWidth())+1;
+		for(my=(fy>0?fy:0);my<=ty&&my<m_swa[0];my++){
+			for(mx=(fx>0?fx:0);mx<=tx&&mx<m_swa[1];mx++){
+				drawMesh(g,getSXfromMX(mx),getPYfromMY(my)-s,s,getMeshColor(getMapTyp(my,mx)));
+			}
+			g.@lock();
+		}
+		for(i=0;i<Rail.m_iaPutList.Length;i+=12){
+			putRail2D(i);
+			putSignal2D(Rail.m_iaPutList[i]);
+			g.@lock();
+		}
+		for(i=0;i<Train.size();i++){
+			if(Train.isArrange(i)==0){
+				continue;
+			}
+			m_tug.setColor(Train.m_Clr[i]);
+			for(int m=0;Train.getRSIndex(i,m)>=0;m++){
+				g.fillRect(getSXfromRX(Train.getRCX(i,m))-s/6,getPYfromRY(Train.getRCY(i,m))-s/6,s/3+1,s/3+1);
+			}
+			g.@lock();
+		}
+		m_tug.setColor(16777215);
+		g.drawRect(getSXfromMX_AX(),getPYfromMY_AY()-s,s,s);
+		m_tug.setColor(0);
+		g.drawRect(getSXfromMX_AX()+1,getPYfromMY_AY()-s+1,s-2,s-2);
+	}
+	// 窓：下の状態の行（m_sba[4]の行数）、メッセージ、開いている窓
+	public void paintWnd(Graphics g)
+	{
+		g.@lock();
+		int[][] rows={new int[]{m_iWndDate,m_iWndTime,m_iWndFund},new int[]{m_iWndCoordinateM,m_iWndCoordinateH},new int[]{m_iWndCoordinateR}};
+		TUWnd.setString(m_iWndCoordinateM,0,toJ_String("X"+m_swa[5].ToString().PadLeft(4)+" Y"+m_swa[4].ToString().PadLeft(4)));
+		TUWnd.setString(m_iWndCoordinateH,0,toJ_String("高さ"+Map.getZ(m_swa[4],m_swa[5]).ToString().PadLeft(5)));
+		for(int r=0;r<(m_sba[4]&3);r++){
+			foreach(int w in rows[r]){
+				if(r==0&&w!=m_iWndFund&&m_bPutDateTime==0){
+					continue;
+				}
+				TUWnd.m_iaY[w]=Frame.getHeight()-getFontSize()*(r+1)*13/6;
+				TUWnd2.put(w);
+			}
+		}
+		if(m_bPutTrainStC!=0){
+			TUWnd2.put(m_iWndTrainStateC);
+		}
+		if(m_bCmd!=0){
+			TUWnd2.put(m_iWndCmd);
+		}
+		if(m_iMsgWait>0){
+			TUWnd2.put(m_iWndMsg);
+		}
+	}
+	// 地図の種類の色（全体図と同じ色）
+	public int getMeshColor(int t)
+	{
+		if(t>=8&&t<=23){
+			return 0x999999;
+		}
+		if(t>=25&&t<=36){
+			return 12303359;
+		}
+		if(t>=37&&t<=48){
+			return 16759739;
+		}
+		int[] c={0x3366CC,10092543,14535782,11180339,0x448833,1131554,12630160,0x886644};
+		return (t>=0&&t<8)?c[t]:16777215;
 	}
 	public void drawMesh(Graphics g, int y, int x, int s, int c)
 	{

@@ -652,6 +652,237 @@ internal partial class MainCanvas : Canvas {
         m_tug.m_g.fillRect(c[1] - m_iBlockSize / 10, c[0] - m_iBlockSize / 10, ((1 > (m_iBlockSize / 6)) ? 1 : (m_iBlockSize / 6)), ((1 > (m_iBlockSize / 6)) ? 1 : (m_iBlockSize / 6)));
     }
 
+    /// <summary>
+    /// 列車一覧の窓を画面の高さに合わせて作る。
+    /// </summary>
+    public void createTrainList() {
+        if (m_iWndTrainList != 0) {
+            TUWnd2.erase(m_iWndTrainList);
+        }
+        int rt = (Frame.getHeight() * 12 / getFontSize() - 60) / 13;
+        if (rt > Train.m_max) {
+            rt = Train.m_max;
+        }
+        if (rt < 1) {
+            rt = 1;
+        }
+        m_iWndTrainList = TUWnd2.add(0x2000 | 14, 0x2000 | 4, 0x2000 | (rt * 13 + 4), 0x2000 | 244, 0);
+        TUWnd2.m_iaF[m_iWndTrainList] = 16777215;
+        for (int r = 0; r < rt; r++) {
+            TUWnd2.addText(m_iWndTrainList, 0x2000 | (r * 13 + 2), 0x2000 | 2, 16777215, 0, toJ_String(""));
+        }
+        if (m_iTrainC >= rt) {
+            m_iTrainC = rt - 1;
+        }
+        if (m_iTrainS > Train.m_max - rt) {
+            m_iTrainS = Train.m_max - rt;
+        }
+        TUWnd.swapTextColor(m_iWndTrainList, m_iTrainC);
+    }
+
+    /// <summary>
+    /// 列車一覧の各行（番号・名前・状態・今日の収支）。空き番号は購入に使う。
+    /// </summary>
+    public void putTrainList() {
+        J_String a = null;
+        for (int r = 0; TUWnd.getText(m_iWndTrainList, r) != -1; r++) {
+            int no = m_iTrainS + r;
+            int ti = Train.toIndex(no);
+            IntToString(ref a, no + 1, 2, 48);
+            a.op_AdditionAssignment(" ");
+            if (ti < 0) {
+                a.op_AdditionAssignment("（空き）");
+            } else {
+                J_String b = Train.getName(ti, 0);
+                a.op_AdditionAssignment(b);
+                a.op_AdditionAssignment("".PadRight(Dia.LSZ - b.getBytes().Length));
+                a.op_AdditionAssignment(getTrainState(ti));
+                J_String c = null;
+                LongToFundString(ref c, Train.m_IncomeD[ti], 14);
+                a.op_AdditionAssignment(c);
+            }
+            TUWnd.setString(m_iWndTrainList, r, a);
+        }
+    }
+
+    /// <summary>
+    /// 列車の状態（未配置・駅名・走行中）
+    /// </summary>
+    public string getTrainState(int ti) {
+        if (Train.isNonPlacement(ti) != 0) {
+            return "未配置  ";
+        }
+        if (Train.isStopStation(ti) != 0) {
+            return "停車中  ";
+        }
+        return "走行中  ";
+    }
+
+    /// <summary>
+    /// 購入できる車両の一覧（名前・最高速度・1両の価格）
+    /// </summary>
+    public void putBuyTrainList() {
+        J_String a = null;
+        for (int r = 0; TUWnd.getText(m_iWndBuyTrainList, r) != -1; r++) {
+            int t = m_iBuyTrainS + r;
+            a = toJ_String(Train.m_sSpecName[t].PadRight(8 - Train.m_sSpecName[t].Length));
+            J_String b = null;
+            IntToString(ref b, Train.m_swSpecSpeed[t], 4, 32);
+            a.op_AdditionAssignment(b);
+            a.op_AdditionAssignment("km/h");
+            LongToFundString(ref b, Train.getPrice(t), 14);
+            a.op_AdditionAssignment(b);
+            TUWnd.setString(m_iWndBuyTrainList, r, a);
+        }
+    }
+
+    /// <summary>
+    /// 列車の諸元（m_iTrainIdx）
+    /// </summary>
+    public void putTrainPrm() {
+        int ti = m_iTrainIdx;
+        J_String a = null;
+        TUWnd.setString(m_iWndTrainPrm, 0, Train.getName(ti, 0));
+        IntToString(ref a, Train.m_rc[ti], 2, 32);
+        a.op_AdditionAssignment("両編成  最高");
+        J_String b = null;
+        IntToString(ref b, Train.getMaxSP_km(ti) / 10, 4, 32);
+        a.op_AdditionAssignment(b);
+        a.op_AdditionAssignment("km/h");
+        TUWnd.setString(m_iWndTrainPrm, 1, a);
+        a = toJ_String("乗客");
+        IntToString(ref b, Train.m_iPassenger[ti], 5, 32);
+        a.op_AdditionAssignment(b);
+        a.op_AdditionAssignment("人 /");
+        IntToString(ref b, Train.getCapacity(ti), 5, 32);
+        a.op_AdditionAssignment(b);
+        a.op_AdditionAssignment("人");
+        TUWnd.setString(m_iWndTrainPrm, 2, a);
+        a = toJ_String(getTrainState(ti));
+        if (Train.isStopStation(ti) != 0) {
+            a.op_AdditionAssignment(Station.getName_Form(Train.m_NF[ti]));
+        }
+        TUWnd.setString(m_iWndTrainPrm, 3, a);
+        a = toJ_String("今日");
+        LongToFundString(ref b, Train.m_IncomeD[ti], 16);
+        a.op_AdditionAssignment(b);
+        TUWnd.setString(m_iWndTrainPrm, 4, a);
+        a = toJ_String("今月");
+        LongToFundString(ref b, Train.m_IncomeM[ti], 16);
+        a.op_AdditionAssignment(b);
+        TUWnd.setString(m_iWndTrainPrm, 5, a);
+        a = toJ_String("今年");
+        LongToFundString(ref b, Train.m_IncomeY[ti], 16);
+        a.op_AdditionAssignment(b);
+        TUWnd.setString(m_iWndTrainPrm, 6, a);
+        a = toJ_String("評価");
+        LongToFundString(ref b, Train.getValue(ti, getYM()), 16);
+        a.op_AdditionAssignment(b);
+        TUWnd.setString(m_iWndTrainPrm, 7, a);
+    }
+
+    /// <summary>
+    /// 旅行者の諸元（m_iIdx）
+    /// </summary>
+    public void putTravelerPrm() {
+        int n = m_iIdx;
+        J_String a = null;
+        IntToString(ref a, Traveler.m_swNP[n], 5, 32);
+        a.op_AdditionAssignment("人");
+        TUWnd.setString(m_iWndTravelerPrm, 0, a);
+        a = toJ_String("");
+        if (Destination.isTrain(Traveler.m_swDI[n]) != 0) {
+            a.op_AdditionAssignment(Traveler.getStationName(n, 0));
+            a.op_AdditionAssignment("→");
+            a.op_AdditionAssignment(Traveler.getStationNameEnd(n));
+        }
+        TUWnd.setString(m_iWndTravelerPrm, 1, a);
+        int ft = Traveler.m_sdwFT[n];
+        TUWnd.setString(m_iWndTravelerPrm, 2, toJ_String(ft == int.MinValue ? "駅で待っている" : ft < 0 ? "列車に乗っている" : "歩いている"));
+    }
+
+    /// <summary>
+    /// 駅の名前と状況（窓の文字の数だけ書く）
+    /// </summary>
+    public void putStationState(int wnd, int st) {
+        TUWnd.setString(wnd, 0, Station.getName(st));
+        if (TUWnd.getTextCount(wnd) < 3 || Station.isValid(st) == 0) {
+            return;
+        }
+        J_String a = toJ_String("待ち");
+        J_String b = null;
+        IntToString(ref b, Station.getWaitingNum(st), 6, 32);
+        a.op_AdditionAssignment(b);
+        a.op_AdditionAssignment("人");
+        TUWnd.setString(wnd, 1, a);
+        a = toJ_String("先月");
+        IntToString(ref b, Station.m_PLM[st], 7, 32);
+        a.op_AdditionAssignment(b);
+        a.op_AdditionAssignment("人 今月");
+        IntToString(ref b, Station.m_PTM[st], 7, 32);
+        a.op_AdditionAssignment(b);
+        a.op_AdditionAssignment("人");
+        TUWnd.setString(wnd, 2, a);
+    }
+
+    /// <summary>
+    /// ホームの状況（m_iWndForm_p が状態か資産か）
+    /// </summary>
+    public void putFormState() {
+        int fo = m_iIdx;
+        J_String a = null;
+        J_String b = null;
+        if (m_iWndForm_p == m_iWndFormState) {
+            IntToString(ref a, Form.m_no[fo], 2, 32);
+            a.op_AdditionAssignment("番線  長さ");
+            IntToString(ref b, FoBuild.getFormTotalLength(fo), 6, 32);
+            a.op_AdditionAssignment(b);
+            TUWnd.setString(m_iWndFormState, 0, a);
+            string[] dd = { "発車なし", "折返し", "15秒停車", "5分停車", "通過" };
+            int v = Form.getDD(fo, m_iDiaPos);
+            a = null;
+            createTimeString(ref a, m_iDiaPos / 6, m_iDiaPos % 6 * 10);
+            a.op_AdditionAssignment("  ");
+            a.op_AdditionAssignment(dd[(v & 7) < 5 ? (v & 7) : 0]);
+            TUWnd.setString(m_iWndFormState, 1, a);
+        } else {
+            a = toJ_String("評価");
+            LongToFundString(ref b, Form.getValue(fo, getYM()), 16);
+            a.op_AdditionAssignment(b);
+            TUWnd.setString(m_iWndFormAssets, 0, a);
+            int gym = Form.getGYM(fo);
+            TUWnd.setString(m_iWndFormAssets, 1, toJ_String("建設" + (gym / 12 - 1969) + "年" + (gym % 12 + 1) + "月"));
+        }
+    }
+
+    /// <summary>
+    /// ダイヤ表（144区間）の値を色の帯で描き、カーソルと範囲を示す。
+    /// </summary>
+    public void putDiaData(sbyte[] dd, int off) {
+        int[] c = { 0x666666, 0xFF6666, 0x66FF66, 0xFFFF66, 0x6666FF };
+        int y = TUWnd.m_iaY[m_iWndDiaM] + m_fontM.getHeight() + m_iDiaSizeY;
+        int x = TUWnd.m_iaX[m_iWndDiaM] + m_iDiaSizeX * 3;
+        int f = 0;
+        for (int i = 1; i <= 144; i++) {
+            if (i < 144 && dd[off + i] == dd[off + f]) {
+                continue;
+            }
+            int v = dd[off + f] & 7;
+            m_tug.setColor(c[v < 5 ? v : 0]);
+            putDiaData_plan(y, x, f, i - 1);
+            f = i;
+        }
+        m_tug.setColor(16777215);
+        int p = m_iDiaPF >= 0 ? m_iDiaPF : m_iDiaPos;
+        for (; p <= m_iDiaPos; p += m_iDiaPS) {
+            int q = p % 144;
+            m_tug.m_g.drawRect(x + q % 72 * m_iDiaSizeX, y + q / 72 * m_iDiaSizeY * 10 + m_iDiaSizeY * 3, m_iDiaSizeX - 1, m_iDiaSizeY - 1);
+        }
+        J_String a = null;
+        createTimeString(ref a, m_iDiaPos % 144 / 6, m_iDiaPos % 6 * 10);
+        TUWnd.setString(m_iWndDiaTime, 0, a);
+    }
+
     //propaty
 
     /// <summary>

@@ -709,7 +709,7 @@
         System.GC.Collect();
 
         srclen = src.Length;
-        a2 = new short[srclen*4/3];
+        a2 = new short[srclen*2];
 
         value = 0;
         repeat = 0;

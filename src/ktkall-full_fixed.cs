@@ -343,6 +343,115 @@ internal partial class MainCanvas : Canvas
         }
     }
 
+    // WM_TIMER：キーを読み、今の状態の処理をひとつ呼び、時間を進める
+    public void wm_timer(int ms)
+    {
+        int k;
+        m_scanKey(ms);
+        if (m_iMouseL == 1)
+        {
+            m_bCursorMap = (m_iState == 15 && m_bCmd == 0 && m_bPutMap == 0) ? 1 : 0;
+        }
+        if (m_iState == 0)
+        {
+            k = checkWndKey(m_iWndTitleMenu);
+            if (k == 1)
+            {
+                m_iState = 1;
+                TUWnd2.startCmd(m_iWndTitleHajime);
+            }
+            if (k == 4)
+            {
+                System.Windows.Forms.Application.Exit();
+            }
+        }
+        else if (m_iState == 1)
+        {
+            k = checkWndKey(m_iWndTitleHajime);
+            if (k > 0)
+            {
+                startScenario(k == 2 ? 1 : 0);
+            }
+            if (k < 0)
+            {
+                TUWnd2.endCmd(m_iWndTitleHajime);
+                m_iState = 0;
+                m_bRepaint = 1;
+            }
+        }
+        else if (m_iState == 14)
+        {
+            startGame_main1();
+            startGame_main2();
+        }
+        else
+        {
+            wm_timer_game(ms);
+            callNextFrame(ms);
+        }
+        if (m_iMsgWait > 0)
+        {
+            m_iMsgWait -= ms;
+            if (m_iMsgWait <= 0)
+            {
+                m_iMsgWait = 0;
+                m_bRepaint = 1;
+            }
+        }
+        if (m_iMouseL > 0)
+        {
+            m_iMouseL += ms;
+        }
+        else
+        {
+            m_iMouseL = 0;
+        }
+        m_iMouseR = 0;
+        m_iMouseM = 0;
+        m_iMouseWheel = 0;
+        m_bMouseMove = 0;
+        if (m_bRepaint != 0)
+        {
+            prePaint();
+        }
+    }
+
+    // 遊んでいる間の入力：開いている窓か、地図の上のカーソル
+    public void wm_timer_game(int ms)
+    {
+        int k;
+        if (m_bCmd != 0)
+        {
+            k = checkWndKey(m_iWndCmd);
+            if (k != 0)
+            {
+                TUWnd2.endCmd(m_iWndCmd);
+                m_bCmd = 0;
+                m_bRepaint = 1;
+            }
+            if (k == 7)
+            {
+                m_bPutMap = 1;
+            }
+        }
+        else if (m_bPutMap != 0)
+        {
+            if (checkCursorKeyS(ms) != 0)
+            {
+                m_bPutMap = 0;
+                m_sdwa[15] = m_swa[6] * m_swa[4];
+                m_sdwa[16] = m_swa[6] * m_swa[5];
+                m_bRepaint = 1;
+            }
+        }
+        else if (checkCursorKeyM(ms) != 0)
+        {
+            m_bCmd = 1;
+            TUWnd2.startCmd(m_iWndCmd);
+            m_bRepaint = 1;
+        }
+    }
+
     public unsafe void setStartFile(sbyte* sCSV, sbyte* sDXF, sbyte* sXML)
     {
         m_sCSV.op_Assign(sCSV);
@@ -372,6 +481,21 @@ internal partial class MainCanvas : Canvas
         x -= (double)m_sdwa[21];
         int result = (int)(x / 9.0 * FastMath.cos((float)((double)m_sdwa[20] / 10000000.0)));
         return result;
+    }
+
+    public unsafe void loadTopogr(sbyte* fn, int n)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public unsafe void loadRail(sbyte* fn)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public unsafe void loadStation(sbyte* fn)
+    {
+        throw new System.NotImplementedException();
     }
 
     public unsafe int[] CSVtoArray(sbyte* s)

@@ -187,6 +187,7 @@ internal class Crossing
 				int num2 = int.MaxValue;
 				while (array[di] == 0)
 				{
+					num2 = int.MaxValue;
 					for (int i = 0; i < Crossing.size(); i++)
 					{
 						if (unchecked(num2 > array[i] && array[i] > num))

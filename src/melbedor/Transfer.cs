@@ -23,6 +23,11 @@ class Transfer
     /// <returns>乗り継ぎ情報のインデックス</returns>
     public static int add(int typ, int fgy, int fgx, int tgy, int tgx, int[] ra)
     {
+        // 経路は8本まで
+        if (ra.Length > 8)
+        {
+            return -1;
+        }
         // 同じ乗り継ぎデーターがないか調べる
         int i;
         for (i = 0; i < size(); i++)
@@ -385,14 +390,14 @@ class Transfer
     /// </summary>
     public static void remove(int n)
     {
+        // 乗換削除
+        m_typ[n] = -1;
         // 経路削除
         int i;
         for (i = 0; i < 8; i++)
         {
             removeRoute(m_swaR[n* 8 + i]);
         }
-        // 乗換削除
-        m_typ[n] = -1;
     }
     /// <summary>
     /// 指定経路を削除する   配列

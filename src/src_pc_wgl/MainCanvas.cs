@@ -398,6 +398,33 @@ internal partial class MainCanvas : Canvas {
         m_la[1] = l;
         setFund();
     }
+    public void setFund() {
+        J_String j_String = null;
+        LongToFundString(ref j_String, m_la[1], 16);
+        m_iCapitalState = getCapitalState();
+        int[] c = { 16777215, 16777215, 16776960, 16753920, 16711680 };
+        TUWnd.setString(m_iWndFund, 1, j_String);
+        TUWnd.setTextFC(m_iWndFund, 1, c[m_iCapitalState]);
+    }
+    public void changeStop() {
+        m_sba[2] = (sbyte)(m_sba[2] ^ 1);
+        putDT();
+        m_bRepaint = 1;
+    }
+    public void upSpeed() {
+        if (m_sba[3] < 12) {
+            m_sba[3]++;
+        }
+        putDT();
+        m_bRepaint = 1;
+    }
+    public void downSpeed() {
+        if (m_sba[3] > 1) {
+            m_sba[3]--;
+        }
+        putDT();
+        m_bRepaint = 1;
+    }
     public int getEquityRatio() {
         long l;
         int i;
@@ -526,6 +553,18 @@ internal partial class MainCanvas : Canvas {
             m_praTrain[t].setTexture((Texture)m_texTrain[i]);
             m_praTrain[t + 1].setTexture((Texture)m_texTrain[i]);
         }
+    }
+    // 列車の色のテクスチャを作る（res/10～12.bmp のパレット1番を塗り替える）
+    public void createTrainClr(int typ, int c) {
+        int i = (typ == 0) ? 10 : ((typ >= 3) ? 12 : 11);
+        Object3D o = null;
+        try {
+            o = Object3D.createInstance(m_isBMP[i], new int[3], new int[] { 0, c });
+        } catch (IOException) {
+        }
+        m_iaTrainClr = TUJLib.arrayadd(m_iaTrainClr, c | typ << 24);
+        System.Array.Resize(ref m_texTrain, m_texTrain.Length + 1);
+        m_texTrain[m_texTrain.Length - 1] = o;
     }
     public void setRYXfromAYX() {
         m_sdwa[13] = getRYfromMY(m_swa[4]);

@@ -465,6 +465,7 @@ partial class MainCanvas : Canvas
 		m_sba[5]=2;
 		m_sba[19]=1;
 		m_sba[21]=1;
+		m_sba[4]=1;
 		m_swa[7]=100;
 	}
 	
@@ -525,6 +526,142 @@ partial class MainCanvas : Canvas
 		}
 	}
 	
+	//--------------------
+	// 起動時の初期化（窓の大きさが決まってから）
+	public void init()
+	{
+		int i;
+		initKey();
+		initFont();
+		m_tug.m_g=getGraphics();
+		m_tug.setFont(m_fontM);
+		TUWnd.m_tug=m_tug;
+		TUW_Text.m_tug=m_tug;
+		//-------- 3D
+		m_iaGroundID=new int[2401];
+		m_baGroundP_DL=new byte[2401];
+		m_uiaGroundP_DL=new uint[2401];
+		m_poa=new PutObj[2401];
+		clearPutObj();
+		m_prSea=new Primitive(4, 0x400, 1);
+		m_prSea.getColorArray()[0]=0x3366CC;
+		m_praGroundP=new Primitive[2401];
+		m_praGroundN=new Primitive[2401];
+		for(i=0; i<2401; i++){
+			m_praGroundP[i]=new Primitive(4, 0xA00, 64);
+			m_praGroundN[i]=new Primitive(4, 0x800, 64);
+		}
+		m_prRail2=new Primitive(4, 0x400, 1);
+		m_praTrain=new Primitive[5];
+		for(i=0; i<5; i++)
+			m_praTrain[i]=new Primitive(4, 0x3000, 0);
+		setPrimitiveBuilding(0);
+		setMeshSize(100);
+		clearGroundID();
+		//-------- 窓（0番は常設）
+		m_iWndBG=TUWnd2.add(0, 0, 480, 480, 0x102040);
+		m_iWndTitleBG=TUWnd2.add(0x2000|24, 0x5000|0x2000|78, 0x2000|40, 0x2000|168, -1);
+		TUWnd2.addText(m_iWndTitleBG, 0x2000|2, 0x2000|0, 0xFFFFFF, 0x1000000, toJ_String("鉄道と街のシミュレーション"));
+		m_iWndTitleMenu=createMenuWnd(0x4000|0x2000|0, 0x5000|0x2000|60, "新しく始める,続きから,ログイン,終了");
+		m_iWndTitleHajime=createMenuWnd(0x4000|0x2000|0, 0x4000|0x2000|24, "通常のマップ,シナリオ,白地図");
+		m_iWndMsg=TUWnd2.add(0, 0, 0x2000|13, 480, 0x202020);
+		TUWnd2.addText(m_iWndMsg, 0x2000|0, 0x2000|2, 0xFFFF00, -1, toJ_String(""));
+		m_iWndDate=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, 0x333333);
+		TUWnd2.addText(m_iWndDate, 0x2000|0, 0x2000|2, 0xFFFFFF, -1, toJ_String(""));
+		TUWnd2.addText(m_iWndDate, 0x2000|0, 0x2000|86, 0x99FF99, -1, toJ_String(""));
+		m_iWndTime=TUWnd2.add(0, 0x2000|120, 0x2000|13, 0x2000|64, 0x333333);
+		TUWnd2.addText(m_iWndTime, 0x2000|0, 0x2000|2, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndFund=TUWnd2.add(0, 0x2000|184, 0x2000|13, 0x2000|130, 0x333333);
+		TUWnd2.addText(m_iWndFund, 0x2000|0, 0x2000|2, 0xCCCCCC, -1, toJ_String("資金"));
+		TUWnd2.addText(m_iWndFund, 0x2000|0, 0x2000|28, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndCoordinateM=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, 0x333333);
+		TUWnd2.addText(m_iWndCoordinateM, 0x2000|0, 0x2000|2, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndCoordinateH=TUWnd2.add(0, 0x2000|120, 0x2000|13, 0x2000|64, 0x333333);
+		TUWnd2.addText(m_iWndCoordinateH, 0x2000|0, 0x2000|2, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndCoordinateR=TUWnd2.add(0, 0x2000|184, 0x2000|13, 0x2000|130, 0x333333);
+		TUWnd2.addText(m_iWndCoordinateR, 0x2000|0, 0x2000|2, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndCost=TUWnd2.add(0x2000|14, 0x1000|0x4000|0x2000|124, 0x2000|13, 0x2000|124, 0x333333);
+		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|2, 0xCCCCCC, -1, toJ_String("費用"));
+		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|26, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndCmd=createMenuWnd(0x2000|14, 0x2000|4, "線路,駅,信号,列車,土地・建物,道路,全体図,機能,情報,システム");
+		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
+		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
+		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
+		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|44, 0xFFFFFF, 0, toJ_String("いいえ"));
+		m_iWndIncome=TUWnd2.add(0x2000|14, 0x1000|0x4000|0x2000|110, 0x2000|(13*9+6), 0x2000|220, 0x202040);
+		TUWnd2.m_iaF[m_iWndIncome]=0xFFFFFF;
+		for(i=0; i<18; i++)
+			TUWnd2.addText(m_iWndIncome, 0x2000|(13*(i%9)+3), 0x2000|(i<9?4:110), 0xFFFFFF, -1, toJ_String(""));
+		m_iWndTrainPrm=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 8, 220);
+		m_iWndTravelerPrm=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
+		m_iWndStationName=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
+		m_iWndStationNameS=createTextWnd(0x2000|14, 0x2000|4, 1, 120);
+		m_iWndFormState=createTextWnd(0x2000|30, 0x2000|4, 2, 200);
+		m_iWndFormAssets=createTextWnd(0x2000|30, 0x2000|4, 2, 200);
+		m_iWndBuyTrainList=createTextWnd(0x2000|14, 0x2000|4, Train.m_sSpecName.Length<6?Train.m_sSpecName.Length:6, 248);
+		for(i=0; i<TUWnd.getTextCount(m_iWndBuyTrainList); i++)
+			TUWnd.setTextBC(m_iWndBuyTrainList, i, 0);
+		m_iWndBuyTrainPrm=TUWnd2.add(0x2000|14, 0x2000|256, 0x2000|(13*6+4), 0x2000|160, 0);
+		TUWnd2.m_iaF[m_iWndBuyTrainPrm]=0xFFFFFF;
+		string[] sa={"両数","赤","緑","青","購入","中止"};
+		for(i=0; i<6; i++)
+			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|2, 0xFFFFFF, 0, toJ_String(sa[i]));
+		TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*2+2), 0x2000|100, 0xFFFFFF, -1, toJ_String("　　　"));
+		TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|2, 0x2000|62, 0xFFFFFF, -1, toJ_String(""));
+		for(i=0; i<3; i++)
+			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+15), 0x2000|62, 0xFFFFFF, -1, toJ_String(""));
+		TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*4+2), 0x2000|40, 0xFFFFFF, -1, toJ_String(""));
+		for(i=0; i<4; i++){
+			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|50, 0xFFFFFF, -1, toJ_String("◀"));
+			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|86, 0xFFFFFF, -1, toJ_String("▶"));
+		}
+		m_iWndDiaM=TUWnd2.add(0x2000|40, 0x2000|4, 0x2000|(12+13*4), 0x2000|(12*76), 0x202020);
+		for(i=0; i<14; i++)
+			TUWnd2.addText(m_iWndDiaM, 0x2000|(i<7?0:(12+13*2)), 0x2000|2, 0xFFFFFF, -1, toJ_String(((i<7?i:i+5)*2).ToString()));
+		m_iWndDiaTime=createTextWnd(0x2000|26, 0x2000|4, 1, 40);
+		m_iWndTrainStateC=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, -1);
+		TUWnd2.addText(m_iWndTrainStateC, 0, 0, 0xFFFFFF, 0x1000000, toJ_String(""));
+		wm_size();
+		m_iState=0;
+		m_bPutDateTime=1;
+		TUWnd2.startCmd(m_iWndTitleMenu);
+		m_bRepaint=1;
+	}
+
+	//--------------------
+	// 空の行を並べた表示窓（幅は半角の単位×6）
+	public int createTextWnd(int y, int x, int rows, int v)
+	{
+		int n=TUWnd2.add(y, x, 0x2000|(rows*13+4), 0x2000|v, 0x202040);
+		TUWnd2.m_iaF[n]=0xFFFFFF;
+		for(int i=0; i<rows; i++)
+			TUWnd2.addText(n, 0x2000|(i*13+2), 0x2000|4, 0xFFFFFF, -1, toJ_String(""));
+		return n;
+	}
+
+	//--------------------
+	// 項目を縦に並べた選択窓
+	public int createMenuWnd(int y, int x, string items)
+	{
+		int n=TUWnd2.add(y, x, 0x200C, 0x200C, 0);
+		TUWnd2.m_iaF[n]=0xFFFFFF;
+		foreach(string item in items.Split(','))
+			TUWnd2.addTextChoice(n, toJ_String(item));
+		return n;
+	}
+
+	//--------------------
+	// 地図等のテクスチャ（res/0.bmp～12.bmp）を開く
+	public unsafe void readBMP()
+	{
+		for(int i=0; i<m_isBMP.Length; i++){
+			m_isBMP[i]=new InputStream();
+			m_isBMP[i].m_h=Module1.CreateFileA(toJ_String(System.AppDomain.CurrentDomain.BaseDirectory+"res/"+i+".bmp")._toCP(), 0x80000000, 1, null, 3, 128, null);
+			m_isBMP[i]._getPtr();
+			m_isBMP[i].close();
+		}
+	}
+
 	//--------------------
 	public int m_scanKey(int ms)
 	{
@@ -808,6 +945,31 @@ partial class MainCanvas : Canvas
 	}
 	
 	//--------------------
+	// ファイル選択（mode 0:開く 1:保存）。fnに選ばれた名前を入れる
+	public static unsafe int openFile(sbyte* fn, sbyte* filter, int max, int flags, int mode)
+	{
+		System.Windows.Forms.FileDialog d;
+		if(mode==0)
+			d=new System.Windows.Forms.OpenFileDialog();
+		else
+			d=new System.Windows.Forms.SaveFileDialog();
+		string f="";
+		for(sbyte* p=filter; p!=null && *p!=0; p+=Module1.lstrlenA(p)+1)
+			f+=(f.Length==0?"":"|")+new string(p, 0, Module1.lstrlenA(p), System.Text.Encoding.GetEncoding(932));
+		d.Filter=f;
+		if(d.ShowDialog()!=System.Windows.Forms.DialogResult.OK)
+			return(0);
+		J_String s=new J_String();
+		s.op_Assign(d.FileName);
+		sbyte[] b=s.getBytes();
+		int i;
+		for(i=0; i<b.Length && i<max-1; i++)
+			fn[i]=b[i];
+		fn[i]=0;
+		return(1);
+	}
+
+	//--------------------
 	public unsafe void getPostHed(ref J_String a,     sbyte* apl, sbyte* cmd, J_String prm)
 	{
 		TUFile.getPostHed(ref a, toString(LoginID), toString(LoginPass), new J_String(apl), new J_String(cmd), prm);
@@ -971,6 +1133,7 @@ partial class MainCanvas : Canvas
 					}
 					if(Train.arrive(ti, getDiaRecordTime(), di)==0)
 						Train.m_DiaIdx[ti]=0;
+					Train.m_lLastMS[ti]=m_la[0];
 					trainGetOff(ti, Form.m_st[di]);
 					Train.m_ac[ti]=0;
 					//-------- TRAIN_BACK
@@ -1030,6 +1193,115 @@ partial class MainCanvas : Canvas
 		return(f);
 	}
 	
+	//--------------------
+	// 時間を進める。ftは8ms単位、戻り値は進めた量。forceが0以外なら描画を待たずに最後まで進める
+	public int nextFrame(int ft, int force)
+	{
+		int f=0;
+		while(f<ft){
+			if(force!=0)
+				m_dwLastRefresh=Module1.timeGetTime();
+			long lt=m_la[0];
+			int n=(int)(75000-m_la[0]/8%75000);	// 次の10分まで
+			if(n>ft-f)
+				n=ft-f;
+			int d=advanceTrain(n);
+			f+=d;
+			nextFrame_time(lt);
+			if(d<n && force==0)
+				break;
+		}
+		return(f);
+	}
+
+	//--------------------
+	// 時刻の区切り（10分、1時間、日、月、年）ごとの処理
+	public void nextFrame_time(long lt)
+	{
+		int i;
+		if(m_la[0]/600000==lt/600000)
+			return;
+		//-------- 10分：旅行者の出発
+		int h=(int)(m_la[0]/3600000%24);
+		int wh=(h>=6 && h<10) ? 4 : (h>=10 && h<22) ? 1 : 0;
+		int wo=(h>=16 && h<21) ? 4 : (h>=9 && h<16) ? 1 : 0;
+		for(i=getDiaTime()%6; i<Sub.m_iBY*Sub.m_iBX; i+=6){
+			if(wh*Block.resHOutRest(i)/64>0)
+				departH(i, wh*Block.resHOutRest(i)/64, 32);
+			if(wo*Block.resOOutRest(i)/64>0)
+				departO(i, wo*Block.resOOutRest(i)/64, 32);
+		}
+		renewDestination(0);
+		//-------- 1時間：街の変化
+		if(m_la[0]/3600000!=lt/3600000){
+			renewPassenger(0);
+			develop();
+		}
+		int y=m_iBeforeYear, m=m_iBeforeMonth, dy=m_iBeforeDay;
+		putDT();
+		if(dy==m_iBeforeDay)
+			return;
+		//-------- 日
+		m_sdwa[0]=0;
+		m_sdwa[6]=0;
+		for(i=0; i<Train.size(); i++)
+			Train.m_IncomeD[i]=0;
+		if(m==m_iBeforeMonth)
+			return;
+		//-------- 月：決算
+		m_la[4]=0;
+		for(i=0; i<Station.size(); i++)
+			if(Station.isValid(i)!=0)
+				m_la[4]+=Station.getValue(i, getYM());
+		m_la[6]=m_la[7];
+		m_la[8]=m_la[9];
+		m_lAssetsT=0;
+		for(i=0; i<Train.size(); i++)
+			if(Train.isValid(i)!=0)
+				m_lAssetsT+=Train.getValue(i, getYM());
+		m_la[10]=m_lAssetsT;
+		renewSumLv();
+		m_bAccount=1;
+		m_iAccountWait=5000;
+		m_sdwa[1]=0;
+		m_sdwa[7]=0;
+		for(i=0; i<Train.size(); i++)
+			Train.m_IncomeM[i]=0;
+		for(i=0; i<Station.size(); i++){
+			Station.m_PLM[i]=Station.isYard(i)!=0 ? Station.m_PLM[i] : Station.m_PTM[i];
+			Station.m_PTM[i]=0;
+		}
+		if(y==m_iBeforeYear)
+			return;
+		//-------- 年
+		m_sdwa[2]=0;
+		m_sdwa[8]=0;
+		for(i=0; i<Train.size(); i++)
+			Train.m_IncomeY[i]=0;
+	}
+
+	//--------------------
+	// 降車（takeTrainの対）。運賃が唯一の収入
+	public void trainGetOff(int n, int i)
+	{
+		int[] sa;
+		if(Train.isTestRun(n)!=0)
+			return;
+		sa=Traveler.trainGetOff(n);
+		Station.m_PTM[i]=(Station.m_PTM[i]+sa[0]);
+		Station.m_PDH[i]=(Station.m_PDH[i]+sa[1]);
+		Station.m_PDO[i]=(Station.m_PDO[i]+sa[2]);
+		long l=(long)sa[0]*200;
+		if(l>0){
+			addFund(l);
+			Train.m_IncomeD[n]+=l;
+			Train.m_IncomeM[n]+=l;
+			Train.m_IncomeY[n]+=l;
+		}
+		setTakeTrainInf();
+		m_iaTrainPassenger=null;
+	}
+
 	//--------------------
 	public void moveRail(int ti, int rb)
 	{

@@ -35,6 +35,7 @@ class MainWindow : System.Windows.Forms.Form
 	readonly string[] m_saFile;
 	MainCanvas m_mc;
 	uint m_dwLast;
+	readonly System.Collections.Generic.List<int> m_laRelease = new System.Collections.Generic.List<int>();	// keys released since the last tick
 
 	public MainWindow(string[] files)
 	{
@@ -96,6 +97,8 @@ class MainWindow : System.Windows.Forms.Form
 		if (ms < 8) return;
 		m_dwLast = now;
 		m_mc.wm_timer(ms);
+		foreach (int k in m_laRelease) m_mc.m_btaKey[k] = 0;
+		m_laRelease.Clear();
 	}
 
 	// Keys.* to the PC scan code (+0x100 for extended keys), as Canvas.getKeypadState reads them.
@@ -115,7 +118,11 @@ class MainWindow : System.Windows.Forms.Form
 		Module1.m_saKeyState[(int)e.KeyCode & 255] = (short)(down != 0 ? -32768 : 0);
 		if (m_mc == null) return;
 		for (int i = 0; i < s_iaKey.Length; i += 2)
-			if (s_iaKey[i] == (int)e.KeyCode) m_mc.m_btaKey[s_iaKey[i + 1]] = down;
+			if (s_iaKey[i] == (int)e.KeyCode)
+			{
+				if (down != 0) m_mc.m_btaKey[s_iaKey[i + 1]] = 1;
+				else m_laRelease.Add(s_iaKey[i + 1]);	// a press shorter than a tick still counts once
+			}
 		e.Handled = true;
 	}
 

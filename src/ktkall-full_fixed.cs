@@ -316,6 +316,7 @@ internal partial class MainCanvas : Canvas
         if (m_sba[2] > 0)
         {
             m_iNextCount = 0;
+            return;
         }
         if (iMS < 8)
         {

@@ -9,16 +9,12 @@ unsafe static partial class Module1
 {
 	// The keyboard state GetKeyState answers from, indexed by virtual-key code (System.Windows.Forms.Keys values
 	// 0..255). The window's own key handling sets an entry to unchecked((short)0x8000) (negative) on KeyDown and
-	// to 0 on KeyUp. Shift/Control/Alt (16/17/18) also read as down while Control.ModifierKeys says so.
+	// to 0 on KeyUp.
 	public static short[] m_saKeyState = new short[256];
 
 	public static short GetKeyState(int vk)
 	{
-		short s = m_saKeyState[vk & 0xFF];
-		System.Windows.Forms.Keys m = System.Windows.Forms.Control.ModifierKeys;
-		if((vk == 16 && (m & System.Windows.Forms.Keys.Shift) != 0) || (vk == 17 && (m & System.Windows.Forms.Keys.Control) != 0)
-			|| (vk == 18 && (m & System.Windows.Forms.Keys.Alt) != 0)) s |= unchecked((short)0x8000);
-		return s;
+		return m_saKeyState[vk & 0xFF];
 	}
 
 	static readonly Stopwatch s_clock = Stopwatch.StartNew();

@@ -466,6 +466,7 @@ partial class MainCanvas : Canvas
 		m_sba[19]=1;
 		m_sba[21]=1;
 		m_sba[4]=1;
+		m_sba[16]=2;
 		m_swa[7]=100;
 	}
 	
@@ -656,7 +657,7 @@ partial class MainCanvas : Canvas
 	{
 		for(int i=0; i<m_isBMP.Length; i++){
 			m_isBMP[i]=new InputStream();
-			m_isBMP[i].m_h=Module1.CreateFileA(toJ_String(System.AppDomain.CurrentDomain.BaseDirectory+"res/"+i+".bmp")._toCP(), 0x80000000, 1, null, 3, 128, null);
+			m_isBMP[i].m_h=Module1.CreateFileA(toJ_String(System.IO.Path.GetDirectoryName(typeof(MainCanvas).Assembly.Location)+"/res/"+i+".bmp")._toCP(), 0x80000000, 1, null, 3, 128, null);
 			m_isBMP[i]._getPtr();
 			m_isBMP[i].close();
 		}

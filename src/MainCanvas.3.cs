@@ -1029,6 +1029,9 @@ partial class MainCanvas : Canvas
 			}
 			g.@lock();
 		}
+		if(m_iCmdNow!=0){
+			putCursorR(g);
+		}
 		m_tug.setColor(16777215);
 		g.drawRect(getSXfromMX_AX(),getPYfromMY_AY()-s,s,s);
 		m_tug.setColor(0);
@@ -1050,11 +1053,25 @@ partial class MainCanvas : Canvas
 				TUWnd2.put(w);
 			}
 		}
+		if(m_bCCost!=0){
+			setWndCost(m_sqwCost);
+			TUWnd2.put(m_iWndCost);
+		}
+		if(m_bRailTyp!=0){
+			TUWnd.setString(m_iWndRailTyp,2,toJ_String("速度"+(m_iRailSpd*5).ToString().PadLeft(4)+"km/h"));
+			TUWnd2.put(m_iWndRailTyp);
+		}
 		if(m_bPutTrainStC!=0){
 			TUWnd2.put(m_iWndTrainStateC);
 		}
 		if(m_bCmd!=0){
 			TUWnd2.put(m_iWndCmd);
+		}
+		if(m_iSubCmdPos!=0){
+			TUWnd2.put(m_iSubCmdPos);
+		}
+		if(m_bYesNo!=0){
+			TUWnd2.put(m_iWndYesNo);
 		}
 		if(m_iMsgWait>0){
 			TUWnd2.put(m_iWndMsg);

@@ -421,10 +421,46 @@ internal partial class MainCanvas : Canvas
     public void wm_timer_game(int ms)
     {
         int k;
-        if (m_bCmd != 0)
+        if (m_bYesNo != 0)
+        {
+            k = checkYesNoKey(0, 0);
+            if (k == 1)
+            {
+                execCommand();
+            }
+            if (k != 0)
+            {
+                m_bRepaint = 1;
+            }
+        }
+        else if (m_iSubCmdPos != 0)
+        {
+            k = checkWndKey(m_iSubCmdPos);
+            if (k != 0)
+            {
+                TUWnd2.endCmd(m_iSubCmdPos);
+                m_bRepaint = 1;
+            }
+            if (k < 0)
+            {
+                m_iSubCmdPos = 0;
+            }
+            if (k > 0)
+            {
+                startCommand(k);
+            }
+        }
+        else if (m_bCmd != 0)
         {
             k = checkWndKey(m_iWndCmd);
-            if (k != 0)
+            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, 0, m_iWndCProp, m_iWndCRoad, 0, 0, 0, 0 };
+            if (k > 0 && sub[k] != 0)
+            {
+                m_iSubCmdPos = sub[k];
+                TUWnd2.startCmd(m_iSubCmdPos);
+                m_bRepaint = 1;
+            }
+            else if (k != 0)
             {
                 TUWnd2.endCmd(m_iWndCmd);
                 m_bCmd = 0;
@@ -434,6 +470,10 @@ internal partial class MainCanvas : Canvas
             {
                 m_bPutMap = 1;
             }
+        }
+        else if (m_iCmdNow != 0)
+        {
+            wm_timer_command(ms);
         }
         else if (m_bPutMap != 0)
         {
@@ -451,6 +491,308 @@ internal partial class MainCanvas : Canvas
             TUWnd2.startCmd(m_iWndCmd);
             m_bRepaint = 1;
         }
+    }
+
+    // 建設の命令：選ばれた項目から命令を始める（m_iCmdNow = 窓の項目の番号）
+    public void startCommand(int k)
+    {
+        int w = m_iSubCmdPos;
+        m_iSubCmdPos = 0;
+        if (w == m_iWndCRail && k <= 3)
+        {
+            m_iFT = k - 1;
+            m_iSubCmdPos = m_iWndCRSecchi;
+            TUWnd2.startCmd(m_iSubCmdPos);
+            return;
+        }
+        if (w == m_iWndCProp && (k == 3 || k == 4))
+        {
+            m_iIdx = (k == 3) ? 25 : 37;
+            m_iSubCmdPos = m_iWndCPBuild;
+            TUWnd2.startCmd(m_iSubCmdPos);
+            return;
+        }
+        TUWnd2.endCmd(m_iWndCmd);
+        m_bCmd = 0;
+        m_iCmdNow = 0;
+        m_iFY = -1;
+        m_iNY = -1;
+        m_bCCost = 1;
+        m_sqwCost = -1;
+        m_bCursorR = 1;
+        if (w == m_iWndCRSecchi)
+        {
+            int[] l = { 32767, 0, 2, -2 };
+            m_iCmdPrm = l[k - 1];
+            m_iCmdNow = 1100 + m_iFT;
+        }
+        if (w == m_iWndCRail)
+        {
+            int[] c = { 0, 0, 0, 1311, 1211, 1106, 1107 };
+            int[] t = { 0, 0, 0, 50, 60, 210, 210 };
+            m_iCmdNow = c[k - 1];
+            m_iFT = t[k - 1];
+        }
+        if (m_iCmdNow >= 1100 && m_iCmdNow != 1106)
+        {
+            m_bRailTyp = 1;
+            if (m_iRailSpd == 0)
+            {
+                m_iRailSpd = 8;
+            }
+        }
+        if (w == m_iWndCStation)
+        {
+            int[] t = { 0, 0, 300, 300, 301 };
+            m_iCmdNow = 2100 + k;
+            m_iFT = t[k - 1];
+            m_bCursorR = (k >= 3) ? 1 : 0;
+        }
+        if (w == m_iWndCSignal)
+        {
+            m_iCmdNow = 3100 + k;
+        }
+        if (w == m_iWndCProp)
+        {
+            m_iCmdNow = 5100 + k;
+            m_iFT = 99 + k;
+            m_bCursorR = 0;
+        }
+        if (w == m_iWndCPBuild)
+        {
+            m_iIdx += k - 1;
+            m_iCmdNow = 5103;
+            m_bCursorR = 0;
+        }
+        if (w == m_iWndCRoad)
+        {
+            m_iCmdNow = 6100 + k;
+            m_bCursorR = 0;
+        }
+        m_bRepaint = 1;
+    }
+
+    // 建設中の入力：1点目、2点目（確認）、取り消し
+    public void wm_timer_command(int ms)
+    {
+        int k;
+        if (m_bCursorR != 0)
+        {
+            k = checkCursorKeyR(ms);
+            if (m_iCmdNow == 2103 || m_iCmdNow == 2104)
+            {
+                if (m_iFY != -1)
+                {
+                    renewCostForm((byte)(m_iCmdNow - 2103));
+                }
+            }
+            if (m_iCmdNow == 2105 && m_iFY != -1)
+            {
+                renewCostRForm();
+            }
+        }
+        else
+        {
+            k = checkCursorKeyM(ms);
+            if (m_iCmdNow == 5103)
+            {
+                renewCostBuildProp();
+            }
+            if (m_iCmdNow == 5105)
+            {
+                renewCostRemoveProp();
+            }
+            if (m_iCmdNow == 2101 || m_iCmdNow == 6101)
+            {
+                m_sqwCost = (isConstruct(m_swa[4], m_swa[5]) != 0) ? getPrice(m_swa[4], m_swa[5]) + ((m_iCmdNow == 2101) ? StBuild.getCost() : 1000) : -1;
+            }
+            if (m_iCmdNow == 2102)
+            {
+                m_sqwCost = (getMapTyp(m_swa[4], m_swa[5]) == 24) ? 1000 : -1;
+            }
+            if (m_iCmdNow == 6102)
+            {
+                m_sqwCost = (isRoad(m_swa[4], m_swa[5]) != 0) ? 500 : -1;
+            }
+        }
+        if (k < 0)
+        {
+            if (m_iFY != -1)
+            {
+                m_iFY = -1;
+            }
+            else
+            {
+                m_iCmdNow = 0;
+                m_bCursorR = 0;
+                m_bRailTyp = 0;
+                m_bCCost = 0;
+            }
+            m_bRepaint = 1;
+            return;
+        }
+        if (k == 0)
+        {
+            return;
+        }
+        // 2点で決める命令は、まず始点
+        if (m_iFY == -1 && m_iCmdNow != 2101 && m_iCmdNow != 2102 && m_iCmdNow < 3101 || m_iFY == -1 && (m_iCmdNow == 5101 || m_iCmdNow == 5102))
+        {
+            if (m_bCursorR != 0)
+            {
+                m_iFZ = m_sdwa[12];
+                m_iFY = m_sdwa[13];
+                m_iFX = m_sdwa[14];
+            }
+            else
+            {
+                m_iFY = m_swa[4];
+                m_iFX = m_swa[5];
+            }
+            m_bRepaint = 1;
+            return;
+        }
+        if (m_iCmdNow >= 1100 && m_iCmdNow <= 1102)
+        {
+            extendRail(0, m_iFT);
+            if (m_iNY == m_iFY && m_iNX == m_iFX)
+            {
+                putMsg(toJ_String("ここには敷けません"), 3000);
+                return;
+            }
+        }
+        if (m_iCmdNow == 1311 || m_iCmdNow == 1211)
+        {
+            m_iNZ = (m_iCmdNow == 1211) ? m_iFZ : m_sdwa[12];
+            m_iNY = m_sdwa[13];
+            m_iNX = m_sdwa[14];
+            m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX) * ((m_iCmdNow == 1311) ? 20 : 5);
+        }
+        if (m_iCmdNow == 1106 || m_iCmdNow == 1107)
+        {
+            m_iaRailList = TUJLib.arrayadd(getRailListRA(0), getRailListRA(1));
+            m_sqwCost = m_iaRailList.Length / 5 * 20;
+            if (m_iCmdNow == 1107)
+            {
+                m_sqwCost = 0;
+                for (k = 0; k < m_iaRailList.Length; k += 5)
+                {
+                    m_sqwCost += getRailCost(Rail.length_cm(m_iaRailList[k]), m_iRailSpd);
+                }
+            }
+            if (m_iaRailList.Length == 0)
+            {
+                m_sqwCost = -1;
+            }
+        }
+        if (m_iCmdNow == 3101 || m_iCmdNow == 3102)
+        {
+            m_sqwCost = (Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]) == null) ? -1 : (m_iCmdNow == 3101) ? 1000 : 0;
+        }
+        if (m_iCmdNow == 5101 || m_iCmdNow == 5102)
+        {
+            selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], 5100 - m_iCmdNow);
+        }
+        if (m_sqwCost < 0)
+        {
+            putMsg(toJ_String("ここではできません"), 3000);
+            return;
+        }
+        if (m_sqwCost > m_la[1] + getAssets())
+        {
+            putMsg(toJ_String("資金が足りません"), 3000);
+            return;
+        }
+        if (m_iCmdNow >= 1100 && m_iCmdNow <= 1102)
+        {
+            execCommand();
+            return;
+        }
+        setWndCost(m_sqwCost);
+        startWndYesNo();
+        m_bRepaint = 1;
+    }
+
+    // 確かめた命令を行う
+    public void execCommand()
+    {
+        switch (m_iCmdNow)
+        {
+            case 1100: case 1101: case 1102:
+                constructRail();
+                break;
+            case 1311:
+                constructTunnel();
+                break;
+            case 1211:
+                addFund(-m_sqwCost);
+                m_iFT = 0;
+                constructMorido();
+                m_iFT = 60;
+                clearGroundID();
+                break;
+            case 1106:
+                removeRail();
+                break;
+            case 1107:
+                changeRail();
+                break;
+            case 2101:
+                if (constructStation() < 0)
+                {
+                    putMsg(toJ_String("ここには建てられません"), 3000);
+                }
+                break;
+            case 2102:
+                removeStBuild();
+                break;
+            case 2103: case 2104:
+                m_iNY = m_sdwa[13];
+                m_iNX = m_sdwa[14];
+                if (constructFoBuild((byte)(m_iCmdNow - 2103)) < 0)
+                {
+                    putMsg(toJ_String("ここには作れません"), 3000);
+                }
+                break;
+            case 2105:
+                m_iNY = m_sdwa[13];
+                m_iNX = m_sdwa[14];
+                removeFoBuild();
+                break;
+            case 3101:
+                setSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+                break;
+            case 3102:
+                eraseSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+                break;
+            case 5101:
+                buyTochi();
+                break;
+            case 5102:
+                sellTochi();
+                break;
+            case 5103:
+                buildProp();
+                break;
+            case 5105:
+                removeProp();
+                break;
+            case 6101:
+                createRoad();
+                Crossing.setRoadCrossingAll();
+                break;
+            case 6102:
+                eraseRoad();
+                Crossing.setRoadCrossingAll();
+                break;
+        }
+        if (m_iCmdNow < 1100 || m_iCmdNow > 1102)
+        {
+            m_iFY = -1;
+        }
+        m_iNY = -1;
+        Rail.renewPutList();
+        m_bRepaint = 1;
     }
 
     public unsafe void setStartFile(sbyte* sCSV, sbyte* sDXF, sbyte* sXML)

@@ -5,7 +5,7 @@ using Xunit;
 
 static class Game
 {
-	public const int Enter = 0x1C, Cancel = 0x52, Up = 0x148, Down = 0x150, Left = 0x14B, Right = 0x14D, F1 = 0x3B, F2 = 0x3C, F3 = 0x3D;
+	public const int Enter = 0x1C, Cancel = 0x52, Up = 0x148, Down = 0x150, Left = 0x14B, Right = 0x14D, F1 = 0x3B, F2 = 0x3C, F3 = 0x3D, F12 = 0x58;
 
 	public static MainCanvas Start()
 	{
@@ -22,6 +22,34 @@ static class Game
 		mc.wm_timer(16);
 		mc.m_btaKey[scan] = 0;
 		mc.wm_timer(16);
+	}
+
+	// The command menu's item, then the items of its sub-menus (1 = the first item).
+	public static void Menu(MainCanvas mc, params int[] items)
+	{
+		Press(mc, Enter);
+		foreach (int k in items)
+		{
+			while (TUWnd2.m_ia2Pos[mc.m_iSubCmdPos != 0 ? mc.m_iSubCmdPos : mc.m_iWndCmd] != k - 1) Press(mc, Down);
+			Press(mc, Enter);
+		}
+	}
+
+	public static void Repeat(MainCanvas mc, int scan, int n)
+	{
+		for (int i = 0; i < n; i++) Press(mc, scan);
+	}
+
+	// A blank-map game in the 2D view with the cursor at (y, x).
+	public static MainCanvas Blank2D(int y, int x)
+	{
+		MainCanvas mc = NewGame(2);
+		mc.to2D();
+		mc.m_sdwa[13] = y;
+		mc.m_sdwa[14] = x;
+		mc.m_swa[4] = (short)(y / 100);
+		mc.m_swa[5] = (short)(x / 100);
+		return mc;
 	}
 
 	// The title menu → new game → item of the new-game menu (0 standard, 1 scenario, 2 blank map).

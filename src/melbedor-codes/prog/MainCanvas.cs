@@ -585,6 +585,17 @@ partial class MainCanvas : Canvas
 		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|2, 0xCCCCCC, -1, toJ_String("費用"));
 		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|26, 0xFFFFFF, -1, toJ_String(""));
 		m_iWndCmd=createMenuWnd(0x2000|14, 0x2000|4, "線路,駅,信号,列車,土地・建物,道路,全体図,機能,情報,システム");
+		m_iWndCRail=createMenuWnd(0x2000|14, 0x2000|80, "地上の線路,高架の線路,掘割の線路,トンネル,盛土,線路の撤去,速度の変更");
+		m_iWndCRSecchi=createMenuWnd(0x2000|14, 0x2000|156, "地形に沿う,水平,上り勾配,下り勾配");
+		m_iWndCStation=createMenuWnd(0x2000|14, 0x2000|80, "駅舎を建てる,駅舎を壊す,ホームを作る,車庫を作る,ホームを壊す");
+		m_iWndCSignal=createMenuWnd(0x2000|14, 0x2000|80, "信号を置く,信号を外す");
+		m_iWndCProp=createMenuWnd(0x2000|14, 0x2000|80, "土地を買う,土地を売る,住宅を建てる,事務所を建てる,建物を壊す");
+		m_iWndCPBuild=createMenuWnd(0x2000|14, 0x2000|180, "1,2,3,4,5,6,7,8,9,10,11,12");
+		m_iWndCRoad=createMenuWnd(0x2000|14, 0x2000|80, "道路を造る,道路を壊す");
+		m_iWndRailTyp=TUWnd2.add(0x2000|28, 0x1000|0x4000|0x2000|124, 0x2000|13, 0x2000|124, 0x333333);
+		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|2, 0xFFFFFF, 0, toJ_String("←"));
+		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|110, 0xFFFFFF, 0, toJ_String("→"));
+		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|20, 0xFFFFFF, -1, toJ_String(""));
 		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
@@ -613,8 +624,8 @@ partial class MainCanvas : Canvas
 			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+15), 0x2000|62, 0xFFFFFF, -1, toJ_String(""));
 		TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*4+2), 0x2000|40, 0xFFFFFF, -1, toJ_String(""));
 		for(i=0; i<4; i++){
-			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|50, 0xFFFFFF, -1, toJ_String("◀"));
-			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|86, 0xFFFFFF, -1, toJ_String("▶"));
+			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|50, 0xFFFFFF, -1, toJ_String("←"));
+			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|86, 0xFFFFFF, -1, toJ_String("→"));
 		}
 		m_iWndDiaM=TUWnd2.add(0x2000|40, 0x2000|4, 0x2000|(12+13*4), 0x2000|(12*76), 0x202020);
 		for(i=0; i<14; i++)
@@ -1220,6 +1231,8 @@ partial class MainCanvas : Canvas
 	public void nextFrame_time(long lt)
 	{
 		int i;
+		int y=m_iBeforeYear, m=m_iBeforeMonth, dy=m_iBeforeDay;
+		putDT();
 		if(m_la[0]/600000==lt/600000)
 			return;
 		//-------- 10分：旅行者の出発
@@ -1238,8 +1251,6 @@ partial class MainCanvas : Canvas
 			renewPassenger(0);
 			develop();
 		}
-		int y=m_iBeforeYear, m=m_iBeforeMonth, dy=m_iBeforeDay;
-		putDT();
 		if(dy==m_iBeforeDay)
 			return;
 		//-------- 日

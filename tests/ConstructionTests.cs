@@ -1,0 +1,137 @@
+// Construction from the command menus, with keys, as the player does it.
+using Xunit;
+
+public class ConstructionTests
+{
+	static MainCanvas WithRail()
+	{
+		MainCanvas mc = Game.Blank2D(10000, 10000);
+		Game.Menu(mc, 1, 1, 1);	// 線路 → 地上の線路 → 地形に沿う
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Right, 30);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Cancel);
+		Game.Press(mc, Game.Cancel);
+		return mc;
+	}
+
+	[Fact]
+	public void LayingRailBuysItsLandAndPays()
+	{
+		long fund = Game.Blank2D(0, 0).m_la[1];
+		MainCanvas mc = WithRail();
+		Assert.Equal(0, mc.m_iCmdNow);
+		Assert.NotNull(Rail.getAll_RZYX(80, 10000, 12500));
+		Assert.Equal(6, mc.getMapTyp(100, 120));
+		Assert.True(mc.m_la[1] < fund);
+		Assert.Equal(8 * 8 * 3000 / 100, mc.m_la[9]);
+	}
+
+	[Fact]
+	public void RemovingAndChangingRailAskFirst()
+	{
+		MainCanvas mc = WithRail();
+		mc.m_swa[5] = 100;
+		Game.Menu(mc, 1, 7);	// 速度の変更
+		Game.Press(mc, Game.F12);
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Right, 5);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(1, mc.m_bYesNo);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(12, Rail.getSpd(Rail.getAll_RZYX(80, 10000, 10200)[0]));
+		Game.Press(mc, Game.Cancel);
+		mc.m_swa[5] = 100;
+		Game.Menu(mc, 1, 6);	// 線路の撤去
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Right, 5);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Right);	// いいえ
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(1, Rail.count());
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(0, Rail.count());
+	}
+
+	[Fact]
+	public void TunnelAndEmbankment()
+	{
+		MainCanvas mc = Game.Blank2D(10000, 10000);
+		Game.Menu(mc, 1, 4);	// トンネル
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Up, 10);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.NotNull(Rail.getAll_RZYX(80, 10500, 10000));
+		Game.Press(mc, Game.Cancel);
+		Game.Menu(mc, 1, 5);	// 盛土
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Right, 10);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.NotNull(Rail.getAll_RZYX(80, 12000, 10500));
+	}
+
+	[Fact]
+	public void PlatformYardAndStationBuilding()
+	{
+		MainCanvas mc = WithRail();
+		mc.m_swa[5] = 105;
+		Game.Menu(mc, 2, 3);	// ホームを作る
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Right, 8);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(1, Form.count());
+		Game.Press(mc, Game.Cancel);
+		mc.m_swa[4] = 101;
+		mc.m_swa[5] = 108;
+		Game.Menu(mc, 2, 1);	// 駅舎を建てる
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(24, mc.getMapTyp(101, 108));
+		Assert.Equal(1, Station.count());
+	}
+
+	[Fact]
+	public void SignalsAndRoads()
+	{
+		MainCanvas mc = WithRail();
+		mc.m_swa[5] = 110;
+		Game.Menu(mc, 3, 1);	// 信号を置く
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(3, Antenna.getType(Antenna.searchIndex(80, 10000, 11000)));
+		Game.Press(mc, Game.Cancel);
+		mc.m_swa[4] = 50;
+		mc.m_swa[5] = 50;
+		Game.Menu(mc, 6, 1);	// 道路を造る
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(1, mc.isRoad(50, 50));
+	}
+
+	[Fact]
+	public void LandAndBuildingsAndTheirRefusal()
+	{
+		MainCanvas mc = Game.Blank2D(5000, 5000);
+		Game.Menu(mc, 5, 1);	// 土地を買う
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Right, 2);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(2, mc.getMapTyp(50, 52));
+		Game.Press(mc, Game.Cancel);
+		Game.Menu(mc, 5, 3, 2);	// 住宅を建てる → 2
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(26, mc.getMapTyp(50, 52));
+		long fund = mc.m_la[1] = -100000000;
+		Game.Press(mc, Game.Left);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(0, mc.m_bYesNo);
+		Assert.Equal(2, mc.getMapTyp(50, 51));
+		Assert.Equal(fund, mc.m_la[1]);
+	}
+}

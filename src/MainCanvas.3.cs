@@ -1032,6 +1032,9 @@ partial class MainCanvas : Canvas
 		if(m_iCmdNow!=0){
 			putCursorR(g);
 		}
+		if(m_iCmdNow==4104){
+			drawArrow();
+		}
 		m_tug.setColor(16777215);
 		g.drawRect(getSXfromMX_AX(),getPYfromMY_AY()-s,s,s);
 		m_tug.setColor(0);
@@ -1069,6 +1072,32 @@ partial class MainCanvas : Canvas
 		}
 		if(m_iSubCmdPos!=0){
 			TUWnd2.put(m_iSubCmdPos);
+		}
+		if(m_bTrain!=0){
+			TUWnd2.put(m_iWndTrainList);
+		}
+		if(m_bBuyTrainList!=0){
+			TUWnd2.put(m_iWndBuyTrainList);
+		}
+		if(m_bBuyTrainPrm!=0){
+			TUWnd2.put(m_iWndBuyTrainPrm);
+		}
+		if(m_bTrainCmd!=0){
+			putTrainPrm();
+			TUWnd2.put(m_iWndTrainPrm);
+			TUWnd2.put(m_iWndTrainCmd);
+			if(m_iaTrainPassenger!=null){
+				TUWnd2.put(m_iWndTrainPassenger);
+			}
+		}
+		if(m_iCmdNow==4105){
+			TUWnd2.put(m_iWndTrainNameA);
+		}
+		if(m_bDrive!=0){
+			TUWnd.setString(m_iWndDriveStateA,0,toJ_String("速度"+(m_iDriveSpeed/10).ToString().PadLeft(5)+"km/h"));
+			TUWnd.setString(m_iWndDriveStateA,1,toJ_String("上限"+(m_iDriveMaxSpeed/10).ToString().PadLeft(5)+"km/h"));
+			TUWnd.setString(m_iWndDriveStateA,2,toJ_String("ハンドル"+m_iDriveHandle.ToString().PadLeft(6)));
+			TUWnd2.put(m_iWndDriveStateA);
 		}
 		if(m_bYesNo!=0){
 			TUWnd2.put(m_iWndYesNo);

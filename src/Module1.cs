@@ -51,6 +51,7 @@ class MainWindow : System.Windows.Forms.Form
 		m_view.Resize += (o, e) => resize();
 		m_view.KeyDown += (o, e) => key(e, 1);
 		m_view.KeyUp += (o, e) => key(e, 0);
+		m_view.KeyPress += (o, e) => ime(e.KeyChar);
 		m_view.MouseMove += (o, e) => { if (m_mc != null) { m_mc.m_iMouseY = e.Y; m_mc.m_iMouseX = e.X; m_mc.m_bMouseMove = 1; } };
 		m_view.MouseDown += (o, e) => mouse(e, 1);
 		m_view.MouseUp += (o, e) => mouse(e, 0);
@@ -124,6 +125,14 @@ class MainWindow : System.Windows.Forms.Form
 				else m_laRelease.Add(s_iaKey[i + 1]);	// a press shorter than a tick still counts once
 			}
 		e.Handled = true;
+	}
+
+	// Typed text goes to the game as the IME's result did.
+	unsafe void ime(char c)
+	{
+		if (m_mc == null || char.IsControl(c)) return;
+		byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(c + "\0");
+		fixed (byte* p = b) Canvas.callbackIME((sbyte*)p);
 	}
 
 	void mouse(MouseEventArgs e, int down)

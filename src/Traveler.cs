@@ -491,7 +491,7 @@ internal class Traveler {
 		int ti;
 		
 		for (n = 0; n < Train.size(); n++) {
-			if (isValid(n) == 0){continue;}
+			if (Train.isValid(n) == 0){continue;}
 
 			for (ti = Train.m_rs[n];ti != -1;ti = Train_rs.m_ac[ti * 2 + 1]) {
 				if (((Train_rs.m_ari[ti * 2] & 16383) == rn) || ((Train_rs.m_ari[ti * 2 + 1] & 16383) == rn)) {

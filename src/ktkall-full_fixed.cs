@@ -431,7 +431,15 @@ internal partial class MainCanvas : Canvas
             if (k != 0)
             {
                 m_bRepaint = 1;
+                if (m_iCmdNow > 4100 && m_iCmdNow < 4200)
+                {
+                    m_iCmdNow = 0;
+                }
             }
+        }
+        else if (m_bTrain != 0 || m_bTrainCmd != 0 || m_bDrive != 0 || m_iCmdNow > 4100 && m_iCmdNow < 4200)
+        {
+            wm_timer_train(ms);
         }
         else if (m_iSubCmdPos != 0)
         {
@@ -453,7 +461,7 @@ internal partial class MainCanvas : Canvas
         else if (m_bCmd != 0)
         {
             k = checkWndKey(m_iWndCmd);
-            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, 0, m_iWndCProp, m_iWndCRoad, 0, 0, 0, 0 };
+            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, m_iWndCTrain, m_iWndCProp, m_iWndCRoad, 0, 0, 0, 0 };
             if (k > 0 && sub[k] != 0)
             {
                 m_iSubCmdPos = sub[k];
@@ -498,6 +506,27 @@ internal partial class MainCanvas : Canvas
     {
         int w = m_iSubCmdPos;
         m_iSubCmdPos = 0;
+        if (w == m_iWndCTrain)
+        {
+            TUWnd2.endCmd(m_iWndCmd);
+            m_bCmd = 0;
+            if (k == 2)
+            {
+                for (m_iTrainS = 0; Train.toIndex(m_iTrainS) >= 0 && m_iTrainS < Train.m_max - 1; m_iTrainS++)
+                {
+                }
+                m_iTrainC = 0;
+            }
+            m_bTrain = 1;
+            createTrainList();
+            putTrainList();
+            if (k == 2)
+            {
+                startBuyTrain();
+            }
+            m_bRepaint = 1;
+            return;
+        }
         if (w == m_iWndCRail && k <= 3)
         {
             m_iFT = k - 1;
@@ -570,6 +599,213 @@ internal partial class MainCanvas : Canvas
             m_bCursorR = 0;
         }
         m_bRepaint = 1;
+    }
+
+    // 列車：一覧、購入、列車の窓、配置、運転
+    public void wm_timer_train(int ms)
+    {
+        int k;
+        int ti = m_iTrainIdx;
+        if (m_iCmdNow == 4103)
+        {
+            k = checkCursorKeyR(ms);
+            if (k > 0)
+            {
+                int[] a = Rail.getAllDVYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+                if (a.Length == 0)
+                {
+                    putMsg(toJ_String("線路の上を選んでください"), 3000);
+                    return;
+                }
+                m_iArrowY = a[0];
+                m_iArrowX = a[1];
+                m_iArrowR = -1;
+                m_iCmdNow = 4104;
+            }
+            if (k < 0)
+            {
+                m_iCmdNow = 0;
+                m_bCursorR = 0;
+            }
+        }
+        else if (m_iCmdNow == 4104)
+        {
+            k = checkArrowKey();
+            if (k > 0)
+            {
+                if (Train.setRail(ti, m_sdwa[12], m_sdwa[13], m_sdwa[14], m_iArrowY, m_iArrowX) == 0)
+                {
+                    putMsg(toJ_String("ここには置けません"), 3000);
+                    return;
+                }
+                Train.renewRZYX(ti);
+                m_iCmdNow = 0;
+                m_bCursorR = 0;
+            }
+            if (k < 0)
+            {
+                m_iCmdNow = 4103;
+            }
+        }
+        else if (m_iCmdNow == 4105)
+        {
+            if (m_b2IME != 0)
+            {
+                m_b2IME = 0;
+                m_sCopyData.op_AdditionAssignment(m_sIME);
+                TUWnd.setString(m_iWndTrainNameA, 0, new J_String(m_sCopyData));
+            }
+            if (m_sbaKey[4] == 1)
+            {
+                Train.setName(ti, new J_String(m_sCopyData));
+                putTrainPrm();
+                m_iCmdNow = 0;
+            }
+            if (m_sbaKey[5] == 1)
+            {
+                m_iCmdNow = 0;
+            }
+        }
+        else if (m_bDrive != 0)
+        {
+            k = checkCursorKeyM(ms);
+            if (k < 0 || Train.isArrange(ti) == 0)
+            {
+                m_bDrive = 0;
+                change3D();
+            }
+        }
+        else if (m_bBuyTrainPrm != 0)
+        {
+            k = checkBuyTrainPrmKey();
+            putBuyTrainPrm();
+            if (k > 0)
+            {
+                m_iCmdNow = 4101;
+                startWndYesNo();
+            }
+            if (k < 0)
+            {
+                m_bBuyTrainPrm = 0;
+            }
+        }
+        else if (m_bBuyTrainList != 0)
+        {
+            k = checkBuyTrainListKey();
+            if (k > 0)
+            {
+                m_bBuyTrainPrm = 1;
+                TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainPrm, m_iBuyTrainP));
+                m_iBuyTrainP = 0;
+                TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainPrm, m_iBuyTrainP));
+                putBuyTrainPrm();
+            }
+            if (k < 0)
+            {
+                m_bBuyTrainList = 0;
+            }
+        }
+        else if (m_bTrainCmd != 0)
+        {
+            k = checkWndKey(m_iWndTrainCmd);
+            if (k < 0 || k >= 4)
+            {
+                m_bTrainCmd = 0;
+                m_sba[2] = (sbyte)(m_sba[2] & ~2);
+                TUWnd2.endCmd(m_iWndTrainCmd);
+            }
+            if (k == 1 && Train.isNonPlacement(ti) != 0)
+            {
+                m_iCmdNow = 4103;
+                m_bCursorR = 1;
+                m_iFY = -1;
+            }
+            else if (k == 1)
+            {
+                Traveler.setTrainNonPlacement(ti);
+                Train.setNonPlacement(ti);
+                m_iaTrainPassenger = null;
+                putTrainPrm();
+            }
+            if (k == 2)
+            {
+                m_iaTrainPassenger = (m_iaTrainPassenger == null) ? Traveler.getPassengerListSort(ti) : null;
+                putTrainPassenger();
+            }
+            if (k == 3)
+            {
+                m_iCmdNow = 4105;
+                m_b2IME = 0;
+                m_sCopyData.op_Assign(new J_String());
+                TUWnd.setString(m_iWndTrainNameA, 0, new J_String());
+            }
+            if (k == 4)
+            {
+                m_bTrainLock = 1;
+            }
+            if (k == 5 || k == 6)
+            {
+                startTrainView(1);
+            }
+            if (k == 6)
+            {
+                m_bDrive = 1;
+                m_iDriveHandle = 0;
+                m_iDriveMaxSpeed = Train.getMaxSP_km(ti);
+                m_iDriveSpeed = Train.m_SP[ti] > 0 ? Train.m_SP[ti] / Train.m_timesc : 0;
+            }
+            if (k == 7)
+            {
+                m_iCmdNow = 4102;
+                startWndYesNo();
+            }
+        }
+        else
+        {
+            k = checkTrainListKey();
+            if (k > 0)
+            {
+                ti = Train.toIndex(m_iTrainS + m_iTrainC);
+                if (ti >= 0)
+                {
+                    m_bTrain = 0;
+                    m_iaChoiceWnd = new int[] { 1, ti };
+                    execChoiceWnd(0);
+                    TUWnd2.startCmd(m_iWndTrainCmd);
+                }
+                else
+                {
+                    startBuyTrain();
+                }
+            }
+            if (k < 0)
+            {
+                m_bTrain = 0;
+            }
+        }
+        m_bRepaint = 1;
+    }
+
+    public void startBuyTrain()
+    {
+        m_bBuyTrainList = 1;
+        putBuyTrainList();
+        TUWnd.swapTextColor(m_iWndBuyTrainList, m_iBuyTrainC);
+    }
+
+    // 乗客の降りる駅と人数
+    public void putTrainPassenger()
+    {
+        for (int i = 0; i < TUWnd.getTextCount(m_iWndTrainPassenger); i++)
+        {
+            J_String a = new J_String();
+            if (m_iaTrainPassenger != null && i * 2 < m_iaTrainPassenger.Length)
+            {
+                a = Station.getName(m_iaTrainPassenger[i * 2]);
+                a.op_AdditionAssignment("".PadRight(Dia.LSZ - a.getBytes().Length) + m_iaTrainPassenger[i * 2 + 1].ToString().PadLeft(6) + "人");
+            }
+            TUWnd.setString(m_iWndTrainPassenger, i, a);
+        }
     }
 
     // 建設中の入力：1点目、2点目（確認）、取り消し
@@ -781,6 +1017,24 @@ internal partial class MainCanvas : Canvas
                 createRoad();
                 Crossing.setRoadCrossingAll();
                 break;
+            case 4101:
+                if (buyTrain() == 0)
+                {
+                    putMsg(toJ_String("資金が足りません"), 3000);
+                }
+                m_bBuyTrainPrm = 0;
+                m_bBuyTrainList = 0;
+                putTrainList();
+                return;
+            case 4102:
+                Traveler.setTrainNonPlacement(m_iTrainIdx);
+                Train.setNonPlacement(m_iTrainIdx);
+                sellTrain(m_iTrainIdx);
+                m_bTrainCmd = 0;
+                m_bTrainLock = 0;
+                m_sba[2] = (sbyte)(m_sba[2] & ~2);
+                TUWnd2.endCmd(m_iWndTrainCmd);
+                return;
             case 6102:
                 eraseRoad();
                 Crossing.setRoadCrossingAll();

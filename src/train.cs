@@ -295,8 +295,8 @@ unsafe partial class Train
 		int i0 = n * Dia.LFD;
 
 		for (a = 0;
-			           m_aDiaAr[i0 + a    ] >= 0
-			&& a < Dia.LFD;
+			           a < Dia.LFD
+			&& m_aDiaAr[i0 + a    ] >= 0;
 			++a)
 		{
 			int st = Form.m_st[m_aDiaFo[i0 + a]];
@@ -1206,7 +1206,7 @@ unsafe partial class Train
 
 	public static void sell(int ti)
 	{
-		m_n[ti] = -1;
+		remove(ti);
 	}
 
 	public static void setNonPlacement(int ti)

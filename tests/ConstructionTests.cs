@@ -3,23 +3,11 @@ using Xunit;
 
 public class ConstructionTests
 {
-	static MainCanvas WithRail()
-	{
-		MainCanvas mc = Game.Blank2D(10000, 10000);
-		Game.Menu(mc, 1, 1, 1);	// 線路 → 地上の線路 → 地形に沿う
-		Game.Press(mc, Game.Enter);
-		Game.Repeat(mc, Game.Right, 30);
-		Game.Press(mc, Game.Enter);
-		Game.Press(mc, Game.Cancel);
-		Game.Press(mc, Game.Cancel);
-		return mc;
-	}
-
 	[Fact]
 	public void LayingRailBuysItsLandAndPays()
 	{
 		long fund = Game.Blank2D(0, 0).m_la[1];
-		MainCanvas mc = WithRail();
+		MainCanvas mc = Game.WithRail();
 		Assert.Equal(0, mc.m_iCmdNow);
 		Assert.NotNull(Rail.getAll_RZYX(80, 10000, 12500));
 		Assert.Equal(6, mc.getMapTyp(100, 120));
@@ -30,7 +18,7 @@ public class ConstructionTests
 	[Fact]
 	public void RemovingAndChangingRailAskFirst()
 	{
-		MainCanvas mc = WithRail();
+		MainCanvas mc = Game.WithRail();
 		mc.m_swa[5] = 100;
 		Game.Menu(mc, 1, 7);	// 速度の変更
 		Game.Press(mc, Game.F12);
@@ -76,7 +64,7 @@ public class ConstructionTests
 	[Fact]
 	public void PlatformYardAndStationBuilding()
 	{
-		MainCanvas mc = WithRail();
+		MainCanvas mc = Game.WithRail();
 		mc.m_swa[5] = 105;
 		Game.Menu(mc, 2, 3);	// ホームを作る
 		Game.Press(mc, Game.Enter);
@@ -97,7 +85,7 @@ public class ConstructionTests
 	[Fact]
 	public void SignalsAndRoads()
 	{
-		MainCanvas mc = WithRail();
+		MainCanvas mc = Game.WithRail();
 		mc.m_swa[5] = 110;
 		Game.Menu(mc, 3, 1);	// 信号を置く
 		Game.Press(mc, Game.Enter);

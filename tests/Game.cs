@@ -10,6 +10,7 @@ static class Game
 	public static MainCanvas Start()
 	{
 		MainCanvas mc = new MainCanvas();
+		Canvas.m_this = mc;
 		mc._wm_size(480, 640);
 		mc.init();
 		return mc;
@@ -28,11 +29,26 @@ static class Game
 	public static void Menu(MainCanvas mc, params int[] items)
 	{
 		Press(mc, Enter);
-		foreach (int k in items)
-		{
-			while (TUWnd2.m_ia2Pos[mc.m_iSubCmdPos != 0 ? mc.m_iSubCmdPos : mc.m_iWndCmd] != k - 1) Press(mc, Down);
-			Press(mc, Enter);
-		}
+		foreach (int k in items) Choose(mc, mc.m_iSubCmdPos != 0 ? mc.m_iSubCmdPos : mc.m_iWndCmd, k);
+	}
+
+	public static void Choose(MainCanvas mc, int wnd, int k)
+	{
+		for (int i = 0; i < 30 && TUWnd2.m_ia2Pos[wnd] != k - 1; i++) Press(mc, Down);
+		Press(mc, Enter);
+	}
+
+	// A blank 2D game with a ground rail from (10000,10000) to (10000,13000).
+	public static MainCanvas WithRail()
+	{
+		MainCanvas mc = Blank2D(10000, 10000);
+		Menu(mc, 1, 1, 1);	// 線路 → 地上の線路 → 地形に沿う
+		Press(mc, Enter);
+		Repeat(mc, Right, 30);
+		Press(mc, Enter);
+		Press(mc, Cancel);
+		Press(mc, Cancel);
+		return mc;
 	}
 
 	public static void Repeat(MainCanvas mc, int scan, int n)

@@ -596,6 +596,11 @@ partial class MainCanvas : Canvas
 		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|2, 0xFFFFFF, 0, toJ_String("←"));
 		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|110, 0xFFFFFF, 0, toJ_String("→"));
 		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|20, 0xFFFFFF, -1, toJ_String(""));
+		m_iWndCTrain=createMenuWnd(0x2000|14, 0x2000|80, "列車の一覧,列車を買う");
+		m_iWndTrainCmd=createMenuWnd(0x2000|14, 0x2000|4, "配置・撤去,乗客,名前を変える,追いかける,列車から見る,運転する,売る");
+		m_iWndTrainPassenger=createTextWnd(0x2000|120, 0x1000|0x4000|0x2000|110, 6, 220);
+		m_iWndTrainNameA=createTextWnd(0x2000|120, 0x2000|4, 1, 120);
+		m_iWndDriveStateA=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
 		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
@@ -1217,6 +1222,17 @@ partial class MainCanvas : Canvas
 			int n=(int)(75000-m_la[0]/8%75000);	// 次の10分まで
 			if(n>ft-f)
 				n=ft-f;
+			if(m_bDrive!=0 && Train.isArrange(m_iTrainIdx)!=0 && Train.m_SP[m_iTrainIdx]>=0){
+				// 運転：ハンドルで速度を変え、上限と列車の最高速度を超えない
+				m_iDriveSpeed+=m_iDriveHandle*n/8000;
+				if(m_iDriveSpeed>m_iDriveMaxSpeed)
+					m_iDriveSpeed=m_iDriveMaxSpeed;
+				if(m_iDriveSpeed>Train.getMaxSP_km(m_iTrainIdx))
+					m_iDriveSpeed=Train.getMaxSP_km(m_iTrainIdx);
+				if(m_iDriveSpeed<0)
+					m_iDriveSpeed=0;
+				Train.m_SP[m_iTrainIdx]=m_iDriveSpeed*Train.m_timesc;
+			}
 			int d=advanceTrain(n);
 			f+=d;
 			nextFrame_time(lt);

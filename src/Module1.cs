@@ -96,7 +96,9 @@ class MainWindow : System.Windows.Forms.Form
 		int ms = (int)(now - m_dwLast);
 		if (ms < 8) return;
 		m_dwLast = now;
+		int state = m_mc.m_iState;
 		m_mc.wm_timer(ms);
+		if (state == 14) m_dwLast = Module1.timeGetTime();	// the time making the map took is not the game's (startGame_main2 restarts m_dwLastRefresh too)
 		foreach (int k in m_laRelease) m_mc.m_btaKey[k] = 0;
 		m_laRelease.Clear();
 	}

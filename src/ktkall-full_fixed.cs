@@ -484,19 +484,262 @@ internal partial class MainCanvas : Canvas
         return result;
     }
 
+    // ファイルをまるごと読み、0で終える。開けなければnull
+    public unsafe sbyte[] readFile(sbyte* fn)
+    {
+        uint size = m_GetFileSize(fn);
+        if (size == 4294967295u)
+        {
+            return null;
+        }
+        sbyte[] array = new sbyte[size + 1];
+        void* handle = Module1.CreateFileA(fn, 2147483648u, 1u, null, 3u, 128u, null);
+        fixed (sbyte* p = array)
+        {
+            Win32.ReadFile(handle, p, size, &size, null);
+        }
+        Module1.CloseHandle(handle);
+        return array;
+    }
+
+    // 地形：国土地理院の数値標高モデル（XML）。lowerCorner（南西）とupperCorner（北東）の緯度 経度、
+    // highの列数-1 行数-1、tupleListの「種別,標高m」を北西から東へ一行ずつ。-9999は海。
+    // n：先に読んだ地形ファイルの数（0なら南西の角を地図の原点にする、それ以外は平均する）
     public unsafe void loadTopogr(sbyte* fn, int n)
     {
-        throw new System.NotImplementedException();
+        sbyte[] array = readFile(fn);
+        int[] z = null;
+        int w = 0, h = 0, i, j, y, x, fy, ty, fx, tx;
+        double lat0 = 0.0, lon0 = 0.0, lat1 = 0.0, lon1 = 0.0, d;
+        if (array != null)
+        {
+            fixed (sbyte* p = array)
+            {
+                sbyte* lc = Module1.strstr(p, "<gml:lowerCorner>");
+                sbyte* uc = Module1.strstr(p, "<gml:upperCorner>");
+                sbyte* hi = Module1.strstr(p, "<gml:high>");
+                sbyte* s = Module1.strstr(p, "<gml:tupleList>");
+                sbyte* e = Module1.strstr(p, "</gml:tupleList>");
+                if (lc != null && uc != null && hi != null && s != null && e != null)
+                {
+                    lat0 = Module1.atof(lc + 17);
+                    lon0 = Module1.atof(Module1.strchr(lc + 17, ' '));
+                    lat1 = Module1.atof(uc + 17);
+                    lon1 = Module1.atof(Module1.strchr(uc + 17, ' '));
+                    w = Module1.atoi(hi + 10) + 1;
+                    h = Module1.atoi(Module1.strchr(hi + 10, ' ')) + 1;
+                    z = new int[w * h];
+                    for (i = 0; i < w * h; i++)
+                    {
+                        s = Module1.strchr(s, ',');
+                        if (s == null || s > e)
+                        {
+                            z = null;
+                            break;
+                        }
+                        s++;
+                        d = Module1.atof(s);
+                        z[i] = (d > -9999.0) ? (int)(d * 10.0) : -32768;
+                    }
+                }
+            }
+        }
+        if (z == null)
+        {
+            putMsg(toJ_String("地形のファイルが読めません"), 5000);
+            return;
+        }
+        if (n == 0)
+        {
+            m_sdwa[20] = (int)(lat0 * 10000000.0);
+            m_sdwa[21] = (int)(lon0 * 10000000.0);
+        }
+        for (j = 0; j < h; j++)
+        {
+            fy = (getRY(lat1 - (lat1 - lat0) * (j + 1) / h) + m_swa[6] - 1) / m_swa[6];
+            ty = (getRY(lat1 - (lat1 - lat0) * j / h) + m_swa[6] - 1) / m_swa[6];
+            for (i = 0; i < w; i++)
+            {
+                fx = (getRX(lon0 + (lon1 - lon0) * i / w) + m_swa[6] - 1) / m_swa[6];
+                tx = (getRX(lon0 + (lon1 - lon0) * (i + 1) / w) + m_swa[6] - 1) / m_swa[6];
+                for (y = (fy > 0) ? fy : 0; y < ty && y <= Map.m_my; y++)
+                {
+                    for (x = (fx > 0) ? fx : 0; x < tx && x <= Map.m_mx; x++)
+                    {
+                        Map.setSLvBlend(y, x, (short)z[j * w + i], n, 1f);
+                    }
+                }
+            }
+        }
+        Map.checkTypSea();
     }
 
+    // 線路：DXF（グループコードと値の行の組、0 EOFで終わる）のLINEの始点10,20と終点11,21が経度,緯度。
+    // 線路の格子に寄せ、地面の高さの地上の線路にする
     public unsafe void loadRail(sbyte* fn)
     {
-        throw new System.NotImplementedException();
+        sbyte[] array = readFile(fn);
+        int[] ia = null;
+        double[] da = new double[4];
+        int i, c, b = 0, fy, fx, ty, tx;
+        byte line = 0, eof = 0;
+        if (array != null)
+        {
+            fixed (sbyte* p = array)
+            {
+                sbyte* s = p;
+                while (eof == 0 && *s != 0)
+                {
+                    c = Module1.atoi(s);
+                    s = Module1.strchr(s, '\n');
+                    if (s == null)
+                    {
+                        break;
+                    }
+                    s++;
+                    if (c == 0)
+                    {
+                        if (line != 0 && b != 15)
+                        {
+                            break;
+                        }
+                        if (line != 0)
+                        {
+                            ia = TUJLib.arrayadd(ia, getRY(da[1]), getRX(da[0]), getRY(da[3]), getRX(da[2]));
+                        }
+                        line = (byte)((Module1.strncmp(s, "LINE", 4) == 0) ? 1 : 0);
+                        eof = (byte)((Module1.strncmp(s, "EOF", 3) == 0) ? 1 : 0);
+                        b = 0;
+                    }
+                    else if (c == 10 || c == 20 || c == 11 || c == 21)
+                    {
+                        da[c % 10 * 2 + c / 10 - 1] = Module1.atof(s);
+                        b |= 1 << (c % 10 * 2 + c / 10 - 1);
+                    }
+                    s = Module1.strchr(s, '\n');
+                    if (s == null)
+                    {
+                        break;
+                    }
+                    s++;
+                }
+            }
+        }
+        if (eof == 0)
+        {
+            putMsg(toJ_String("線路のファイルが読めません"), 5000);
+            return;
+        }
+        for (i = 0; ia != null && i < ia.Length; i += 4)
+        {
+            fy = (ia[i] + m_swa[7] / 2) / m_swa[7] * m_swa[7];
+            fx = (ia[i + 1] + m_swa[7] / 2) / m_swa[7] * m_swa[7];
+            ty = (ia[i + 2] + m_swa[7] / 2) / m_swa[7] * m_swa[7];
+            tx = (ia[i + 3] + m_swa[7] / 2) / m_swa[7] * m_swa[7];
+            if (fy < 0 || fx < 0 || ty < 0 || tx < 0 || fy > Map.getRYMax() || ty > Map.getRYMax() || fx > Map.getRXMax() || tx > Map.getRXMax() || (fy == ty && fx == tx))
+            {
+                continue;
+            }
+            addRail(0, 11, (int)Map.getZ_RYX(fy, fx), fy, fx, (int)Map.getZ_RYX(ty, tx), ty, tx);
+        }
     }
 
+    // 駅：CSVの1行に「駅名,緯度,経度」（駅名はShift-JIS）。半メッシュ以内を通る線路に前後1メッシュずつのホームを、
+    // そのメッシュか隣の空き地・草地・林に駅舎を建て、駅名を付ける
     public unsafe void loadStation(sbyte* fn)
     {
-        throw new System.NotImplementedException();
+        sbyte[] array = readFile(fn);
+        int k, i, n, g, y, x, z, fy, fx, dy, dx, k0, k1, k2;
+        long l;
+        int[] ia = null;
+        if (array != null)
+        {
+            for (i = 0; i < array.Length; i++)
+            {
+                if (array[i] == 10)
+                {
+                    array[i] = 0;
+                }
+            }
+            fixed (sbyte* p = array)
+            {
+                sbyte* end = p + array.Length - 1;
+                sbyte* e;
+                for (k = 0; k < 2 && array != null; k++)
+                {
+                    for (sbyte* s = p; s < end; s = e)
+                    {
+                        e = s + Module1.lstrlenA(s) + 1;
+                        sbyte* c1 = Module1.strchr(s, ',');
+                        sbyte* c2 = (c1 != null) ? Module1.strchr(c1 + 1, ',') : null;
+                        if (c2 == null && *s != 0 && *s != 13)
+                        {
+                            array = null;
+                            break;
+                        }
+                        if (c2 == null || k == 0)
+                        {
+                            continue;
+                        }
+                        *c1 = 0;
+                        y = getRY(Module1.atof(c1 + 1));
+                        x = getRX(Module1.atof(c2 + 1));
+                        if (y < 0 || x < 0 || y >= Map.getRYMax() || x >= Map.getRXMax())
+                        {
+                            continue;
+                        }
+                        for (n = Rail.size() - 1; n >= 0; n--)
+                        {
+                            if (Rail.isValid(n) != 0 && Rail.isLineInRectangle2_yx(n, y - m_swa[6] / 2, x - m_swa[6] / 2, y + m_swa[6] / 2, x + m_swa[6] / 2) != 0)
+                            {
+                                break;
+                            }
+                        }
+                        if (n >= 0)
+                        {
+                            fy = Rail.m_iFY[n];
+                            fx = Rail.m_iFX[n];
+                            dy = Rail.m_iTY[n] - fy;
+                            dx = Rail.m_iTX[n] - fx;
+                            g = TUJLib.getGCD(dy, dx);
+                            l = (long)dy * dy + (long)dx * dx;
+                            k0 = (int)((((long)(y - fy) * dy + (long)(x - fx) * dx) * g + l / 2) / l);
+                            i = (int)(((long)m_swa[6] * g + TUJLib.sqrt_sqw(l) - 1) / TUJLib.sqrt_sqw(l));
+                            k1 = (k0 - i > 0) ? (k0 - i) : 0;
+                            k2 = (k0 + i < g) ? (k0 + i) : g;
+                            dy /= g;
+                            dx /= g;
+                            z = Rail.getZ(n, fy + dy * k1, fx + dx * k1);
+                            i = Rail.division(n, z, fy + dy * k1, fx + dx * k1);
+                            if (i >= 0)
+                            {
+                                n = i;
+                            }
+                            constructFoBuild(0, z, fy + dy * k1, fx + dx * k1, Rail.getZ(n, fy + dy * k2, fx + dx * k2), fy + dy * k2, fx + dx * k2);
+                        }
+                        ia = Sub.extendMesh9(y / m_swa[6], x / m_swa[6]);
+                        for (i = 0; i < ia.Length; i += 2)
+                        {
+                            n = getMapTyp(ia[i], ia[i + 1]);
+                            if (n >= 2 && n <= 5)
+                            {
+                                constructStation(0, ia[i], ia[i + 1]);
+                                break;
+                            }
+                        }
+                        n = searchStIndexNeighbor(y / m_swa[6], x / m_swa[6]);
+                        if (n >= 0)
+                        {
+                            Station.setName(n, s);
+                        }
+                    }
+                }
+            }
+        }
+        if (array == null)
+        {
+            putMsg(toJ_String("駅のファイルが読めません"), 5000);
+        }
     }
 
     public unsafe int[] CSVtoArray(sbyte* s)

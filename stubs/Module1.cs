@@ -1,6 +1,6 @@
 // Replacement of the Windows API for Linux/Mono: the Windows and C runtime functions the C++/CLI program called
 // through Module1 (user32 GetKeyState/InvalidateRect, winmm timeGetTime, kernel32 Sleep/files/lstrlenA,
-// gdi32 CreateFontA/DeleteObject, the CRT math and string functions, display lists and wglMakeCurrent).
+// gdi32 CreateFontA/DeleteObject, the CRT math and string functions (atoi, atof, strchr, strstr, strncmp), display lists and wglMakeCurrent).
 // The global g_hRC is declared by the program itself (src/), in another part of this partial class.
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -66,6 +66,36 @@ unsafe static partial class Module1
 			if(*s == ch) return s;
 			if(*s == 0) return null;
 		}
+	}
+
+	public static double atof(sbyte* s)
+	{
+		if(s == null) return 0;
+		while(*s == ' ' || (*s >= 9 && *s <= 13)) s++;
+		int n = 0;
+		while(s[n] == '-' || s[n] == '+' || s[n] == '.' || s[n] == 'e' || s[n] == 'E' || (s[n] >= '0' && s[n] <= '9')) n++;
+		double d;
+		double.TryParse(new string(s, 0, n), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d);
+		return d;
+	}
+
+	// strstr and strncmp with the searched text given as a C# string (ASCII), as the program's literals are.
+	public static sbyte* strstr(sbyte* s, string t)
+	{
+		for(; *s != 0; s++)
+			if(strncmp(s, t, t.Length) == 0) return s;
+		return null;
+	}
+
+	public static int strncmp(sbyte* s, string t, int n)
+	{
+		for(int i = 0; i < n; i++)
+		{
+			int c = i < t.Length ? t[i] : 0;
+			if(s[i] != c) return s[i] - c;
+			if(c == 0) return 0;
+		}
+		return 0;
 	}
 
 	public static float sqrt(float x) { return (float)System.Math.Sqrt(x); }

@@ -789,6 +789,17 @@ internal partial class MainCanvas : Canvas
                 m.m_gr.addElement(m.m_prQP);
             }
             createModel_main(m, po, co, li);
+            InputStream s = new InputStream();
+            s.m_h = Module1.CreateFileA(tf, 2147483648u, 1u, null, 3u, 128u, null);
+            m_texPlugin[m_iMPCnt] = Object3D.createInstance(s);
+            s.close();
+            foreach (Primitive pr in new Primitive[] { m.m_prTN, m.m_prTP, m.m_prQN, m.m_prQP })
+            {
+                if (pr != null)
+                {
+                    pr.setTexture((Texture)m_texPlugin[m_iMPCnt]);
+                }
+            }
             result = 1;
         }
         else
@@ -796,6 +807,51 @@ internal partial class MainCanvas : Canvas
             result = 0;
         }
         return result;
+    }
+
+    // プラグインの３Ｄモデル：dirの0.txt、1.txt…（1行目 プラグイン番号,家の段階,事務所の段階、2行目から
+    // 多角形po、テクスチャ座標co、光li をCSVで）と同じ番号の.bmp（テクスチャ）。建物の段階が合えば建物に使われる
+    public unsafe void readPlugin(string dir)
+    {
+        int i, k;
+        int[][] ia = new int[4][];
+        for (i = 0; m_iMPCnt < m_modelPlugin.Length; i++)
+        {
+            sbyte[] array = readFile(toJ_String(dir + "/" + i + ".txt")._toCP());
+            sbyte* tf = toJ_String(dir + "/" + i + ".bmp")._toCP();
+            if (array == null || m_GetFileSize(tf) == 4294967295u)
+            {
+                break;
+            }
+            fixed (sbyte* p = array)
+            {
+                sbyte* s = p;
+                for (k = 0; k < 4; k++)
+                {
+                    sbyte* e = Module1.strchr(s, '\n');
+                    if (e != null)
+                    {
+                        *e = 0;
+                    }
+                    ia[k] = CSVtoArray(s);
+                    s = (e != null) ? (e + 1) : (s + Module1.lstrlenA(s));
+                }
+            }
+            Model m = new Model();
+            m.m_gr = new Group();
+            if (ia[0] == null || ia[0].Length < 3 || createModelPlugin(m, tf, ia[1], ia[2], ia[3], null, null) == 0)
+            {
+                continue;
+            }
+            m_modelPlugin[m_iMPCnt] = m;
+            m_iMPHL[m_iMPCnt] = ia[0][1];
+            m_iMPOL[m_iMPCnt] = ia[0][2];
+            m_iMPCnt++;
+            for (k = 0; k < Plugin.Length - 1 && Plugin[k] != 0 && Plugin[k] != ia[0][0]; k++)
+            {
+            }
+            Plugin[k] = (sbyte)ia[0][0];
+        }
     }
 
     public static int[] m_iaKA = new int[20];

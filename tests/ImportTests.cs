@@ -1,4 +1,4 @@
-// Importing a map (terrain XML, rails DXF, stations CSV), as the program is handed them.
+// Importing a map (terrain XML, rails DXF, stations CSV) and the plugin models, as the program is handed them.
 using Xunit;
 
 public class ImportTests
@@ -42,5 +42,27 @@ public class ImportTests
 		Assert.Equal(0, Rail.count());
 		Assert.Equal(0, Station.count());
 		Assert.True(mc.m_iMsgWait > 0);
+	}
+
+	[Fact]
+	public void PluginModelsBecomeBuildingsOfTheirLevel()
+	{
+		MainCanvas mc = Game.Start();
+		mc.readPlugin(Game.Example("plugin"));
+		Assert.Equal(1, mc.m_iMPCnt);
+		Assert.Equal(1, mc.isPlugin(1));
+		Assert.NotNull(mc.m_modelPlugin[0].m_prQN);
+		Assert.NotNull(mc.m_texPlugin[0]);
+		Game.NewGame(mc, 0);
+		int n = 0;
+		for (int i = 0; i < Building.size(); i++)
+		{
+			if (Building.m_id[i] == 65536)
+			{
+				Assert.Equal(25, Building.m_type[i]);
+				n++;
+			}
+		}
+		Assert.True(n > 0);
 	}
 }

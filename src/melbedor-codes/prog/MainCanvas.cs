@@ -461,7 +461,11 @@ partial class MainCanvas : Canvas
 		m_texTrain=new Object3D[0];
 		m_iaTrainClr=new int[0];
 		m_texPlugin=new Object3D[1024];
+		m_modelPlugin=new Model[1024];
+		m_iMPHL=new int[1024];
+		m_iMPOL=new int[1024];
 		readTexture();
+		readPlugin(System.IO.Path.GetDirectoryName(typeof(MainCanvas).Assembly.Location)+"/plugin");
 		m_sba[5]=2;
 		m_sba[19]=1;
 		m_sba[21]=1;

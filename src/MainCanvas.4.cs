@@ -666,7 +666,7 @@ internal partial class MainCanvas : Canvas {
         if (rt < 1) {
             rt = 1;
         }
-        m_iWndTrainList = TUWnd2.add(0x2000 | 14, 0x2000 | 4, 0x2000 | (rt * 13 + 4), 0x2000 | 244, 0);
+        m_iWndTrainList = TUWnd2.add(0x2000 | 14, 0x2000 | 4, 0x2000 | (rt * 13 + 4), 0x2000 | 268, 0);
         TUWnd2.m_iaF[m_iWndTrainList] = 16777215;
         for (int r = 0; r < rt; r++) {
             TUWnd2.addText(m_iWndTrainList, 0x2000 | (r * 13 + 2), 0x2000 | 2, 16777215, 0, toJ_String(""));
@@ -698,7 +698,7 @@ internal partial class MainCanvas : Canvas {
                 a.op_AdditionAssignment("".PadRight(Dia.LSZ - b.getBytes().Length));
                 a.op_AdditionAssignment(getTrainState(ti));
                 J_String c = null;
-                LongToFundString(ref c, Train.m_IncomeD[ti], 14);
+                LongToFundString(ref c, Train.m_IncomeD[ti] / 300000, 14);
                 a.op_AdditionAssignment(c);
             }
             TUWnd.setString(m_iWndTrainList, r, a);
@@ -764,15 +764,15 @@ internal partial class MainCanvas : Canvas {
         }
         TUWnd.setString(m_iWndTrainPrm, 3, a);
         a = toJ_String("今日");
-        LongToFundString(ref b, Train.m_IncomeD[ti], 16);
+        LongToFundString(ref b, Train.m_IncomeD[ti] / 300000, 16);
         a.op_AdditionAssignment(b);
         TUWnd.setString(m_iWndTrainPrm, 4, a);
         a = toJ_String("今月");
-        LongToFundString(ref b, Train.m_IncomeM[ti], 16);
+        LongToFundString(ref b, Train.m_IncomeM[ti] / 300000, 16);
         a.op_AdditionAssignment(b);
         TUWnd.setString(m_iWndTrainPrm, 5, a);
         a = toJ_String("今年");
-        LongToFundString(ref b, Train.m_IncomeY[ti], 16);
+        LongToFundString(ref b, Train.m_IncomeY[ti] / 300000, 16);
         a.op_AdditionAssignment(b);
         TUWnd.setString(m_iWndTrainPrm, 6, a);
         a = toJ_String("評価");

@@ -679,6 +679,10 @@ internal partial class MainCanvas : Canvas
         {
             k = checkBuyTrainPrmKey();
             putBuyTrainPrm();
+            if (k != 0)
+            {
+                TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainPrm, m_iBuyTrainP));
+            }
             if (k > 0)
             {
                 m_iCmdNow = 4101;
@@ -695,7 +699,6 @@ internal partial class MainCanvas : Canvas
             if (k > 0)
             {
                 m_bBuyTrainPrm = 1;
-                TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainPrm, m_iBuyTrainP));
                 m_iBuyTrainP = 0;
                 TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainPrm, m_iBuyTrainP));
                 putBuyTrainPrm();
@@ -703,6 +706,7 @@ internal partial class MainCanvas : Canvas
             if (k < 0)
             {
                 m_bBuyTrainList = 0;
+                TUWnd.swapTextColor(m_iWndBuyTrainList, m_iBuyTrainC);
             }
         }
         else if (m_bTrainCmd != 0)
@@ -1024,6 +1028,7 @@ internal partial class MainCanvas : Canvas
                 }
                 m_bBuyTrainPrm = 0;
                 m_bBuyTrainList = 0;
+                TUWnd.swapTextColor(m_iWndBuyTrainList, m_iBuyTrainC);
                 putTrainList();
                 return;
             case 4102:

@@ -622,7 +622,7 @@ partial class MainCanvas : Canvas
 		m_iWndBuyTrainList=createTextWnd(0x2000|14, 0x2000|4, Train.m_sSpecName.Length<6?Train.m_sSpecName.Length:6, 248);
 		for(i=0; i<TUWnd.getTextCount(m_iWndBuyTrainList); i++)
 			TUWnd.setTextBC(m_iWndBuyTrainList, i, 0);
-		m_iWndBuyTrainPrm=TUWnd2.add(0x2000|14, 0x2000|256, 0x2000|(13*6+4), 0x2000|160, 0);
+		m_iWndBuyTrainPrm=TUWnd2.add(0x2000|100, 0x2000|4, 0x2000|(13*6+4), 0x2000|160, 0);
 		TUWnd2.m_iaF[m_iWndBuyTrainPrm]=0xFFFFFF;
 		string[] sa={"両数","赤","緑","青","購入","中止"};
 		for(i=0; i<6; i++)
@@ -1325,10 +1325,11 @@ partial class MainCanvas : Canvas
 		Station.m_PDO[i]=(Station.m_PDO[i]+sa[2]);
 		long l=(long)sa[0]*200;
 		if(l>0){
+			// 列車の収支は運行費と同じ単位（m_la[2]と同じく300000で1円）
 			addFund(l);
-			Train.m_IncomeD[n]+=l;
-			Train.m_IncomeM[n]+=l;
-			Train.m_IncomeY[n]+=l;
+			Train.m_IncomeD[n]+=l*300000;
+			Train.m_IncomeM[n]+=l*300000;
+			Train.m_IncomeY[n]+=l*300000;
 		}
 		setTakeTrainInf();
 		m_iaTrainPassenger=null;

@@ -981,6 +981,9 @@ partial class MainCanvas : Canvas
 			if(m_iState==1){
 				TUWnd2.put(m_iWndTitleHajime);
 			}
+			if(m_iState<14&&m_iMsgWait>0){
+				TUWnd2.put(m_iWndMsg);
+			}
 			if(m_iState==14){
 				TUWnd.setString(m_iWndMsg,0,toJ_String("マップを作っています"));
 				TUWnd2.put(m_iWndMsg);
@@ -1055,6 +1058,9 @@ partial class MainCanvas : Canvas
 		}
 		if(m_bCmd!=0){
 			TUWnd2.put(m_iWndCmd);
+		}
+		if(m_bCSystem!=0){
+			TUWnd2.put(m_iWndSystem);
 		}
 		if(m_iMsgWait>0){
 			TUWnd2.put(m_iWndMsg);

@@ -1013,7 +1013,7 @@ internal partial class MainCanvas : Canvas {
     /// <summary>
     /// ^DJStream.readIfÇÃÉëÉbÉpÅB
     /// </summary>
-    public int readDIS(DataInputStream dis, J_String s) {
+    public int readDIS(DataInputStream dis, ref J_String s) {
         int ctr;
         sbyte[] buf = null;
         buf = new sbyte[4096];

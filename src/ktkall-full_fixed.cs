@@ -361,6 +361,10 @@ internal partial class MainCanvas : Canvas
                 m_iState = 1;
                 TUWnd2.startCmd(m_iWndTitleHajime);
             }
+            if (k == 2)
+            {
+                loadGame();
+            }
             if (k == 4)
             {
                 System.Windows.Forms.Application.Exit();
@@ -433,6 +437,31 @@ internal partial class MainCanvas : Canvas
             if (k == 7)
             {
                 m_bPutMap = 1;
+            }
+            // ---- システム（保存・読み込み）
+            if (k == 10)
+            {
+                m_bCSystem = 1;
+                TUWnd2.startCmd(m_iWndSystem);
+            }
+            // ----
+        }
+        else if (m_bCSystem != 0)
+        {
+            k = checkWndKey(m_iWndSystem);
+            if (k != 0)
+            {
+                TUWnd2.endCmd(m_iWndSystem);
+                m_bCSystem = 0;
+                m_bRepaint = 1;
+            }
+            if (k == 1)
+            {
+                saveGame();
+            }
+            if (k == 2)
+            {
+                loadGame();
             }
         }
         else if (m_bPutMap != 0)

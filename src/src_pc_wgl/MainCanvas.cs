@@ -82,7 +82,8 @@ internal partial class MainCanvas : Canvas {
         J_String j_String;
         int ret, i;
         j_String = null;
-        ret = readDIS(dis, j_String) + 1;
+        ret = readDIS(dis, ref j_String) + 1;
+        mtp.m_sName = j_String;
         if (ret == 1) {
             i = 0;
         } else {
@@ -244,6 +245,109 @@ internal partial class MainCanvas : Canvas {
         Crossing.m_mx = mtpa[108].sw;
         Crossing.m_aNI = mtpa[109].sw;
         Crossing.m_aNT = mtpa[110].sw;
+    }
+    // setSaveAryの逆：保存する配列を同じ順に。copyなら同じ型の空の配列（読み込み用）
+    public MTP[] getSaveAry(int copy) {
+        object[] oa = { m_sba, m_swa, m_sdwa, m_la, Map.m_aTyC, Map.m_aSLC, Block.m_sbC, Block.m_swC, Block.m_swLVC, BuyTrainClr,
+            Bunki.m_sbaDia, Bunki.m_z, Bunki.m_y, Bunki.m_x, Bunki.m_my, Bunki.m_mx,
+            Station.m_y, Station.m_x, Station.m_PDH, Station.m_PDO, Station.m_PLM, Station.m_PTM, Station.m_sName,
+            Train.m_n, Train.m_rc, Train.m_rs, Train.m_re, Train.m_NF, Train.m_NP, Train.m_di, Train.m_SP, Train.m_ac,
+            Train.m_lLastMS, Train.m_Typ, Train.m_Clr, Train.m_IncomeD, Train.m_IncomeM, Train.m_IncomeY, Train.m_DiaIdx,
+            Train.m_aDiaFo, Train.m_aDiaAr, Train.m_aDiaLe, Train.m_sName,
+            Train_rs.m_ac, Train_rs.m_ari, Train_rs.m_arp, Train_rs.m_gym, Train_rs.m_az, Train_rs.m_ay, Train_rs.m_ax,
+            Rail.m_typ, Rail.m_spd, Rail.m_iFZ, Rail.m_iFY, Rail.m_iFX, Rail.m_iTZ, Rail.m_iTY, Rail.m_iTX, Rail.m_iHS,
+            Rail.m_iSS, Rail.m_iSE, Form.m_st, Form.m_no, Form.m_DD,
+            FoBuild.m_typ, FoBuild.m_fo, FoBuild.m_ri, FoBuild.m_fz, FoBuild.m_fy, FoBuild.m_fx, FoBuild.m_tz, FoBuild.m_ty,
+            FoBuild.m_tx, FoBuild.m_gym, StBuild.m_st, StBuild.m_my, StBuild.m_mx, StBuild.m_gym, Property.m_bi,
+            Building.m_type, Building.m_my, Building.m_mx, Building.m_id, Heisoku.m_ti, Heisoku.m_si0, Heisoku.m_si1,
+            Antenna.m_t, Antenna.m_z, Antenna.m_y, Antenna.m_x, Signal.m_st,
+            RoadExtend.m_sb, RoadExtend.m_my, RoadExtend.m_mx, RoadExtend.m_vy, RoadExtend.m_vx,
+            Traveler.m_swDI, Traveler.m_sbDTI, Traveler.m_sbTRI, Traveler.m_sdwFT, Traveler.m_swNP,
+            Destination.m_swaP, Destination.m_swaC, Transfer.m_typ, Transfer.m_swaP, Transfer.m_swaC, Route.m_sw,
+            Crossing.m_my, Crossing.m_mx, Crossing.m_aNI, Crossing.m_aNT };
+        MTP[] mtpa = new MTP[oa.Length];
+        for (int i = 0; i < oa.Length; i++) {
+            if (copy != 0) {
+                oa[i] = System.Array.CreateInstance(oa[i].GetType().GetElementType(), 0);
+            }
+            mtpa[i] = new MTP();
+            mtpa[i].sb = oa[i] as sbyte[];
+            mtpa[i].sw = oa[i] as short[];
+            mtpa[i].sdw = oa[i] as int[];
+            mtpa[i].sqw = oa[i] as long[];
+            mtpa[i].m_sName = toJ_String(i.ToString());
+        }
+        return mtpa;
+    }
+    // 保存の中身：圧縮した地図と行先、全部の配列、名前の空の終わり
+    public void writeSave(DataOutputStream dos) {
+        Map.compress();
+        Block.compress();
+        Destination.compress();
+        Transfer.compress();
+        MTP[] mtpa = getSaveAry(0);
+        for (int i = 0; i < mtpa.Length; i++) {
+            SPWrite(dos, mtpa[i], -1);
+        }
+        MTP end = new MTP();
+        end.m_sName = new J_String();
+        SPWrite(dos, end, -1);
+        Map.freeCompressArea();
+        Block.freeCompressArea();
+        Destination.freeCompressArea();
+        Transfer.freeCompressArea();
+    }
+    // 保存のファイル（スクラッチパッドの20文字の後がファイル名）
+    public J_String getSaveFile() {
+        return toJ_String("scratchpad:///0;pos=" + System.IO.Path.GetDirectoryName(typeof(MainCanvas).Assembly.Location) + "/save.dat");
+    }
+    public unsafe void saveGame() {
+        DataOutputStream dos = Connector.openDataOutputStream(getSaveFile()._toCP());
+        writeSave(dos);
+        dos.close();
+        putMsg(toJ_String("保存しました"), 2000);
+    }
+    // ファイルから読み込み、保存しない物を作り直して始める。全部読めなければそのまま
+    public unsafe void loadGame() {
+        int i = 0;
+        MTP[] mtpa = getSaveAry(1);
+        DataInputStream dis = Connector.openDataInputStream(getSaveFile()._toCP());
+        try {
+            while (i < mtpa.Length && SPRead(dis, mtpa[i]) != 0 && TUJLib.m_strncmp(mtpa[i].m_sName.getBytes(), 0, toJ_String(i.ToString()).getBytes(), 0, 4096) == 0) {
+                i++;
+            }
+        } catch (System.Exception) {
+        }
+        dis.close();
+        if (i < mtpa.Length) {
+            putMsg(toJ_String("保存したゲームが読めません"), 3000);
+            m_bRepaint = 1;
+            return;
+        }
+        setSaveAry(mtpa);
+        Sub.create(m_sba, m_swa, m_sdwa, m_la);
+        setMeshSize(m_swa[6]);
+        setMapSize(m_swa[0], m_swa[1]);
+        setSaveAry(mtpa);	// setMapSizeが消した交差点を戻す
+        Map.decompress();
+        Block.decompress();
+        Destination.decompress();
+        Transfer.decompress();
+        Rail.init_ary();
+        Form.init_ary();
+        Rail.renewFormRIRP();
+        FoBuild.init_ary();
+        Building.init_ary();
+        Building.m_owner = null;
+        Building.renewOwner();
+        Train.init_ary();
+        Traveler.renewStationWaitingRide();
+        Traveler.renewTrainPassenger();
+        Destination.renewBlockDestiantion();
+        setMapIdxAll();
+        renewSumLv();
+        setFund();
+        startGame_main2();
     }
     public void takeTrain(int n) {
         int i;

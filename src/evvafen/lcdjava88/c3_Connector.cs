@@ -13,6 +13,13 @@ unsafe partial class Connector
 		dos.m_h=CreateFile_write(s+20);
 		return dos;
 	}
+	public static DataInputStream openDataInputStream(sbyte *s)
+	{
+		InputStream @is=new InputStream();
+		//GENERIC_READ, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL
+		@is.m_h=Module1.CreateFileA(s+20,0x80000000,1,null,3,128,null);
+		return new DataInputStream(@is);
+	}
 	public static void *CreateFile_write(sbyte *name)
 	{
 		//GENERIC_WRITE, CREATE_ALWAYS, FILE_ATTRIBUTE_NORMAL

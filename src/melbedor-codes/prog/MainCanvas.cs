@@ -585,6 +585,7 @@ partial class MainCanvas : Canvas
 		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|2, 0xCCCCCC, -1, toJ_String("費用"));
 		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|26, 0xFFFFFF, -1, toJ_String(""));
 		m_iWndCmd=createMenuWnd(0x2000|14, 0x2000|4, "線路,駅,信号,列車,土地・建物,道路,全体図,機能,情報,システム");
+		m_iWndSystem=createMenuWnd(0x2000|(14+13*9), 0x2000|72, "保存,読み込み");
 		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));

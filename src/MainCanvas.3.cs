@@ -981,6 +981,9 @@ partial class MainCanvas : Canvas
 			if(m_iState==1){
 				TUWnd2.put(m_iWndTitleHajime);
 			}
+			if(m_iState==2){
+				TUWnd2.put(m_iWndTitleLogin);
+			}
 			if(m_iState<14&&m_iMsgWait>0){
 				TUWnd2.put(m_iWndMsg);
 			}

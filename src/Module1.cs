@@ -35,6 +35,7 @@ class MainWindow : System.Windows.Forms.Form
 	readonly string[] m_saFile;
 	MainCanvas m_mc;
 	uint m_dwLast;
+	string m_sTyped = "";	// text typed since the last tick, handed to the game as the IME did
 	readonly System.Collections.Generic.List<int> m_laRelease = new System.Collections.Generic.List<int>();	// keys released since the last tick
 
 	public MainWindow(string[] files)
@@ -51,6 +52,7 @@ class MainWindow : System.Windows.Forms.Form
 		m_view.Resize += (o, e) => resize();
 		m_view.KeyDown += (o, e) => key(e, 1);
 		m_view.KeyUp += (o, e) => key(e, 0);
+		m_view.KeyPress += (o, e) => { if (!char.IsControl(e.KeyChar)) m_sTyped += e.KeyChar; };
 		m_view.MouseMove += (o, e) => { if (m_mc != null) { m_mc.m_iMouseY = e.Y; m_mc.m_iMouseX = e.X; m_mc.m_bMouseMove = 1; } };
 		m_view.MouseDown += (o, e) => mouse(e, 1);
 		m_view.MouseUp += (o, e) => mouse(e, 0);
@@ -90,12 +92,14 @@ class MainWindow : System.Windows.Forms.Form
 		m_mc.m_bRepaint = 1;
 	}
 
-	void tick()
+	unsafe void tick()
 	{
 		uint now = Module1.timeGetTime();
 		int ms = (int)(now - m_dwLast);
 		if (ms < 8) return;
 		m_dwLast = now;
+		if (m_sTyped.Length > 0) Canvas.callbackIME(m_mc.toJ_String(m_sTyped)._toCP());
+		m_sTyped = "";
 		m_mc.wm_timer(ms);
 		foreach (int k in m_laRelease) m_mc.m_btaKey[k] = 0;
 		m_laRelease.Clear();

@@ -365,9 +365,43 @@ internal partial class MainCanvas : Canvas
             {
                 loadGame();
             }
+            if (k == 3)
+            {
+                m_iState = 2;
+                LoginID = new sbyte[15];
+                LoginPass = new sbyte[15];
+                m_b2IME = 0;
+                putLogin();
+                TUWnd2.startCmd(m_iWndTitleLogin);
+            }
             if (k == 4)
             {
                 System.Windows.Forms.Application.Exit();
+            }
+        }
+        else if (m_iState == 2)
+        {
+            // ログイン：打った文字（IME）を選んでいる行へ、IDでOKならパスワードへ
+            k = checkWndKey(m_iWndTitleLogin);
+            if (m_b2IME != 0)
+            {
+                m_b2IME = 0;
+                sbyte[] a = TUWnd2.m_ia2Pos[m_iWndTitleLogin] == 0 ? LoginID : LoginPass;
+                J_String s = toString(a);
+                s.op_AdditionAssignment(m_sIME);
+                setSByteA(a, s);
+                putLogin();
+                m_bRepaint = 1;
+            }
+            if (k == 1)
+            {
+                TUWnd2.cmdDown(m_iWndTitleLogin);
+            }
+            if (k == 2 || k < 0)
+            {
+                TUWnd2.endCmd(m_iWndTitleLogin);
+                m_iState = 0;
+                m_bRepaint = 1;
             }
         }
         else if (m_iState == 1)
@@ -462,6 +496,10 @@ internal partial class MainCanvas : Canvas
             if (k == 2)
             {
                 loadGame();
+            }
+            if (k == 3)
+            {
+                saveGameNet();
             }
         }
         else if (m_bPutMap != 0)

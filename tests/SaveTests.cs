@@ -1,4 +1,4 @@
-// Saving and loading through the menus: to the file and back from the title or the game.
+// Saving and loading through the menus: to the file, back from the title, and to the stand-in server.
 using System.IO;
 using Xunit;
 
@@ -62,5 +62,50 @@ public class SaveTests
 		Game.Press(mc, Game.Enter);
 		Assert.Equal(0, mc.m_iState);
 		Assert.True(mc.m_iMsgWait > 0);
+	}
+
+	[Fact]
+	public unsafe void LoggedInFromTheTitleTheGameSavesToTheServer()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "server" + System.Guid.NewGuid());
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(folder + "/accounts", "tetsu himitsu\n");
+		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		var server = System.Diagnostics.Process.Start("python3", Dir + "/server.py " + port + " " + folder);
+		try
+		{
+			for (int i = 0; i < 100; i++)
+				try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); break; } catch (System.Exception) { System.Threading.Thread.Sleep(50); }
+			System.Environment.SetEnvironmentVariable("PROGRAM_SERVER", "http://127.0.0.1:" + port + "/");
+			MainCanvas mc = Game.Start();
+			Canvas.m_this = mc;
+			Game.Press(mc, Game.Down);
+			Game.Press(mc, Game.Down);
+			Game.Press(mc, Game.Enter);
+			foreach (string s in new[] { "tetsu", "himitsu" })
+			{
+				Canvas.callbackIME(mc.toJ_String(s)._toCP());
+				mc.wm_timer(16);
+				Game.Press(mc, Game.Enter);
+			}
+			Assert.Equal(0, mc.m_iState);
+			Game.Press(mc, Game.Up);
+			Game.Press(mc, Game.Up);
+			Game.Press(mc, Game.Enter);
+			Game.Press(mc, Game.Enter);
+			mc.wm_timer(16);
+			Game.Press(mc, Game.F1);
+			SystemMenu(mc, 2);
+			SystemMenu(mc, 0);
+			Assert.Equal(File.ReadAllBytes(Dir + "/save.dat"), File.ReadAllBytes(folder + "/tetsu.sav"));
+		}
+		finally
+		{
+			server.Kill();
+			Directory.Delete(folder, true);
+		}
 	}
 }

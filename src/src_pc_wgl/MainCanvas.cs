@@ -77,6 +77,7 @@ internal partial class MainCanvas : Canvas {
         int n = a.read(s);
         a.close();
         hc.close();
+        putMsg(new J_String(s, 0, n), 3000);
     }
     public int SPRead(DataInputStream dis, MTP mtp) {
         J_String j_String;
@@ -306,6 +307,20 @@ internal partial class MainCanvas : Canvas {
         writeSave(dos);
         dos.close();
         putMsg(toJ_String("保存しました"), 2000);
+    }
+    // ネットに保存：getPostHedの行の後に保存の中身を送り、返事を出す
+    public unsafe void saveGameNet() {
+        J_String h = null;
+        try {
+            HttpConnection hc = Connector.open(toJ_String(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER"))._toCP(), Connector.READ_WRITE, 1);
+            getPostHed(ref h, toJ_String("Program")._toCP(), toJ_String("save")._toCP(), new J_String());
+            DataOutputStream dos = hc.openDataOutputStream();
+            dos.write(h.getBytes());
+            writeSave(dos);
+            saveGameNet_read_close(hc);
+        } catch (System.Exception) {
+            putMsg(toJ_String("サーバーにつながりません"), 3000);
+        }
     }
     // ファイルから読み込み、保存しない物を作り直して始める。全部読めなければそのまま
     public unsafe void loadGame() {

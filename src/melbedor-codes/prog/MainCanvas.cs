@@ -565,6 +565,7 @@ partial class MainCanvas : Canvas
 		TUWnd2.addText(m_iWndTitleBG, 0x2000|2, 0x2000|0, 0xFFFFFF, 0x1000000, toJ_String("鉄道と街のシミュレーション"));
 		m_iWndTitleMenu=createMenuWnd(0x4000|0x2000|0, 0x5000|0x2000|60, "新しく始める,続きから,ログイン,終了");
 		m_iWndTitleHajime=createMenuWnd(0x4000|0x2000|0, 0x4000|0x2000|24, "通常のマップ,シナリオ,白地図");
+		m_iWndTitleLogin=createMenuWnd(0x4000|0x2000|0, 0x5000|0x2000|68, "ID：　　　　　　　　　,パス：　　　　　　　　");
 		m_iWndMsg=TUWnd2.add(0, 0, 0x2000|13, 480, 0x202020);
 		TUWnd2.addText(m_iWndMsg, 0x2000|0, 0x2000|2, 0xFFFF00, -1, toJ_String(""));
 		m_iWndDate=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, 0x333333);
@@ -585,7 +586,7 @@ partial class MainCanvas : Canvas
 		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|2, 0xCCCCCC, -1, toJ_String("費用"));
 		TUWnd2.addText(m_iWndCost, 0x2000|0, 0x2000|26, 0xFFFFFF, -1, toJ_String(""));
 		m_iWndCmd=createMenuWnd(0x2000|14, 0x2000|4, "線路,駅,信号,列車,土地・建物,道路,全体図,機能,情報,システム");
-		m_iWndSystem=createMenuWnd(0x2000|(14+13*9), 0x2000|72, "保存,読み込み");
+		m_iWndSystem=createMenuWnd(0x2000|(14+13*9), 0x2000|72, "保存,読み込み,ネットに保存");
 		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
@@ -938,6 +939,16 @@ partial class MainCanvas : Canvas
 	{
 		J_String s=new J_String(a, 0, m_strlen(a));
 		return(s);
+	}
+	
+	//--------------------
+	// ログインの窓：入れたIDと、パスワードは＊で
+	public void putLogin()
+	{
+		J_String s=toJ_String("ID：");
+		s.op_AdditionAssignment(toString(LoginID));
+		TUWnd.setString(m_iWndTitleLogin, 0, s);
+		TUWnd.setString(m_iWndTitleLogin, 1, toJ_String("パス："+new string('*', m_strlen(LoginPass))));
 	}
 	
 	//--------------------

@@ -981,6 +981,12 @@ partial class MainCanvas : Canvas
 			if(m_iState==1){
 				TUWnd2.put(m_iWndTitleHajime);
 			}
+			if(m_iState==2){
+				TUWnd2.put(m_iWndTitleLogin);
+			}
+			if(m_iState<14&&m_iMsgWait>0){
+				TUWnd2.put(m_iWndMsg);
+			}
 			if(m_iState==14){
 				TUWnd.setString(m_iWndMsg,0,toJ_String("マップを作っています"));
 				TUWnd2.put(m_iWndMsg);
@@ -1101,6 +1107,9 @@ partial class MainCanvas : Canvas
 		}
 		if(m_bYesNo!=0){
 			TUWnd2.put(m_iWndYesNo);
+		}
+		if(m_bCSystem!=0){
+			TUWnd2.put(m_iWndSystem);
 		}
 		if(m_iMsgWait>0){
 			TUWnd2.put(m_iWndMsg);

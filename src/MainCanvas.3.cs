@@ -1038,7 +1038,7 @@ partial class MainCanvas : Canvas
 		if(m_iCmdNow!=0){
 			putCursorR(g);
 		}
-		if(m_iCmdNow==4104){
+		if(m_iCmdNow==4104||m_bBunkiDia!=0){
 			drawArrow();
 		}
 		m_tug.setColor(16777215);
@@ -1078,6 +1078,30 @@ partial class MainCanvas : Canvas
 		}
 		if(m_iSubCmdPos!=0){
 			TUWnd2.put(m_iSubCmdPos);
+		}
+		if(m_bWndChoice!=0){
+			TUWnd2.put(m_iWndChoice);
+		}
+		if(m_bStation!=0){
+			putStationWait();
+			putStation();
+		}
+		if(m_bFormCmd!=0){
+			putFormDia();
+		}
+		if(m_bBunkiCmd!=0){
+			putPointDia();
+		}
+		if(m_bFormCmd!=0||m_bBunkiCmd!=0){
+			TUWnd2.put(m_iWndDiaTime);
+		}
+		if(m_bTravelerCmd!=0){
+			putTravelerPrm();
+			TUWnd2.put(m_iWndTravelerPrm);
+			TUWnd2.put(m_iWndTravelerCmd);
+		}
+		if(m_iCmdNow==4106){
+			TUWnd2.put(m_iWndTrainNameA);
 		}
 		if(m_bTrain!=0){
 			TUWnd2.put(m_iWndTrainList);

@@ -826,6 +826,25 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
+    /// 駅で待っている人（行き先の駅と人数）と駅の状態
+    /// </summary>
+    public void putStationWait() {
+        int[] a = Traveler.getStationWaitingList(m_iIdx);
+        for (int i = 0; i < TUWnd.getTextCount(m_iWndStationWait); i++) {
+            J_String b = new J_String();
+            if (i * 2 < a.Length) {
+                b = Station.getName(a[i * 2]);
+                b.op_AdditionAssignment("".PadRight(Dia.LSZ - b.getBytes().Length) + a[i * 2 + 1].ToString().PadLeft(6) + "人");
+            }
+            TUWnd.setString(m_iWndStationWait, i, b);
+        }
+        TUWnd.setString(m_iWndStationState, 0, toJ_String("住宅の発展" + Station.m_PDH[m_iIdx].ToString().PadLeft(8)));
+        TUWnd.setString(m_iWndStationState, 1, toJ_String("事務所の発展" + Station.m_PDO[m_iIdx].ToString().PadLeft(6)));
+        TUWnd.setString(m_iWndStationState, 2, toJ_String("先月の乗降" + Station.m_PLM[m_iIdx].ToString().PadLeft(7) + "人"));
+        TUWnd.setString(m_iWndStationState, 3, toJ_String("今月の乗降" + Station.m_PTM[m_iIdx].ToString().PadLeft(7) + "人"));
+    }
+
+    /// <summary>
     /// ホームの状況（m_iWndForm_p が状態か資産か）
     /// </summary>
     public void putFormState() {

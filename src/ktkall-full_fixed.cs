@@ -475,6 +475,10 @@ internal partial class MainCanvas : Canvas
                 }
             }
         }
+        else if (m_bWndChoice != 0 || m_bFormCmd != 0 || m_bBunkiCmd != 0 || m_bStation != 0 || m_bTravelerCmd != 0)
+        {
+            wm_timer_info(ms);
+        }
         else if (m_bTrain != 0 || m_bTrainCmd != 0 || m_bDrive != 0 || m_iCmdNow > 4100 && m_iCmdNow < 4200)
         {
             wm_timer_train(ms);
@@ -560,10 +564,13 @@ internal partial class MainCanvas : Canvas
                 m_bRepaint = 1;
             }
         }
-        else if (checkCursorKeyM(ms) != 0)
+        else if ((k = checkCursorKeyM(ms)) != 0)
         {
-            m_bCmd = 1;
-            TUWnd2.startCmd(m_iWndCmd);
+            if (k < 0 || openChoiceWnd() == 0)
+            {
+                m_bCmd = 1;
+                TUWnd2.startCmd(m_iWndCmd);
+            }
             m_bRepaint = 1;
         }
     }
@@ -855,6 +862,271 @@ internal partial class MainCanvas : Canvas
             }
         }
         m_bRepaint = 1;
+    }
+
+    // カーソルの所にある物の選択窓。1つなら直ぐにその窓を開く。無ければ0を返す
+    public int openChoiceWnd()
+    {
+        int i, m;
+        int[] a = new int[0];
+        J_String[] sa = new J_String[0];
+        for (i = 0; i < Train.size(); i++)
+        {
+            for (m = 0; Train.isArrange(i) != 0 && Train.getRSIndex(i, m) >= 0; m++)
+            {
+                if (Train.getRCY(i, m) / m_swa[6] == m_swa[4] && Train.getRCX(i, m) / m_swa[6] == m_swa[5])
+                {
+                    a = TUJLib.arrayadd(a, 1, i);
+                    break;
+                }
+            }
+        }
+        i = searchFormIndex();
+        if (i >= 0)
+        {
+            a = TUJLib.arrayadd(a, 2, i);
+        }
+        i = searchStationIndex();
+        if (i >= 0)
+        {
+            a = TUJLib.arrayadd(a, 3, i);
+        }
+        i = Bunki.searchIndexM(m_swa[4], m_swa[5]);
+        if (Bunki.isValid(i) != 0)
+        {
+            a = TUJLib.arrayadd(a, 4, i);
+        }
+        int[] t = Traveler.searchIndex(getRYfromMYC(m_swa[4]), getRXfromMXC(m_swa[5]), m_swa[6] / 2);
+        for (i = 0; i < t.Length && i < 4; i++)
+        {
+            a = TUJLib.arrayadd(a, 5, t[i]);
+        }
+        m_iaChoiceWnd = a;
+        if (a.Length == 0)
+        {
+            return 0;
+        }
+        if (a.Length == 2)
+        {
+            execChoiceWnd(0);
+            startInfoWnd();
+            return 1;
+        }
+        createChoiceWnd(0x2000 | 14, 0x2000 | 4);
+        m_iaChoiceWnd = a;
+        for (i = 0; i < a.Length; i += 2)
+        {
+            J_String s = toJ_String(new string[] { "", "列車 ", "ホーム ", "駅 ", "分岐", "旅行者 " }[a[i]]);
+            if (a[i] == 1)
+            {
+                s.op_AdditionAssignment(Train.getName(a[i + 1], 0));
+            }
+            if (a[i] == 2)
+            {
+                s.op_AdditionAssignment(Station.getName_Form(a[i + 1]));
+            }
+            if (a[i] == 3)
+            {
+                s.op_AdditionAssignment(Station.getName(a[i + 1]));
+            }
+            if (a[i] == 5)
+            {
+                s.op_AdditionAssignment(Traveler.m_swNP[a[i + 1]] + "人");
+            }
+            TUWnd2.addTextChoice(m_iWndChoice, s);
+        }
+        TUWnd2.startCmd(m_iWndChoice);
+        m_bWndChoice = 1;
+        return 1;
+    }
+
+    // execChoiceWnd が開いた窓の選択を始める
+    public void startInfoWnd()
+    {
+        if (m_bTrainCmd != 0)
+        {
+            TUWnd2.startCmd(m_iWndTrainCmd);
+        }
+        if (m_bFormCmd != 0)
+        {
+            TUWnd2.startCmd(m_iWndFormCmd);
+        }
+        if (m_bBunkiCmd != 0)
+        {
+            TUWnd2.startCmd(m_iWndPointCmd);
+        }
+        if (m_bTravelerCmd != 0)
+        {
+            TUWnd2.startCmd(m_iWndTravelerCmd);
+        }
+    }
+
+    // 選択窓と、駅・ホーム・分岐・旅行者の窓
+    public void wm_timer_info(int ms)
+    {
+        int k;
+        m_bRepaint = 1;
+        if (m_bWndChoice != 0)
+        {
+            k = checkWndKey(m_iWndChoice);
+            if (k != 0)
+            {
+                TUWnd2.erase(m_iWndChoice);
+                m_iWndChoice = 0;
+                m_bWndChoice = 0;
+            }
+            if (k > 0)
+            {
+                execChoiceWnd(k - 1);
+                startInfoWnd();
+            }
+            return;
+        }
+        if (m_iCmdNow == 4106)
+        {
+            if (m_b2IME != 0)
+            {
+                m_b2IME = 0;
+                m_sCopyData.op_AdditionAssignment(m_sIME);
+                TUWnd.setString(m_iWndTrainNameA, 0, new J_String(m_sCopyData));
+            }
+            if (m_sbaKey[4] == 1)
+            {
+                Station.setName(m_iIdx, new J_String(m_sCopyData));
+            }
+            if (m_sbaKey[4] == 1 || m_sbaKey[5] == 1)
+            {
+                m_iCmdNow = 0;
+            }
+            return;
+        }
+        if (m_bStation != 0)
+        {
+            k = checkWndKey(m_iWndStationCmd);
+            if (k == 1 || k == 2)
+            {
+                m_iWndStation_p = (k == 1) ? m_iWndStationWait : m_iWndStationState;
+            }
+            if (k == 3)
+            {
+                m_iCmdNow = 4106;
+                m_b2IME = 0;
+                m_sCopyData.op_Assign(new J_String());
+                TUWnd.setString(m_iWndTrainNameA, 0, new J_String());
+            }
+            if (k < 0)
+            {
+                closeInfoWnd(m_iWndStationCmd);
+            }
+            return;
+        }
+        if (m_bTravelerCmd != 0)
+        {
+            k = checkWndKey(m_iWndTravelerCmd);
+            if (k == 1)
+            {
+                m_bTravelerLock = 1;
+            }
+            if (k == 2)
+            {
+                startTravelerView();
+            }
+            if (k != 0)
+            {
+                closeInfoWnd(m_iWndTravelerCmd);
+            }
+            return;
+        }
+        // ホーム(m_bFormCmd)と分岐(m_bBunkiCmd)：ダイヤ
+        int cmd = (m_bFormCmd != 0) ? m_iWndFormCmd : m_iWndPointCmd;
+        int dia = (m_bFormCmd != 0) ? m_iWndFormDia : m_iWndPointDia;
+        if (m_bFormDia != 0 || m_bBunkiDia != 0)
+        {
+            k = checkDiaKey(dia);
+            if (m_bBunkiDia != 0)
+            {
+                m_sdwa[13] = Bunki.m_y[m_iIdx];
+                m_sdwa[14] = Bunki.m_x[m_iIdx];
+                setArrowPoint();
+            }
+            if (k > 0)
+            {
+                int p = (m_iDiaPF >= 0) ? m_iDiaPF : m_iDiaPos;
+                for (; p <= m_iDiaPos; p += m_iDiaPS)
+                {
+                    if (m_bFormCmd != 0)
+                    {
+                        Form.m_DD[m_iIdx * 144 + p % 144] = (sbyte)(k - 1);
+                    }
+                    else
+                    {
+                        setABit(Bunki.m_sbaDia, m_iIdx * 144 + p % 144, k - 1);
+                    }
+                }
+            }
+            if (k != 0)
+            {
+                TUWnd2.endCmd(dia);
+                TUWnd2.startCmd(cmd);
+                m_bFormDia = 0;
+                m_bBunkiDia = 0;
+                m_iDiaPF = -1;
+            }
+            return;
+        }
+        k = checkWndKey(cmd);
+        if (m_bBunkiCmd != 0 && k >= 4)
+        {
+            k++;
+        }
+        if (k == 1 || k == 2)
+        {
+            m_iDiaPF = (k == 2) ? m_iDiaPos : -1;
+            TUWnd2.endCmd(cmd);
+            TUWnd2.startCmd(dia);
+            m_bFormDia = m_bFormCmd;
+            m_bBunkiDia = m_bBunkiCmd;
+        }
+        if (k == 3)
+        {
+            int[] step = { 1, 2, 3, 6, 12, 1 };
+            m_iDiaPS = step[System.Array.IndexOf(step, m_iDiaPS) + 1];
+            putMsg(toJ_String("間隔" + (m_iDiaPS * 10) + "分"), 2000);
+        }
+        if (k == 4)
+        {
+            m_iWndForm_p = (m_iWndForm_p == m_iWndFormState) ? m_iWndFormAssets : m_iWndFormState;
+        }
+        if (k == 5 && m_bFormCmd != 0)
+        {
+            Form.copyDia(m_iIdx, m_sbaDiaForm);
+        }
+        if (k == 5 && m_bBunkiCmd != 0)
+        {
+            Bunki.copyDia(m_iIdx, m_sbaDiaBunki);
+        }
+        if (k == 6 && m_bFormCmd != 0)
+        {
+            Form.pasteDia(m_iIdx, m_sbaDiaForm);
+        }
+        if (k == 6 && m_bBunkiCmd != 0)
+        {
+            Bunki.pasteDia(m_iIdx, m_sbaDiaBunki);
+        }
+        if (k < 0)
+        {
+            closeInfoWnd(cmd);
+        }
+    }
+
+    public void closeInfoWnd(int cmd)
+    {
+        TUWnd2.endCmd(cmd);
+        m_bStation = 0;
+        m_bFormCmd = 0;
+        m_bBunkiCmd = 0;
+        m_bTravelerCmd = 0;
+        m_sba[2] = (sbyte)(m_sba[2] & ~2);
     }
 
     public void startBuyTrain()

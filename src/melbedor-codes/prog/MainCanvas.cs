@@ -607,6 +607,14 @@ partial class MainCanvas : Canvas
 		m_iWndTrainNameA=createTextWnd(0x2000|120, 0x2000|4, 1, 120);
 		m_iWndDriveStateA=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
 		m_iWndSystem=createMenuWnd(0x2000|(14+13*9), 0x2000|72, "保存,読み込み,ネットに保存");
+		m_iWndFormCmd=createMenuWnd(0x2000|14, 0x2000|200, "ダイヤを変える,範囲で変える,間隔,状態・資産,コピー,貼り付け");
+		m_iWndFormDia=createMenuWnd(0x2000|14, 0x2000|200, "発車なし,折返し,15秒停車,5分停車,通過");
+		m_iWndPointCmd=createMenuWnd(0x2000|14, 0x2000|200, "ダイヤを変える,範囲で変える,間隔,コピー,貼り付け");
+		m_iWndPointDia=createMenuWnd(0x2000|14, 0x2000|200, "まっすぐ,分かれる");
+		m_iWndStationCmd=createMenuWnd(0x2000|14, 0x2000|4, "待っている人,駅の状態,名前を変える");
+		m_iWndStationWait=createTextWnd(0x2000|62, 0x1000|0x4000|0x2000|110, 6, 220);
+		m_iWndStationState=createTextWnd(0x2000|62, 0x1000|0x4000|0x2000|110, 4, 220);
+		m_iWndTravelerCmd=createMenuWnd(0x2000|14, 0x2000|4, "追いかける,旅行者から見る");
 		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
@@ -619,8 +627,8 @@ partial class MainCanvas : Canvas
 		m_iWndTravelerPrm=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
 		m_iWndStationName=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
 		m_iWndStationNameS=createTextWnd(0x2000|14, 0x2000|4, 1, 120);
-		m_iWndFormState=createTextWnd(0x2000|30, 0x2000|4, 2, 200);
-		m_iWndFormAssets=createTextWnd(0x2000|30, 0x2000|4, 2, 200);
+		m_iWndFormState=createTextWnd(0x2000|32, 0x2000|4, 2, 190);
+		m_iWndFormAssets=createTextWnd(0x2000|32, 0x2000|4, 2, 190);
 		m_iWndBuyTrainList=createTextWnd(0x2000|14, 0x2000|4, Train.m_sSpecName.Length<6?Train.m_sSpecName.Length:6, 248);
 		for(i=0; i<TUWnd.getTextCount(m_iWndBuyTrainList); i++)
 			TUWnd.setTextBC(m_iWndBuyTrainList, i, 0);
@@ -638,10 +646,11 @@ partial class MainCanvas : Canvas
 			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|50, 0xFFFFFF, -1, toJ_String("←"));
 			TUWnd2.addText(m_iWndBuyTrainPrm, 0x2000|(13*i+2), 0x2000|86, 0xFFFFFF, -1, toJ_String("→"));
 		}
-		m_iWndDiaM=TUWnd2.add(0x2000|40, 0x2000|4, 0x2000|(12+13*4), 0x2000|(12*76), 0x202020);
+		// ダイヤ表：大きい字の単位（1日を72区間ずつ2段）
+		m_iWndDiaM=TUWnd2.add(0x2000|52, 0x2000|2, 0x2000|36, 0x2000|114, 0x202020);
 		for(i=0; i<14; i++)
-			TUWnd2.addText(m_iWndDiaM, 0x2000|(i<7?0:(12+13*2)), 0x2000|2, 0xFFFFFF, -1, toJ_String(((i<7?i:i+5)*2).ToString()));
-		m_iWndDiaTime=createTextWnd(0x2000|26, 0x2000|4, 1, 40);
+			TUWnd2.addText(m_iWndDiaM, 0x2000|(i<7?0:21), 0x2000|2, 0xFFFFFF, -1, toJ_String(((i<7?i:i-1)*2).ToString()));
+		m_iWndDiaTime=createTextWnd(0x2000|32, 0x2000|2, 1, 20);
 		m_iWndTrainStateC=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, -1);
 		TUWnd2.addText(m_iWndTrainStateC, 0, 0, 0xFFFFFF, 0x1000000, toJ_String(""));
 		wm_size();
@@ -1255,6 +1264,7 @@ partial class MainCanvas : Canvas
 			if(d<n && force==0)
 				break;
 		}
+		Train.renewRZYX();
 		return(f);
 	}
 

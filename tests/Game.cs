@@ -34,7 +34,7 @@ static class Game
 	// The command menu's item, then the items of its sub-menus (1 = the first item).
 	public static void Menu(MainCanvas mc, params int[] items)
 	{
-		Press(mc, Enter);
+		Press(mc, Cancel);	// on the map, cancel opens the command menu (OK opens what is under the cursor)
 		foreach (int k in items) Choose(mc, mc.m_iSubCmdPos != 0 ? mc.m_iSubCmdPos : mc.m_iWndCmd, k);
 	}
 

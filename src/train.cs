@@ -295,8 +295,8 @@ unsafe partial class Train
 		int i0 = n * Dia.LFD;
 
 		for (a = 0;
-			           m_aDiaAr[i0 + a    ] >= 0
-			&& a < Dia.LFD;
+			           a < Dia.LFD
+			&& m_aDiaAr[i0 + a    ] >= 0;
 			++a)
 		{
 			int st = Form.m_st[m_aDiaFo[i0 + a]];

@@ -850,6 +850,32 @@ internal partial class MainCanvas : Canvas
         Building.clearDL();
     }
 
+    // The primitives of a model from its polygon list (4 or 3, then the vertices) and light flags (< 0: with
+    // normals), the same split that createModel_main gives the texture coordinates; the texture is kept.
+    public void setModelPrimitive(Model m, int[] po, int[] li)
+    {
+        Primitive old = m.m_prTN ?? m.m_prQN ?? m.m_prTP ?? m.m_prQP;
+        m.m_prTN = createPrimitive_Po(po, 3, li, 0);
+        m.m_prQN = createPrimitive_Po(po, 4, li, 0);
+        m.m_prTP = (m_bBuNorNow != 0) ? createPrimitive_Po(po, 3, li, 512) : null;
+        m.m_prQP = (m_bBuNorNow != 0) ? createPrimitive_Po(po, 4, li, 512) : null;
+        m.m_gr = new Group();
+        foreach (Primitive pr in new Primitive[] { m.m_prTN, m.m_prQN, m.m_prTP, m.m_prQP })
+        {
+            if (pr == null)
+            {
+                continue;
+            }
+            if (old != null)
+            {
+                pr.m_iTex = old.m_iTex;
+                pr.m_iTexW = old.m_iTexW;
+                pr.m_iTexH = old.m_iTexH;
+            }
+            m.m_gr.addElement(pr);
+        }
+    }
+
     public Primitive createPrimitive_Po(int[] ia, int type, int[] light, int nor)
     {
         int k = 0;

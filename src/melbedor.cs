@@ -87,6 +87,7 @@ partial class MainCanvas : Canvas {
         int iMapco = 0, iNorCo = 0, iMapCo = 0, iNorco = 0, iMapqco = 0, ip = 0, i, j;
         int[] Tco0 = null, Pco0 = null, Qco0 = null, Pqco0 = null;
         Pqco0 = Qco0 = Pco0 = Tco0 = null;
+        setModelPrimitive(m, po, li);
         if (m.m_prTN != null) Tco0 = m.m_prTN.getTextureCoordArray();
         if (m.m_prTP != null) Pco0 = m.m_prTP.getTextureCoordArray();
         if (m.m_prQN != null) Qco0 = m.m_prQN.getTextureCoordArray();

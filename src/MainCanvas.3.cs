@@ -988,6 +988,8 @@ partial class MainCanvas : Canvas
 		}else{
 			if(m_bPutMap!=0){
 				putMapS(g);
+			}else if(m_sba[5]>=2){
+				paint3D(g);
 			}else{
 				paint2D(g);
 			}

@@ -388,6 +388,7 @@ internal partial class MainCanvas : Canvas
         else
         {
             wm_timer_game(ms);
+            followLock();
             callNextFrame(ms);
         }
         if (m_iMsgWait > 0)

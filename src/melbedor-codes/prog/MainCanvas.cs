@@ -553,9 +553,7 @@ partial class MainCanvas : Canvas
 			m_praGroundN[i]=new Primitive(4, 0x800, 64);
 		}
 		m_prRail2=new Primitive(4, 0x400, 1);
-		m_praTrain=new Primitive[5];
-		for(i=0; i<5; i++)
-			m_praTrain[i]=new Primitive(4, 0x3000, 0);
+		setPrimitiveTrain();
 		setPrimitiveBuilding(0);
 		setMeshSize(100);
 		clearGroundID();

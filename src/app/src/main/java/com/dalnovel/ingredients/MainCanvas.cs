@@ -1371,4 +1371,561 @@ internal partial class MainCanvas : Canvas
         }
         return primitive_1;
     }
+    // ---------------------------------------------------------------- 3D paint
+    // The picture of m_sba[5] >= 2 (2 quarter view in 45° steps, 3 free quarter view, 4 perspective) and of the
+    // views from a train or a traveller. World coordinates are R units (x east, y north, z up); the patches are
+    // 8×8 meshes, patch pi = py*Map.m_pux+px kept in slot pi%2401 (m_iaGroundID, m_praGroundP/N, m_poa).
+
+    public int[] m_iaGroundSig;	// per patch slot: getGroundSig3D of the patch its display list shows
+
+    // In a view from a vehicle (startTrainView/startTravelerView/startCarView and not left yet).
+    public byte isVehicleView()
+    {
+        return (byte)((m_iTrainView > 0 || m_bTravelerView != 0 || m_bCarView != 0) ? 1 : 0);
+    }
+
+    // The follow locks, each tick: the cursor and the camera go with the followed train (its cars' positions
+    // renewed first) or traveller (a traveller that is gone ends the lock); repaint when they moved.
+    public void followLock()
+    {
+        long y = m_la[15], x = m_la[16], z = m_lMCZ;
+        if (m_bTrainLock != 0 && Train.isArrange(m_iTrainIdx) != 0 && Train.renewRZYX(m_iTrainIdx) != 0)
+        {
+            setCursorTrain();
+        }
+        if (m_bTravelerLock != 0 && setCursorTraveler() == 0)
+        {
+            m_bTravelerLock = 0;
+        }
+        if (y != m_la[15] || x != m_la[16] || z != m_lMCZ)
+        {
+            m_bRepaint = 1;
+        }
+    }
+
+    public void paint3D(Graphics g)
+    {
+        int w = Frame.getWidth(), h = Frame.getHeight();
+        if (w <= 0 || h <= 0)
+        {
+            return;
+        }
+        Graphics3D g3 = m_tug.m_g3;
+        byte vehicle = isVehicleView();
+        Win32.glEnable(Win32.GL_DEPTH_TEST);
+        setCamera3D(g3, vehicle, w, h);
+        if (m_bBuNorNow != 0)
+        {
+            Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_POSITION, new float[] { 0.35f, -0.5f, 1f, 0f });
+            Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_AMBIENT, new float[] { 0.45f, 0.45f, 0.45f, 1f });
+            Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_DIFFUSE, new float[] { 0.65f, 0.65f, 0.65f, 1f });
+        }
+        putGround3D(g3);
+        putRail3D(g3);
+        putTrain3D(g3);
+        if (vehicle == 0)
+        {
+            putCursor3D(g3);
+        }
+        Win32.glDisable(Win32.GL_DEPTH_TEST);
+        Win32.glMatrixMode(Win32.GL_MODELVIEW);
+        Win32.glLoadIdentity();
+    }
+
+    // Projection and camera: parallel for the quarter views (a mesh as large as in 2D at the same m_swa[2]),
+    // perspective for 3D and the vehicle views. The camera looks from the yaw m_swa[3] (the eye is on that side
+    // of the target, get3DPosX/Y), m_iVA above it; or from the followed vehicle.
+    public void setCamera3D(Graphics3D g3, byte vehicle, int w, int h)
+    {
+        if (m_trans == null)
+        {
+            m_trans = new Transform();
+        }
+        double tx, ty, tz, ex, ey, ez;
+        if (vehicle != 0)
+        {
+            double a, vz;
+            if (m_iTrainView > 0 && Train.isArrange(m_iTrainIdx) != 0)
+            {
+                byte ed = (byte)((m_iTrainView == 2) ? 1 : 0);
+                float[] seat = Train.getSeat(m_iTrainIdx, ed);
+                ez = seat[0];
+                ey = seat[1];
+                ex = seat[2];
+                a = Train.getAngleYX360f(m_iTrainIdx, -ed);
+                vz = Train.getAngleZ(m_iTrainIdx, -ed);
+            }
+            else
+            {
+                ey = m_la[15] / 1000.0;
+                ex = m_la[16] / 1000.0;
+                ez = m_lMCZ / 1000.0;
+                a = m_swa[3] + 180;
+                vz = 0;
+            }
+            a += m_iVR;
+            double ca = FastMath.cos((float)a), sa = FastMath.sin((float)a);
+            ex += sa * m_iVH;
+            ey -= ca * m_iVH;
+            ez += m_iVV;
+            tx = ex + ca * 1000;
+            ty = ey + sa * 1000;
+            tz = ez + FastMath.sin((float)vz) * FastMath.cos(m_iVR) * 1000;
+            g3.setPerspectiveView(10f, 40000f, w, h);
+        }
+        else
+        {
+            tx = m_la[16] / 1000.0;
+            ty = m_la[15] / 1000.0;
+            tz = m_lMCZ / 1000.0;
+            double ox = get3DPosX(), oy = get3DPosY(), oz = m_iVA;
+            if (m_sba[5] == 4)
+            {
+                // the quarter view's eye offset (|offset| 16000 at m_iVA 8000) brought near enough that the
+                // picture at the target is about as wide as in 2D at the same zoom m_swa[2] (30° field of view)
+                double k = m_swa[2] * m_swa[6] / 6800.0;
+                ox *= k;
+                oy *= k;
+                oz *= k;
+                double d = System.Math.Sqrt(ox * ox + oy * oy + oz * oz);
+                g3.setPerspectiveView((float)(d / 50), (float)(d * 8 + 20000), w, h);
+            }
+            else
+            {
+                double span = m_swa[2] * m_swa[6] * 10 / 8.0;	// world units across min(w,h), as in 2D
+                g3.setParallelView((int)(span * w / System.Math.Min(w, h)), (int)(span * h / System.Math.Min(w, h)));
+            }
+            ex = tx + ox;
+            ey = ty + oy;
+            ez = tz + oz;
+        }
+        m_trans.lookAt(new Vector3D((float)ex, (float)ey, (float)ez), new Vector3D((float)tx, (float)ty, (float)tz), new Vector3D(0, 0, 1));
+    }
+
+    // Sea, ground, roads, buildings and the objects of each patch of the put area (m_iPFY..m_iPTY, m_iPFX..m_iPTX);
+    // outside the map only the sea. Each patch is a display list, made again when the patch's slot holds another
+    // patch or the map under it changed.
+    public void putGround3D(Graphics3D g3)
+    {
+        int py, px, ps = m_swa[6] * 8;
+        if (m_iaGroundSig == null)
+        {
+            m_iaGroundSig = new int[2401];
+        }
+        for (py = m_iPFY; py <= m_iPTY; py++)
+        {
+            for (px = m_iPFX; px <= m_iPTX; px++)
+            {
+                Win32.glPushMatrix();
+                Win32.glTranslatef(px * ps, py * ps, 0);
+                if (py < 0 || px < 0 || py >= Map.m_puy || px >= Map.m_pux)
+                {
+                    g3.renderObject3D(m_prSea, null);
+                }
+                else
+                {
+                    int pi = py * Map.m_pux + px;
+                    int pn = pi % 2401;
+                    int sig = getGroundSig3D(py, px);
+                    if (m_iaGroundID[pn] != pi || m_iaGroundSig[pn] != sig)
+                    {
+                        m_iaGroundID[pn] = pi;
+                        m_iaGroundSig[pn] = sig;
+                        m_baGroundP_DL[pn] = 0;
+                    }
+                    if (m_baGroundP_DL[pn] == 0)
+                    {
+                        if (m_uiaGroundP_DL[pn] != 0)
+                        {
+                            Module1.glDeleteLists(m_uiaGroundP_DL[pn], 1);
+                        }
+                        m_uiaGroundP_DL[pn] = Module1.glGenLists(1);
+                        Module1.glNewList(m_uiaGroundP_DL[pn], Module1.GL_COMPILE);
+                        putGroundPatch3D(g3, pn, py, px);
+                        Win32.glEndList();
+                        m_baGroundP_DL[pn] = 1;
+                    }
+                    Win32.glCallList(m_uiaGroundP_DL[pn]);
+                    PutObj po = m_poa[pn];
+                    if (po.isRYX(getRYfromMY(py * 8), getRXfromMX(px * 8)) != 0 && po.size() > 0)
+                    {
+                        if (po.m_bDL == 0)
+                        {
+                            if (po.m_uiDL != 0)
+                            {
+                                po.delDL();
+                            }
+                            po.glGenNew();
+                            putPutObj3D(g3, po);
+                            Win32.glEndList();
+                        }
+                        Win32.glCallList(po.m_uiDL);
+                    }
+                }
+                Win32.glPopMatrix();
+            }
+        }
+    }
+
+    // What a patch's display list depends on: the types and heights of its meshes.
+    public int getGroundSig3D(int py, int px)
+    {
+        int sig = 17, i, j;
+        for (i = 0; i <= 8; i++)
+        {
+            int my = py * 8 + i;
+            if (my > Map.m_my)
+            {
+                break;
+            }
+            for (j = 0; j <= 8; j++)
+            {
+                int mx = px * 8 + j;
+                if (mx > Map.m_mx)
+                {
+                    break;
+                }
+                sig = sig * 31 + Map.getZ(my, mx);
+                if (i < 8 && j < 8)
+                {
+                    sig = sig * 31 + getMapTyp(my, mx);
+                }
+            }
+        }
+        return sig;
+    }
+
+    // The contents of one patch's display list, in the patch's own coordinates.
+    public void putGroundPatch3D(Graphics3D g3, int pn, int py, int px)
+    {
+        int i, j, ms = m_swa[6];
+        Primitive pr = (m_bBuNorNow != 0) ? m_praGroundP[pn] : m_praGroundN[pn];
+        int[] v = pr.getVertexArray();
+        int[] c = pr.getColorArray();
+        byte sea = 0;
+        for (i = 0; i < 8; i++)
+        {
+            for (j = 0; j < 8; j++)
+            {
+                int k = (i * 8 + j) * 12, my = py * 8 + i, mx = px * 8 + j;
+                if (my >= Map.m_my || mx >= Map.m_mx)
+                {
+                    v[k + 2] = v[k + 5] = v[k + 8] = v[k + 11] = -40;
+                    c[i * 8 + j] = 0x3366CC;
+                }
+                else
+                {
+                    v[k + 2] = getGroundZ3D(my, mx);
+                    v[k + 5] = getGroundZ3D(my, mx + 1);
+                    v[k + 8] = getGroundZ3D(my + 1, mx + 1);
+                    v[k + 11] = getGroundZ3D(my + 1, mx);
+                    c[i * 8 + j] = getGroundColor3D(getMapTyp(my, mx));
+                }
+                if (v[k + 2] < -20 || v[k + 5] < -20 || v[k + 8] < -20 || v[k + 11] < -20)
+                {
+                    sea = 1;
+                }
+            }
+        }
+        createNormalArray(pr);
+        if (sea != 0)
+        {
+            g3.renderObject3D(m_prSea, null);
+        }
+        g3.renderObject3D(pr, null);
+        for (i = 0; i < 8; i++)
+        {
+            for (j = 0; j < 8; j++)
+            {
+                int my = py * 8 + i, mx = px * 8 + j;
+                int t = getMapTyp(my, mx);
+                float rot = 0;
+                Model mo = null;
+                if (isRoad(t) != 0)
+                {
+                    mo = getRoadModel3D(t - 8, ref rot);
+                }
+                else if (t >= 25 && t <= 48)
+                {
+                    mo = m_modelBuilding[t];
+                }
+                if (mo == null)
+                {
+                    continue;
+                }
+                Transform tr = new Transform();
+                tr.translate(j * ms + ms / 2, i * ms + ms / 2, Map.getAZ(my, mx) + 1);
+                tr.rotate(0, 0, 1, rot);
+                tr.scale(ms / 100f, ms / 100f, ms / 100f);
+                g3.renderObject3D(mo.m_gr, tr);
+            }
+        }
+    }
+
+    // The objects of a patch (PutObj: id 24 is the lawn tile of a flat grass mesh, m_modelBuilding[4]).
+    public void putPutObj3D(Graphics3D g3, PutObj po)
+    {
+        int n;
+        for (n = 0; n < po.size(); n++)
+        {
+            int id = po.m_id[n];
+            Model mo = (id == 24) ? m_modelBuilding[4] : ((id >= 0 && id < m_modelBuilding.Length) ? m_modelBuilding[id] : null);
+            if (mo == null)
+            {
+                continue;
+            }
+            Transform tr = new Transform();
+            tr.translate(po.m_x[n], po.m_y[n], po.m_z[n]);
+            tr.rotate(0, 0, 1, po.m_a[n]);
+            tr.scale(m_swa[6] / 100f, m_swa[6] / 100f, m_swa[6] / 100f);
+            g3.renderObject3D(mo.m_gr, tr);
+        }
+    }
+
+    // Height of a mesh corner; the sea floor (-32768) is laid just under the sea (m_prSea, z -20).
+    public int getGroundZ3D(int gy, int gx)
+    {
+        int z = Map.getZ(gy, gx);
+        return (z < -40) ? -40 : z;
+    }
+
+    public int getGroundColor3D(int t)
+    {
+        if (t >= 25 && t <= 48)
+        {
+            return 0xA09A88;
+        }
+        if (t == 24)
+        {
+            return 0xCCCCCC;
+        }
+        return getMeshColor(t);
+    }
+
+    // The road piece of a road mask (bit d: a road neighbour in direction d, 0 +x, 1 +y, 2 −x, 3 −y) and its
+    // turn: H is the piece of mask 5, L of 12, T of 7, C of 15; a piece turned by 90° serves mask bit d+1.
+    public Model getRoadModel3D(int mask, ref float rot)
+    {
+        int[] basis = { 5, 12, 7, 15 };
+        Model[] mo = { m_moRoadH, m_moRoadL, m_moRoadT, m_moRoadC };
+        int b, r;
+        if (mask == 0 || mask == 1 || mask == 4)
+        {
+            mask = 5;
+        }
+        if (mask == 2 || mask == 8)
+        {
+            mask = 10;
+        }
+        for (b = 0; b < 4; b++)
+        {
+            for (r = 0; r < 4; r++)
+            {
+                if ((((basis[b] << r) | (basis[b] >> (4 - r))) & 15) == mask)
+                {
+                    rot = r * 90;
+                    return mo[b];
+                }
+            }
+        }
+        return null;
+    }
+
+    // One quad of m_prRail2 (setRailColor) along a line, w wide, dz above it.
+    public void putRailQuad3D(Graphics3D g3, float fz, float fy, float fx, float tz, float ty, float tx, float w, float dz, int c)
+    {
+        float dy = ty - fy, dx = tx - fx;
+        float len = (float)System.Math.Sqrt(dy * dy + dx * dx);
+        if (len == 0)
+        {
+            return;
+        }
+        float ny = dx / len * w / 2, nx = -dy / len * w / 2;
+        int[] v = m_prRail2.getVertexArray();
+        v[0] = (int)(fx + nx); v[1] = (int)(fy + ny); v[2] = (int)(fz + dz);
+        v[3] = (int)(tx + nx); v[4] = (int)(ty + ny); v[5] = (int)(tz + dz);
+        v[6] = (int)(tx - nx); v[7] = (int)(ty - ny); v[8] = (int)(tz + dz);
+        v[9] = (int)(fx - nx); v[10] = (int)(fy - ny); v[11] = (int)(fz + dz);
+        setRailColor(c);
+        g3.renderObject3D(m_prRail2, null);
+    }
+
+    // Rails of the put list (Rail.m_iaPutList: typ, spd, block, fz, fy, fx, tz, ty, tx, length, signals) as in 2D:
+    // the bed white (or by speed, m_sba[14]), the inner line black (or the occupying train, m_sba[12]), viaducts
+    // under elevated rail; platforms on both sides; the rail being laid (m_bPutRail3D, once).
+    public void putRail3D(Graphics3D g3)
+    {
+        int i, ms = m_swa[6];
+        int[] pl = Rail.m_iaPutList;
+        for (i = 0; pl != null && i + 11 < pl.Length; i += 12)
+        {
+            int fz = pl[i + 3], fy = pl[i + 4], fx = pl[i + 5], tz = pl[i + 6], ty = pl[i + 7], tx = pl[i + 8];
+            int rc = (m_sba[14] != 0) ? getRailColor_spd(pl[i + 1]) : 0xFFFFFF;
+            int inc = 0x333333;
+            if (m_sba[12] != 0 && pl[i + 2] >= 0 && Heisoku.m_ti[pl[i + 2]] >= 0)
+            {
+                inc = Train.m_Clr[Heisoku.m_ti[pl[i + 2]]];
+            }
+            if (pl[i] == 1)
+            {
+                int[] v = m_prRail2.getVertexArray();
+                int gf = getGroundZ3D(fy / ms, fx / ms), gt = getGroundZ3D(ty / ms, tx / ms);
+                v[0] = fx; v[1] = fy; v[2] = fz;
+                v[3] = tx; v[4] = ty; v[5] = tz;
+                v[6] = tx; v[7] = ty; v[8] = gt;
+                v[9] = fx; v[10] = fy; v[11] = gf;
+                setRailColor(0xAA4422);
+                g3.renderObject3D(m_prRail2, null);
+            }
+            putRailQuad3D(g3, fz, fy, fx, tz, ty, tx, ms * 2 / 5f, 1, rc);
+            putRailQuad3D(g3, fz, fy, fx, tz, ty, tx, ms / 6f, 2, inc);
+        }
+        for (i = 0; FoBuild.m_typ != null && i < FoBuild.m_typ.Length; i++)
+        {
+            if (FoBuild.m_typ[i] != 1 || FoBuild.isValid(i) == 0)
+            {
+                continue;
+            }
+            float fy = FoBuild.m_fy[i], fx = FoBuild.m_fx[i], ty = FoBuild.m_ty[i], tx = FoBuild.m_tx[i];
+            float dy = ty - fy, dx = tx - fx, len = (float)System.Math.Sqrt(dy * dy + dx * dx);
+            if (len == 0)
+            {
+                continue;
+            }
+            for (int s = -1; s <= 1; s += 2)
+            {
+                float oy = dx / len * ms * 0.36f * s, ox = -dy / len * ms * 0.36f * s;
+                putRailQuad3D(g3, FoBuild.m_fz[i], fy + oy, fx + ox, FoBuild.m_tz[i], ty + oy, tx + ox, ms * 0.3f, 10, 0xBBBBBB);
+            }
+        }
+        if (m_bPutRail3D != 0)
+        {
+            putRailQuad3D(g3, m_iPutRailFZ, m_iPutRailFY, m_iPutRailFX, m_iPutRailTZ, m_iPutRailTY, m_iPutRailTX, ms / 3f, 4, m_iPutRailCol);
+            m_bPutRail3D = 0;
+        }
+    }
+
+    // Each car of each placed train, coloured with setPrimitiveTrainClr: the body m_praTrain[0] (type 0) or [1]/[3],
+    // the end cars [2]/[4] with their nose outwards.
+    public void putTrain3D(Graphics3D g3)
+    {
+        int i, m;
+        Train.renewRZYX();	// the cars' positions (Train_rs.m_az/m_ay/m_ax) from their rail positions
+        for (i = 0; i < Train.size(); i++)
+        {
+            if (Train.isArrange(i) == 0)
+            {
+                continue;
+            }
+            int typ = Train.m_Typ[i];
+            setPrimitiveTrainClr(typ, Train.m_Clr[i]);
+            int b = (typ == 0) ? 0 : ((typ >= 3) ? 3 : 1);
+            int n = 0;
+            while (Train.getRSIndex(i, n) >= 0)
+            {
+                n++;
+            }
+            for (m = 0; m < n; m++)
+            {
+                Transform tr = new Transform();
+                tr.translate(Train.getRCXf(i, m), Train.getRCYf(i, m), Train.getRCZf(i, m));
+                float a = Train.getAngleYX360f(i, m);
+                byte end = (byte)((b != 0 && (m == 0 || m == n - 1)) ? 1 : 0);
+                if (end != 0 && m == n - 1 && n > 1)
+                {
+                    a += 180;
+                    tr.rotate(0, 0, 1, a);
+                    tr.rotate(0, 1, 0, Train.getAngleZ(i, m));
+                }
+                else
+                {
+                    tr.rotate(0, 0, 1, a);
+                    tr.rotate(0, 1, 0, -Train.getAngleZ(i, m));
+                }
+                g3.renderObject3D(m_praTrain[b + end], tr);
+            }
+        }
+    }
+
+    // Mesh cursor (m_grCursorM) on the mesh under the camera target, and the selected region (m_sbaSelectRegion),
+    // over the lawn tiles (8 high).
+    public void putCursor3D(Graphics3D g3)
+    {
+        int ms = m_swa[6];
+        if (m_sbaSelectRegion != null && m_sbaSelectRegion.Length == m_swa[0] * m_swa[1])
+        {
+            int fy = System.Math.Max(m_iPFY * 8, 0), ty = System.Math.Min(m_iPTY * 8 + 8, m_swa[0]);
+            int fx = System.Math.Max(m_iPFX * 8, 0), tx = System.Math.Min(m_iPTX * 8 + 8, m_swa[1]);
+            for (int my = fy; my < ty; my++)
+            {
+                for (int mx = fx; mx < tx; mx++)
+                {
+                    if (m_sbaSelectRegion[my * m_swa[1] + mx] != 0)
+                    {
+                        Transform tr = new Transform();
+                        tr.translate(mx * ms, my * ms, Map.getAZ(my, mx) + 9);
+                        g3.renderObject3D(m_prSelectRegion, tr);
+                    }
+                }
+            }
+        }
+        if (m_swa[4] >= 0 && m_swa[4] < m_swa[0] && m_swa[5] >= 0 && m_swa[5] < m_swa[1])
+        {
+            Transform tr = new Transform();
+            tr.translate(m_swa[5] * ms + ms / 2, m_swa[4] * ms + ms / 2, Map.getAZ(m_swa[4], m_swa[5]) + 8);
+            g3.renderObject3D(m_grCursorM, tr);
+        }
+    }
+
+    // The train cars' geometry (m_praTrain, made with 0 faces): [0] a box for type 0, [1]/[2] body and end car of
+    // types 1–2, [3]/[4] of types ≥ 3 (longer nose). Local x along the car (+x forward), car centre at rail level,
+    // textured from res/10–12.bmp (windows band, dark underframe; palette 1 = the train's colour).
+    public void setPrimitiveTrain()
+    {
+        m_praTrain = new Primitive[5];
+        m_praTrain[0] = createPrimitiveTrain(0);
+        m_praTrain[1] = createPrimitiveTrain(0);
+        m_praTrain[2] = createPrimitiveTrain(24);
+        m_praTrain[3] = createPrimitiveTrain(0);
+        m_praTrain[4] = createPrimitiveTrain(60);
+    }
+
+    public Primitive createPrimitiveTrain(int nose)
+    {
+        const int L = 96, W = 14, Z0 = 4, Z1 = 36, F = 12;
+        int[] q = new int[0];	// 4 vertices (x,y,z) and 4 texture points (s,t) per quad
+        int[] side = { 0, 63, 63, 63, 63, 0, 0, 0 };
+        int xf = L - nose;
+        for (int s = -1; s <= 1; s += 2)
+        {
+            q = TUJLib.arrayadd(q, new int[] { -L, s * W, Z0, xf, s * W, Z0, xf, s * W, Z1, -L, s * W, Z1 });
+            q = TUJLib.arrayadd(q, side);
+            if (nose > 0)
+            {
+                q = TUJLib.arrayadd(q, new int[] { xf, s * W, Z0, L, s * W, Z0, L, s * W, Z0 + F, xf, s * W, Z1 });
+                q = TUJLib.arrayadd(q, new int[] { 56, 63, 63, 63, 63, 48, 56, 0 });
+            }
+        }
+        q = TUJLib.arrayadd(q, new int[] { -L, -W, Z1, xf, -W, Z1, xf, W, Z1, -L, W, Z1, 0, 2, 63, 2, 63, 0, 0, 0 });
+        q = TUJLib.arrayadd(q, new int[] { -L, W, Z0, -L, -W, Z0, -L, -W, Z1, -L, W, Z1, 24, 63, 40, 63, 40, 0, 24, 0 });
+        if (nose > 0)
+        {
+            q = TUJLib.arrayadd(q, new int[] { L, -W, Z0 + F, L, W, Z0 + F, xf, W, Z1, xf, -W, Z1, 20, 40, 44, 40, 44, 14, 20, 14 });
+            q = TUJLib.arrayadd(q, new int[] { L, -W, Z0, L, W, Z0, L, W, Z0 + F, L, -W, Z0 + F, 20, 63, 44, 63, 44, 46, 20, 46 });
+        }
+        else
+        {
+            q = TUJLib.arrayadd(q, new int[] { L, -W, Z0, L, W, Z0, L, W, Z1, L, -W, Z1, 24, 63, 40, 63, 40, 0, 24, 0 });
+        }
+        int n = q.Length / 20;
+        Primitive pr = new Primitive(4, 0x3000, n);
+        int[] v = pr.getVertexArray();
+        int[] t = pr.getTextureCoordArray();
+        for (int i = 0; i < n; i++)
+        {
+            System.Array.Copy(q, i * 20, v, i * 12, 12);
+            System.Array.Copy(q, i * 20 + 12, t, i * 8, 8);
+        }
+        return pr;
+    }
 }

@@ -16,7 +16,7 @@ public class SaveTests
 	// Command menu → システム → item (the menus keep the item chosen last).
 	static void SystemMenu(MainCanvas mc, int item)
 	{
-		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Cancel);
 		while (TUWnd2.m_ia2Pos[mc.m_iWndCmd] != 9) Game.Press(mc, Game.Up);
 		Game.Press(mc, Game.Enter);
 		while (TUWnd2.m_ia2Pos[mc.m_iWndSystem] != item) Game.Press(mc, Game.Down);

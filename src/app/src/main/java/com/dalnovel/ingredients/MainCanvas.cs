@@ -1421,6 +1421,10 @@ internal partial class MainCanvas : Canvas
             Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_DIFFUSE, new float[] { 0.65f, 0.65f, 0.65f, 1f });
         }
         putGround3D(g3);
+        if (m_iCmdNow != 0)
+        {
+            putCursorR(g);
+        }
         putRail3D(g3);
         putTrain3D(g3);
         if (vehicle == 0)

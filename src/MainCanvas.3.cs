@@ -478,6 +478,62 @@ partial class MainCanvas : Canvas
 			TUWnd.setString(m_iWndIncome,i*3+2,toJ_String("今"+n[i]+"の列車収支"));
 		}
 	}
+	// 資産の窓（getAssetsの4項、資金は資本の状態の色）と収支の窓の数字
+	public void putInfo()
+	{
+		int i;
+		long[] l={m_la[4],m_la[6],m_la[8],m_la[10],getAssets(),m_la[1]};
+		string[] n={"駅","土地","線路","列車","資産の計","資金"};
+		for(i=0;i<6;i++){
+			setFundRow(m_iWndAssets,i,n[i],l[i]);
+		}
+		TUWnd.setTextFC(m_iWndAssets,5,TUW_Text.m_iaFC[TUWnd.getText(m_iWndFund,1)]);
+		TUWnd.setString(m_iWndAssets,6,toJ_String("自己資本比率"+(getEquityRatio()+"％").PadLeft(15)));
+		long[] t=new long[3];
+		for(i=0;i<Train.size();i++){
+			if(Train.isValid(i)!=0){
+				t[0]+=Train.m_IncomeD[i];
+				t[1]+=Train.m_IncomeM[i];
+				t[2]+=Train.m_IncomeY[i];
+			}
+		}
+		J_String a=null;
+		for(i=0;i<3;i++){
+			LongToFundString(ref a,m_sdwa[i],16);
+			TUWnd.setString(m_iWndIncome,9+i*3,a);
+			LongToFundString(ref a,m_sdwa[6+i],16);
+			TUWnd.setString(m_iWndIncome,10+i*3,a);
+			LongToFundString(ref a,t[i]/300000,16);
+			TUWnd.setString(m_iWndIncome,11+i*3,a);
+		}
+	}
+	// 月末の決算の窓（m月の数字を、次の月のために消す前に）
+	public void putAccount(int m)
+	{
+		long t=0;
+		for(int i=0;i<Train.size();i++){
+			if(Train.isValid(i)!=0){
+				t+=Train.m_IncomeM[i];
+			}
+		}
+		setFund();
+		TUWnd.setString(m_iWndAccount,0,toJ_String(m+"月の決算"));
+		long[] l={m_sdwa[1],m_sdwa[7],t/300000,getAssets(),m_la[1]};
+		string[] n={"収入","支出","列車収支","資産","資金"};
+		for(int i=0;i<5;i++){
+			setFundRow(m_iWndAccount,i+1,n[i],l[i]);
+		}
+		TUWnd.setTextFC(m_iWndAccount,5,TUW_Text.m_iaFC[TUWnd.getText(m_iWndFund,1)]);
+	}
+	// 窓wのr行に名前と金額
+	public void setFundRow(int w, int r, string n, long l)
+	{
+		J_String a=toJ_String(n.PadRight(6,'　'));
+		J_String b=null;
+		LongToFundString(ref b,l,16);
+		a.op_AdditionAssignment(b);
+		TUWnd.setString(w,r,a);
+	}
 	public void putCoordinateR()
 	{
 		J_String x=null;
@@ -1079,6 +1135,12 @@ partial class MainCanvas : Canvas
 		if(m_iSubCmdPos!=0){
 			TUWnd2.put(m_iSubCmdPos);
 		}
+		// ---- 情報：選んでいる項目の窓
+		if(m_iSubCmdPos==m_iWndCInfo){
+			putInfo();
+			TUWnd2.put(TUWnd2.m_ia2Pos[m_iWndCInfo]==0?m_iWndAssets:m_iWndIncome);
+		}
+		// ----
 		if(m_bTrain!=0){
 			TUWnd2.put(m_iWndTrainList);
 		}
@@ -1111,6 +1173,11 @@ partial class MainCanvas : Canvas
 		if(m_bCSystem!=0){
 			TUWnd2.put(m_iWndSystem);
 		}
+		// ---- 月末の決算
+		if(m_iAccountWait>0){
+			TUWnd2.put(m_iWndAccount);
+		}
+		// ----
 		if(m_iMsgWait>0){
 			TUWnd2.put(m_iWndMsg);
 		}

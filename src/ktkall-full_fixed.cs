@@ -423,6 +423,18 @@ internal partial class MainCanvas : Canvas
             startGame_main1();
             startGame_main2();
         }
+        else if (m_iAccountWait > 0)
+        {
+            // 月末の決算の窓：時間が経つか、OK・取消で閉じる（開いている間、他の入力は取らない）
+            m_iAccountWait -= ms;
+            if (m_iAccountWait <= 0 || m_sbaKey[4] == 1 || m_sbaKey[5] == 1 || isMouseClickL() != 0 || m_iMouseR == 1)
+            {
+                m_iAccountWait = 0;
+                m_bAccount = 0;
+                m_bRepaint = 1;
+            }
+            callNextFrame(ms);
+        }
         else
         {
             wm_timer_game(ms);
@@ -499,7 +511,7 @@ internal partial class MainCanvas : Canvas
         else if (m_bCmd != 0)
         {
             k = checkWndKey(m_iWndCmd);
-            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, m_iWndCTrain, m_iWndCProp, m_iWndCRoad, 0, 0, 0, 0 };
+            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, m_iWndCTrain, m_iWndCProp, m_iWndCRoad, 0, 0, m_iWndCInfo, 0 };
             if (k > 0 && sub[k] != 0)
             {
                 m_iSubCmdPos = sub[k];
@@ -573,6 +585,14 @@ internal partial class MainCanvas : Canvas
     {
         int w = m_iSubCmdPos;
         m_iSubCmdPos = 0;
+        // ---- 情報：OKで閉じる
+        if (w == m_iWndCInfo)
+        {
+            TUWnd2.endCmd(m_iWndCmd);
+            m_bCmd = 0;
+            return;
+        }
+        // ----
         if (w == m_iWndCTrain)
         {
             TUWnd2.endCmd(m_iWndCmd);

@@ -611,7 +611,7 @@ partial class MainCanvas : Canvas
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|44, 0xFFFFFF, 0, toJ_String("いいえ"));
-		m_iWndIncome=TUWnd2.add(0x2000|14, 0x1000|0x4000|0x2000|110, 0x2000|(13*9+6), 0x2000|220, 0x202040);
+		m_iWndIncome=TUWnd2.add(0x2000|14, 0x1000|0x4000|0x2000|56, 0x2000|(13*9+6), 0x2000|212, 0x202040);
 		TUWnd2.m_iaF[m_iWndIncome]=0xFFFFFF;
 		for(i=0; i<18; i++)
 			TUWnd2.addText(m_iWndIncome, 0x2000|(13*(i%9)+3), 0x2000|(i<9?4:110), 0xFFFFFF, -1, toJ_String(""));
@@ -644,6 +644,10 @@ partial class MainCanvas : Canvas
 		m_iWndDiaTime=createTextWnd(0x2000|26, 0x2000|4, 1, 40);
 		m_iWndTrainStateC=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, -1);
 		TUWnd2.addText(m_iWndTrainStateC, 0, 0, 0xFFFFFF, 0x1000000, toJ_String(""));
+		//-------- 情報（資産・収支）、月末の決算
+		m_iWndCInfo=createMenuWnd(0x2000|(14+13*8), 0x2000|72, "資産,収支");
+		m_iWndAssets=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|56, 7, 212);
+		m_iWndAccount=createTextWnd(0x1000|0x4000|0x2000|40, 0x1000|0x4000|0x2000|110, 6, 220);
 		wm_size();
 		m_iState=0;
 		m_bPutDateTime=1;
@@ -1307,6 +1311,7 @@ partial class MainCanvas : Canvas
 		renewSumLv();
 		m_bAccount=1;
 		m_iAccountWait=5000;
+		putAccount(m);
 		m_sdwa[1]=0;
 		m_sdwa[7]=0;
 		for(i=0; i<Train.size(); i++)

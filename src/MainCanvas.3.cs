@@ -534,6 +534,43 @@ partial class MainCanvas : Canvas
 		a.op_AdditionAssignment(b);
 		TUWnd.setString(w,r,a);
 	}
+	// 機能の設定：f番目の項目（m_iWndCFunc）をvにする
+	public void setFunction(int f, int v)
+	{
+		switch(f){
+		case 0:
+			m_sba[4]=(sbyte)v;
+			break;
+		case 1:
+			m_sba[16]=(sbyte)v;
+			wm_size();
+			break;
+		case 2:
+			m_bRailGrid=(byte)v;
+			break;
+		case 3:
+			m_sba[23]=(sbyte)v;
+			break;
+		case 4:
+			m_sba[21]=(sbyte)v;
+			if(m_sba[5]>2){
+				setNormal(1);
+			}
+			break;
+		case 5:
+			m_sba[14]=(sbyte)(v==1?1:0);
+			m_sba[12]=(sbyte)(v==2?1:0);
+			break;
+		case 6:
+			m_bPutSketch=v;
+			m_sba[11]=(sbyte)v;
+			break;
+		case 7:
+			m_bPutDateTime=(byte)v;
+			break;
+		}
+		m_bRepaint=1;
+	}
 	public void putCoordinateR()
 	{
 		J_String x=null;

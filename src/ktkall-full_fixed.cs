@@ -511,7 +511,7 @@ internal partial class MainCanvas : Canvas
         else if (m_bCmd != 0)
         {
             k = checkWndKey(m_iWndCmd);
-            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, m_iWndCTrain, m_iWndCProp, m_iWndCRoad, 0, 0, m_iWndCInfo, 0 };
+            int[] sub = { 0, m_iWndCRail, m_iWndCStation, m_iWndCSignal, m_iWndCTrain, m_iWndCProp, m_iWndCRoad, 0, m_iWndCFunc, m_iWndCInfo, 0 };
             if (k > 0 && sub[k] != 0)
             {
                 m_iSubCmdPos = sub[k];
@@ -585,7 +585,24 @@ internal partial class MainCanvas : Canvas
     {
         int w = m_iSubCmdPos;
         m_iSubCmdPos = 0;
-        // ---- 情報：OKで閉じる
+        // ---- 機能：項目の窓を今の値で開き、選んだ値にして機能の窓へ戻る。情報：OKで閉じる
+        int[] cfc = { m_iWndCFCScreen, m_iWndCFCFont, m_iWndCFCGrid, m_iWndCFCCursor, m_iWndCFC3D, m_iWndCFCPut, m_iWndCFCSketch, m_iWndCFCEtc };
+        if (w == m_iWndCFunc)
+        {
+            int[] v = { m_sba[4] & 3, m_sba[16], m_bRailGrid, m_sba[23], m_sba[21], m_sba[12] != 0 ? 2 : m_sba[14], m_bPutSketch, m_bPutDateTime };
+            m_iSubCmdPos = cfc[k - 1];
+            TUWnd2.m_ia2Pos[m_iSubCmdPos] = v[k - 1];
+            TUWnd2.startCmd(m_iSubCmdPos);
+            return;
+        }
+        int f = System.Array.IndexOf(cfc, w);
+        if (f >= 0)
+        {
+            setFunction(f, k - 1);
+            m_iSubCmdPos = m_iWndCFunc;
+            TUWnd2.startCmd(m_iSubCmdPos);
+            return;
+        }
         if (w == m_iWndCInfo)
         {
             TUWnd2.endCmd(m_iWndCmd);

@@ -1,4 +1,4 @@
-// The info menu and the monthly account (J29).
+// The info menu and the monthly account (J29), the function menu (J30).
 using System.Globalization;
 using Xunit;
 
@@ -43,5 +43,24 @@ public class InfoTests
 		Assert.Equal(Yen(Train.m_IncomeY[0] / 300000), Text(mc.m_iWndIncome, 17).Trim());
 		Game.Press(mc, Game.Enter);
 		Assert.Equal(0, mc.m_bCmd);
+	}
+
+	[Fact]
+	public void FunctionMenuChangesWhatIsDrawn()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		int w = TUWnd.m_iaV[mc.m_iWndCmd];
+		Game.Menu(mc, 8, 2, 2);	// 機能 → 文字の大きさ → 中
+		Assert.Equal(1, mc.m_sba[16]);
+		Assert.True(TUWnd.m_iaV[mc.m_iWndCmd] > w);
+		Assert.Equal(mc.m_iWndCFunc, mc.m_iSubCmdPos);
+		Game.Choose(mc, mc.m_iWndCFunc, 6);	// 線路の色
+		Game.Choose(mc, mc.m_iWndCFCPut, 3);	// 列車で色分け
+		Assert.Equal(1, mc.m_sba[12]);
+		Assert.Equal(0, mc.m_sba[14]);
+		mc.to3D();
+		Game.Choose(mc, mc.m_iWndCFunc, 5);	// 3Dの光
+		Game.Choose(mc, mc.m_iWndCFC3D, 1);	// 光を当てない
+		Assert.Equal(0, mc.m_bBuNorNow);
 	}
 }

@@ -644,7 +644,16 @@ partial class MainCanvas : Canvas
 		m_iWndDiaTime=createTextWnd(0x2000|26, 0x2000|4, 1, 40);
 		m_iWndTrainStateC=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, -1);
 		TUWnd2.addText(m_iWndTrainStateC, 0, 0, 0xFFFFFF, 0x1000000, toJ_String(""));
-		//-------- 情報（資産・収支）、月末の決算
+		//-------- 機能（表示の設定）、情報（資産・収支）、月末の決算
+		m_iWndCFunc=createMenuWnd(0x2000|(14+13*7), 0x2000|72, "状態の行,文字の大きさ,線路の格子,スクロールの速さ,3Dの光,線路の色,輪郭で描く,日付と時刻");
+		m_iWndCFCScreen=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "なし,1行,2行,3行");
+		m_iWndCFCFont=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "大,中,小");
+		m_iWndCFCGrid=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "表示しない,表示する");
+		m_iWndCFCCursor=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "1倍,2倍,3倍,4倍");
+		m_iWndCFC3D=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "光を当てない,光を当てる");
+		m_iWndCFCPut=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "色分けしない,速度で色分け,列車で色分け");
+		m_iWndCFCSketch=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "塗りつぶす,輪郭だけ");
+		m_iWndCFCEtc=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "表示しない,表示する");
 		m_iWndCInfo=createMenuWnd(0x2000|(14+13*8), 0x2000|72, "資産,収支");
 		m_iWndAssets=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|56, 7, 212);
 		m_iWndAccount=createTextWnd(0x1000|0x4000|0x2000|40, 0x1000|0x4000|0x2000|110, 6, 220);

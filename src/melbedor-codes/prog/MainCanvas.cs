@@ -617,7 +617,7 @@ partial class MainCanvas : Canvas
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|8, 0xFFFFFF, 0, toJ_String("はい"));
 		TUWnd2.addText(m_iWndYesNo, 0x2000|3, 0x2000|44, 0xFFFFFF, 0, toJ_String("いいえ"));
-		m_iWndIncome=TUWnd2.add(0x2000|14, 0x1000|0x4000|0x2000|110, 0x2000|(13*9+6), 0x2000|220, 0x202040);
+		m_iWndIncome=TUWnd2.add(0x2000|14, 0x1000|0x4000|0x2000|56, 0x2000|(13*9+6), 0x2000|212, 0x202040);
 		TUWnd2.m_iaF[m_iWndIncome]=0xFFFFFF;
 		for(i=0; i<18; i++)
 			TUWnd2.addText(m_iWndIncome, 0x2000|(13*(i%9)+3), 0x2000|(i<9?4:110), 0xFFFFFF, -1, toJ_String(""));
@@ -651,6 +651,19 @@ partial class MainCanvas : Canvas
 		m_iWndDiaTime=createTextWnd(0x2000|32, 0x2000|2, 1, 20);
 		m_iWndTrainStateC=TUWnd2.add(0, 0, 0x2000|13, 0x2000|120, -1);
 		TUWnd2.addText(m_iWndTrainStateC, 0, 0, 0xFFFFFF, 0x1000000, toJ_String(""));
+		//-------- 機能（表示の設定）、情報（資産・収支）、月末の決算
+		m_iWndCFunc=createMenuWnd(0x2000|(14+13*7), 0x2000|72, "状態の行,文字の大きさ,線路の格子,スクロールの速さ,3Dの光,線路の色,輪郭で描く,日付と時刻");
+		m_iWndCFCScreen=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "なし,1行,2行,3行");
+		m_iWndCFCFont=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "大,中,小");
+		m_iWndCFCGrid=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "表示しない,表示する");
+		m_iWndCFCCursor=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "1倍,2倍,3倍,4倍");
+		m_iWndCFC3D=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "光を当てない,光を当てる");
+		m_iWndCFCPut=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "色分けしない,速度で色分け,列車で色分け");
+		m_iWndCFCSketch=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "塗りつぶす,輪郭だけ");
+		m_iWndCFCEtc=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "表示しない,表示する");
+		m_iWndCInfo=createMenuWnd(0x2000|(14+13*8), 0x2000|72, "資産,収支");
+		m_iWndAssets=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|56, 7, 212);
+		m_iWndAccount=createTextWnd(0x1000|0x4000|0x2000|40, 0x1000|0x4000|0x2000|110, 6, 220);
 		wm_size();
 		m_iState=0;
 		m_bPutDateTime=1;
@@ -1315,6 +1328,7 @@ partial class MainCanvas : Canvas
 		renewSumLv();
 		m_bAccount=1;
 		m_iAccountWait=5000;
+		putAccount(m);
 		m_sdwa[1]=0;
 		m_sdwa[7]=0;
 		for(i=0; i<Train.size(); i++)

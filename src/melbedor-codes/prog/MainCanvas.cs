@@ -601,17 +601,17 @@ partial class MainCanvas : Canvas
 		TUWnd2.addText(m_iWndRailTyp, 0x2000|0, 0x2000|20, 0xFFFFFF, -1, toJ_String(""));
 		m_iWndCTrain=createMenuWnd(0x2000|14, 0x2000|80, "列車の一覧,列車を買う");
 		m_iWndTrainCmd=createMenuWnd(0x2000|14, 0x2000|4, "配置・撤去,乗客,名前を変える,追いかける,列車から見る,運転する,売る");
-		m_iWndTrainPassenger=createTextWnd(0x2000|120, 0x1000|0x4000|0x2000|110, 6, 220);
+		m_iWndTrainPassenger=createTextWnd(0x2000|120, 0x2000|84, 6, 170);
 		m_iWndTrainNameA=createTextWnd(0x2000|120, 0x2000|4, 1, 120);
-		m_iWndDriveStateA=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
+		m_iWndDriveStateA=createTextWnd(0x2000|14, 0x2000|84, 3, 170);
 		m_iWndSystem=createMenuWnd(0x2000|(14+13*9), 0x2000|72, "保存,読み込み,ネットに保存");
 		m_iWndFormCmd=createMenuWnd(0x2000|14, 0x2000|200, "ダイヤを変える,範囲で変える,間隔,状態・資産,コピー,貼り付け");
 		m_iWndFormDia=createMenuWnd(0x2000|14, 0x2000|200, "発車なし,折返し,15秒停車,5分停車,通過");
 		m_iWndPointCmd=createMenuWnd(0x2000|14, 0x2000|200, "ダイヤを変える,範囲で変える,間隔,コピー,貼り付け");
 		m_iWndPointDia=createMenuWnd(0x2000|14, 0x2000|200, "まっすぐ,分かれる");
 		m_iWndStationCmd=createMenuWnd(0x2000|14, 0x2000|4, "待っている人,駅の状態,名前を変える");
-		m_iWndStationWait=createTextWnd(0x2000|62, 0x1000|0x4000|0x2000|110, 6, 220);
-		m_iWndStationState=createTextWnd(0x2000|62, 0x1000|0x4000|0x2000|110, 4, 220);
+		m_iWndStationWait=createTextWnd(0x2000|62, 0x2000|84, 6, 170);
+		m_iWndStationState=createTextWnd(0x2000|62, 0x2000|84, 4, 170);
 		m_iWndTravelerCmd=createMenuWnd(0x2000|14, 0x2000|4, "追いかける,旅行者から見る");
 		m_iWndYesNo=TUWnd2.add(0x4000|0x2000|0, 0x5000|0x2000|40, 0x2000|18, 0x2000|80, 0);
 		TUWnd2.m_iaF[m_iWndYesNo]=0xFFFFFF;
@@ -621,9 +621,9 @@ partial class MainCanvas : Canvas
 		TUWnd2.m_iaF[m_iWndIncome]=0xFFFFFF;
 		for(i=0; i<18; i++)
 			TUWnd2.addText(m_iWndIncome, 0x2000|(13*(i%9)+3), 0x2000|(i<9?4:110), 0xFFFFFF, -1, toJ_String(""));
-		m_iWndTrainPrm=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 8, 220);
-		m_iWndTravelerPrm=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
-		m_iWndStationName=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|110, 3, 220);
+		m_iWndTrainPrm=createTextWnd(0x2000|14, 0x2000|84, 8, 170);
+		m_iWndTravelerPrm=createTextWnd(0x2000|14, 0x2000|84, 3, 170);
+		m_iWndStationName=createTextWnd(0x2000|14, 0x2000|84, 3, 170);
 		m_iWndStationNameS=createTextWnd(0x2000|14, 0x2000|4, 1, 120);
 		m_iWndFormState=createTextWnd(0x2000|32, 0x2000|4, 2, 190);
 		m_iWndFormAssets=createTextWnd(0x2000|32, 0x2000|4, 2, 190);
@@ -663,7 +663,7 @@ partial class MainCanvas : Canvas
 		m_iWndCFCEtc=createMenuWnd(0x2000|(14+13*7), 0x2000|176, "表示しない,表示する");
 		m_iWndCInfo=createMenuWnd(0x2000|(14+13*8), 0x2000|72, "資産,収支");
 		m_iWndAssets=createTextWnd(0x2000|14, 0x1000|0x4000|0x2000|56, 7, 212);
-		m_iWndAccount=createTextWnd(0x1000|0x4000|0x2000|40, 0x1000|0x4000|0x2000|110, 6, 220);
+		m_iWndAccount=createTextWnd(0x1000|0x4000|0x2000|40, 0x2000|84, 6, 170);
 		wm_size();
 		m_iState=0;
 		m_bPutDateTime=1;

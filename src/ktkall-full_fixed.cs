@@ -761,21 +761,11 @@ internal partial class MainCanvas : Canvas
         }
         else if (m_iCmdNow == 4105)
         {
-            if (m_b2IME != 0)
-            {
-                m_b2IME = 0;
-                m_sCopyData.op_AdditionAssignment(m_sIME);
-                TUWnd.setString(m_iWndTrainNameA, 0, new J_String(m_sCopyData));
-            }
-            if (m_sbaKey[4] == 1)
+            k = checkNameKey();
+            if (k > 0)
             {
                 Train.setName(ti, new J_String(m_sCopyData));
                 putTrainPrm();
-                m_iCmdNow = 0;
-            }
-            if (m_sbaKey[5] == 1)
-            {
-                m_iCmdNow = 0;
             }
         }
         else if (m_bDrive != 0)
@@ -850,10 +840,7 @@ internal partial class MainCanvas : Canvas
             }
             if (k == 3)
             {
-                m_iCmdNow = 4105;
-                m_b2IME = 0;
-                m_sCopyData.op_Assign(new J_String());
-                TUWnd.setString(m_iWndTrainNameA, 0, new J_String());
+                startNameInput(4105);
             }
             if (k == 4)
             {
@@ -1022,19 +1009,9 @@ internal partial class MainCanvas : Canvas
         }
         if (m_iCmdNow == 4106)
         {
-            if (m_b2IME != 0)
-            {
-                m_b2IME = 0;
-                m_sCopyData.op_AdditionAssignment(m_sIME);
-                TUWnd.setString(m_iWndTrainNameA, 0, new J_String(m_sCopyData));
-            }
-            if (m_sbaKey[4] == 1)
+            if (checkNameKey() > 0)
             {
                 Station.setName(m_iIdx, new J_String(m_sCopyData));
-            }
-            if (m_sbaKey[4] == 1 || m_sbaKey[5] == 1)
-            {
-                m_iCmdNow = 0;
             }
             return;
         }
@@ -1047,10 +1024,7 @@ internal partial class MainCanvas : Canvas
             }
             if (k == 3)
             {
-                m_iCmdNow = 4106;
-                m_b2IME = 0;
-                m_sCopyData.op_Assign(new J_String());
-                TUWnd.setString(m_iWndTrainNameA, 0, new J_String());
+                startNameInput(4106);
             }
             if (k < 0)
             {
@@ -1165,6 +1139,32 @@ internal partial class MainCanvas : Canvas
         m_bBunkiCmd = 0;
         m_bTravelerCmd = 0;
         m_sba[2] = (sbyte)(m_sba[2] & ~2);
+    }
+
+    // 名前の入力（打たれた文字を m_sCopyData に足す）。cmd は入力中の命令
+    public void startNameInput(int cmd)
+    {
+        m_iCmdNow = cmd;
+        m_b2IME = 0;
+        m_sCopyData.op_Assign(new J_String());
+        TUWnd.setString(m_iWndTrainNameA, 0, new J_String());
+    }
+
+    // OKで1、取り消しで-1（どちらも入力を終える）
+    public int checkNameKey()
+    {
+        if (m_b2IME != 0)
+        {
+            m_b2IME = 0;
+            m_sCopyData.op_AdditionAssignment(m_sIME);
+            TUWnd.setString(m_iWndTrainNameA, 0, new J_String(m_sCopyData));
+        }
+        int k = (m_sbaKey[4] == 1) ? 1 : (m_sbaKey[5] == 1) ? -1 : 0;
+        if (k != 0)
+        {
+            m_iCmdNow = 0;
+        }
+        return k;
     }
 
     public void startBuyTrain()

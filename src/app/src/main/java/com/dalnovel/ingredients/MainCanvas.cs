@@ -1814,7 +1814,6 @@ internal partial class MainCanvas : Canvas
     public void putTrain3D(Graphics3D g3)
     {
         int i, m;
-        Train.renewRZYX();	// the cars' positions (Train_rs.m_az/m_ay/m_ax) from their rail positions
         for (i = 0; i < Train.size(); i++)
         {
             if (Train.isArrange(i) == 0)

@@ -60,7 +60,12 @@ public class ImportTests
 			if (Building.m_id[i] == 65536)
 			{
 				Assert.Equal(25, Building.m_type[i]);
+				Assert.Same(mc.m_modelPlugin[0], mc.getBuildingModel3D(Building.m_my[i], Building.m_mx[i], 25));
 				n++;
+			}
+			else if (Building.isValid(i) != 0)
+			{
+				Assert.Same(mc.m_modelBuilding[Building.m_type[i]], mc.getBuildingModel3D(Building.m_my[i], Building.m_mx[i], Building.m_type[i]));
 			}
 		}
 		Assert.True(n > 0);

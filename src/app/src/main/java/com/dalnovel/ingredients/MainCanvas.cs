@@ -1651,7 +1651,7 @@ internal partial class MainCanvas : Canvas
                 }
                 else if (t >= 25 && t <= 48)
                 {
-                    mo = m_modelBuilding[t];
+                    mo = getBuildingModel3D(my, mx, t);
                 }
                 if (mo == null)
                 {
@@ -1704,6 +1704,13 @@ internal partial class MainCanvas : Canvas
             return 0xCCCCCC;
         }
         return getMeshColor(t);
+    }
+
+    // The model of the building on a mesh of type t: plugin a's for the id 65536 + a that getBuildingList gave it.
+    public Model getBuildingModel3D(int my, int mx, int t)
+    {
+        int a = getMapIdx(my, mx);
+        return (a >= 0 && Building.m_id[a] >= 65536) ? m_modelPlugin[Building.m_id[a] - 65536] : m_modelBuilding[t];
     }
 
     // The road piece of a road mask (bit d: a road neighbour in direction d, 0 +x, 1 +y, 2 −x, 3 −y) and its

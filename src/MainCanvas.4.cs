@@ -858,9 +858,10 @@ internal partial class MainCanvas : Canvas {
             a.op_AdditionAssignment(b);
             TUWnd.setString(m_iWndFormState, 0, a);
             string[] dd = { "発車なし", "折返し", "15秒停車", "5分停車", "通過" };
-            int v = Form.getDD(fo, m_iDiaPos);
+            int p = m_iDiaPos % 144;
+            int v = Form.getDD(fo, p);
             a = null;
-            createTimeString(ref a, m_iDiaPos / 6, m_iDiaPos % 6 * 10);
+            createTimeString(ref a, p / 6, p % 6 * 10);
             a.op_AdditionAssignment("  ");
             a.op_AdditionAssignment(dd[(v & 7) < 5 ? (v & 7) : 0]);
             TUWnd.setString(m_iWndFormState, 1, a);

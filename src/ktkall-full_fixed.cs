@@ -360,6 +360,7 @@ internal partial class MainCanvas : Canvas
             {
                 m_iState = 1;
                 TUWnd2.startCmd(m_iWndTitleHajime);
+                m_bRepaint = 1;
             }
             if (k == 2)
             {
@@ -373,6 +374,7 @@ internal partial class MainCanvas : Canvas
                 m_b2IME = 0;
                 putLogin();
                 TUWnd2.startCmd(m_iWndTitleLogin);
+                m_bRepaint = 1;
             }
             if (k == 4)
             {
@@ -563,28 +565,37 @@ internal partial class MainCanvas : Canvas
                 saveGameNet();
             }
         }
-        else if (m_iCmdNow != 0)
+        else
         {
-            wm_timer_command(ms);
-        }
-        else if (m_bPutMap != 0)
-        {
-            if (checkCursorKeyS(ms) != 0)
+            // カーソルを自分で動かす（矢印、地図のクリック・ドラッグ）と追いかけるのをやめる。列車・旅客から見ている間の矢印は目の向き
+            if (isVehicleView() == 0 && ((m_sbaKey[0] | m_sbaKey[1] | m_sbaKey[2] | m_sbaKey[3]) != 0 || m_iMouseL == 1))
             {
-                m_bPutMap = 0;
-                m_sdwa[15] = m_swa[6] * m_swa[4];
-                m_sdwa[16] = m_swa[6] * m_swa[5];
+                m_bTrainLock = 0;
+                m_bTravelerLock = 0;
+            }
+            if (m_iCmdNow != 0)
+            {
+                wm_timer_command(ms);
+            }
+            else if (m_bPutMap != 0)
+            {
+                if (checkCursorKeyS(ms) != 0)
+                {
+                    m_bPutMap = 0;
+                    m_sdwa[15] = m_swa[6] * m_swa[4];
+                    m_sdwa[16] = m_swa[6] * m_swa[5];
+                    m_bRepaint = 1;
+                }
+            }
+            else if ((k = checkCursorKeyM(ms)) != 0)
+            {
+                if (k < 0 || openChoiceWnd() == 0)
+                {
+                    m_bCmd = 1;
+                    TUWnd2.startCmd(m_iWndCmd);
+                }
                 m_bRepaint = 1;
             }
-        }
-        else if ((k = checkCursorKeyM(ms)) != 0)
-        {
-            if (k < 0 || openChoiceWnd() == 0)
-            {
-                m_bCmd = 1;
-                TUWnd2.startCmd(m_iWndCmd);
-            }
-            m_bRepaint = 1;
         }
     }
 
@@ -1257,6 +1268,11 @@ internal partial class MainCanvas : Canvas
         {
             if (m_bCursorR != 0)
             {
+                if (m_iCmdNow >= 2103 && m_iCmdNow <= 2105 && ((m_iCmdNow == 2105) ? FoBuild.getAll_RYX(m_sdwa[13], m_sdwa[14]).Length == 0 : Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]) == null))
+                {
+                    putMsg(toJ_String("ここではできません"), 3000);
+                    return;
+                }
                 m_iFZ = m_sdwa[12];
                 m_iFY = m_sdwa[13];
                 m_iFX = m_sdwa[14];

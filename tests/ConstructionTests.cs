@@ -65,6 +65,13 @@ public class ConstructionTests
 	public void PlatformYardAndStationBuilding()
 	{
 		MainCanvas mc = Game.WithRail();
+		mc.m_swa[4] = 102;
+		Game.Menu(mc, 2, 4);	// 車庫を作る: a start off the rail is refused
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(-1, mc.m_iFY);
+		Assert.True(mc.m_iMsgWait > 0);
+		Game.Press(mc, Game.Cancel);
+		mc.m_swa[4] = 100;
 		mc.m_swa[5] = 105;
 		Game.Menu(mc, 2, 3);	// ホームを作る
 		Game.Press(mc, Game.Enter);

@@ -1,5 +1,5 @@
 // The views: F6 (change3D) cycles them in the code's order, the quarter view turns in 45° steps, a view from a
-// train follows it and leaving it gives the map back; the 3D paint runs in each of them.
+// train follows it and leaving it gives the map back, the player's own cursor move ends following; the 3D paint runs in each of them.
 using Xunit;
 
 public class ViewTests
@@ -53,6 +53,18 @@ public class ViewTests
 		Assert.Equal(4, mc.m_sba[5]);
 		mc.change3D();	// still locked: 3D leads into the train's view again
 		Assert.Equal(1, mc.isVehicleView());
+		Game.Press(mc, Game.Up);	// the eye, not the cursor: still following
+		Assert.Equal(1, mc.m_bTrainLock);
+		mc.change3D();
+		short mx = mc.m_swa[5];
+		Game.Press(mc, Game.Right);	// the player moves the cursor: following ends
+		Assert.Equal(0, mc.m_bTrainLock);
+		Assert.NotEqual(mx, mc.m_swa[5]);
+		mc.change3D();
+		mc.change3D();
+		mc.change3D();
+		mc.change3D();
+		Assert.Equal(0, mc.isVehicleView());
 	}
 
 	[Fact]

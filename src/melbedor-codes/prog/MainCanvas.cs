@@ -566,7 +566,7 @@ partial class MainCanvas : Canvas
 		m_iWndTitleBG=TUWnd2.add(0x2000|24, 0x5000|0x2000|78, 0x2000|40, 0x2000|168, -1);
 		TUWnd2.addText(m_iWndTitleBG, 0x2000|2, 0x2000|0, 0xFFFFFF, 0x1000000, toJ_String("鉄道と街のシミュレーション"));
 		m_iWndTitleMenu=createMenuWnd(0x4000|0x2000|0, 0x5000|0x2000|60, "新しく始める,続きから,ログイン,終了");
-		m_iWndTitleHajime=createMenuWnd(0x4000|0x2000|0, 0x4000|0x2000|24, "通常のマップ,シナリオ,白地図");
+		m_iWndTitleHajime=createMenuWnd(0x4000|0x2000|12, 0x4000|0x2000|0, "通常のマップ,シナリオ,白地図");
 		m_iWndTitleLogin=createMenuWnd(0x4000|0x2000|0, 0x5000|0x2000|68, "ID：　　　　　　　　　,パス：　　　　　　　　");
 		m_iWndMsg=TUWnd2.add(0, 0, 0x2000|13, 480, 0x202020);
 		TUWnd2.addText(m_iWndMsg, 0x2000|0, 0x2000|2, 0xFFFF00, -1, toJ_String(""));

@@ -897,6 +897,7 @@ internal partial class MainCanvas : Canvas {
         for (; p <= m_iDiaPos; p += m_iDiaPS) {
             int q = p % 144;
             m_tug.m_g.drawRect(x + q % 72 * m_iDiaSizeX, y + q / 72 * m_iDiaSizeY * 10 + m_iDiaSizeY * 3, m_iDiaSizeX - 1, m_iDiaSizeY - 1);
+            m_tug.m_g.@lock();
         }
         J_String a = null;
         createTimeString(ref a, m_iDiaPos % 144 / 6, m_iDiaPos % 6 * 10);

@@ -1300,6 +1300,10 @@ internal partial class MainCanvas : Canvas
             m_iNY = m_sdwa[13];
             m_iNX = m_sdwa[14];
             m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX) * ((m_iCmdNow == 1311) ? 20 : 5);
+            if (m_iCmdNow == 1211 && m_iNY == m_iFY && m_iNX == m_iFX)
+            {
+                m_sqwCost = -1;
+            }
         }
         if (m_iCmdNow == 1106 || m_iCmdNow == 1107)
         {

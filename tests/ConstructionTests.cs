@@ -59,6 +59,47 @@ public class ConstructionTests
 		Game.Press(mc, Game.Enter);
 		Game.Press(mc, Game.Enter);
 		Assert.NotNull(Rail.getAll_RZYX(80, 12000, 10500));
+		Game.Press(mc, Game.Enter);	// an embankment ending where it starts is refused
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(0, mc.m_bYesNo);
+		Assert.True(mc.m_iMsgWait > 0);
+	}
+
+	// On the sample map's hill: y 15000, ground 302 from x 1600 to 2300, 320 from 800 to 1500.
+	static MainCanvas OnTheHill(int x)
+	{
+		MainCanvas mc = Game.NewGameWith(Game.Example("map.csv"), Game.Example("map.dxf"), Game.Example("map.xml"));
+		mc.setFund(10000000L);
+		mc.to2D();
+		mc.m_sdwa[13] = 15000;
+		mc.m_sdwa[14] = x;
+		mc.m_swa[4] = 150;
+		mc.m_swa[5] = (short)(x / 100);
+		return mc;
+	}
+
+	[Fact]
+	public void ALevelRailStopsBeforeHigherGroundAndATunnelGoesOnWithItsSlope()
+	{
+		MainCanvas mc = OnTheHill(2000);
+		Game.Menu(mc, 1, 1, 2);	// 線路 → 地上の線路 → 水平
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Left, 5);
+		Game.Press(mc, Game.Enter);
+		Assert.NotNull(Rail.getAll_RZYX(302, 15000, 1700));
+		Assert.Null(Rail.getAll_RZYX(302, 15000, 1500));
+		mc = OnTheHill(2300);
+		Game.Menu(mc, 1, 4);	// トンネル from 302 to 320
+		Game.Press(mc, Game.Enter);
+		Game.Repeat(mc, Game.Left, 10);
+		Game.Press(mc, Game.Enter);
+		mc.m_btaKey[Game.Enter] = 1;	// はい: the cursor goes on by the same step
+		mc.wm_timer(16);
+		int z = mc.m_sdwa[12], x = mc.m_sdwa[14];
+		mc.m_btaKey[Game.Enter] = 0;
+		mc.wm_timer(16);
+		Assert.Equal(300, x);
+		Assert.Equal(320 + 18, z);
 	}
 
 	[Fact]

@@ -61,6 +61,33 @@ public class TrainTests
 	}
 
 	[Fact]
+	public void BuyingWhenEveryNumberIsTakenCostsNothing()
+	{
+		MainCanvas mc = Game.WithRail();
+		mc.setFund(100000000L);
+		for (int n = 0; n < Train.m_max; n++) mc.buyTrain_main(0, 1, n);
+		long fund = mc.m_la[1];
+		Game.Menu(mc, 4, 2);	// 列車を買う
+		Game.Repeat(mc, Game.Enter, 3);
+		Assert.Equal(Train.m_max, Train.count());
+		Assert.Equal(fund, mc.m_la[1]);
+	}
+
+	[Fact]
+	public void ATrainAtAPlatformWithNoDepartureWaitsThereAndTheGameGoesOn()
+	{
+		MainCanvas mc = Game.NewGame(1);
+		for (int i = 0; i < Form.m_DD.Length; i++) Form.m_DD[i] = 0;	// 発車なし all day
+		System.Threading.Thread t = new System.Threading.Thread(() => mc.nextFrame(3600000 / 8, 1));
+		t.IsBackground = true;
+		t.Start();
+		Assert.True(t.Join(60000));
+		int stopped = 0;
+		for (int i = 0; i < Train.size(); i++) stopped += Train.isStopStation(i);
+		Assert.True(stopped > 0);
+	}
+
+	[Fact]
 	public unsafe void RenameAndDrive()
 	{
 		MainCanvas mc = WithTrain();
@@ -87,6 +114,9 @@ public class TrainTests
 		mc.nextFrame(1000, 1);
 		Assert.True(mc.m_iDriveSpeed > 0);
 		Assert.True(mc.m_iDriveSpeed <= Train.getMaxSP_km(0));
+		mc.m_iVR = 1;
+		Game.Press(mc, 0x43);	// F9 turns the view left by the train view's step, then by the driver's from 0
+		Assert.Equal(359, mc.m_iVR);
 		Game.Press(mc, Game.Cancel);
 		Assert.Equal(0, mc.m_bDrive);
 	}

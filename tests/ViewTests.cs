@@ -4,7 +4,7 @@ using Xunit;
 
 public class ViewTests
 {
-	const int F6 = 0x40, F8 = 0x42;
+	const int F6 = 0x40, F8 = 0x42, F9 = 0x43;
 
 	[Fact]
 	public void F6CyclesTheViewsInTheCodesOrder()
@@ -41,6 +41,8 @@ public class ViewTests
 		mc.wm_timer(16);	// the follow lock puts the camera on the train
 		Assert.Equal(Train.getRCY(0, 0) * 1000L, mc.m_la[15]);
 		Assert.Equal(Train.getRCX(0, 0) * 1000L, mc.m_la[16]);
+		Game.Press(mc, F9);	// turned left from 0
+		Assert.Equal(359, mc.m_iVR);
 		mc.change3D();
 		Assert.Equal(0, mc.isVehicleView());
 		Assert.Equal(0, mc.m_sba[5]);	// the 2D map (to2DH), on the train's mesh

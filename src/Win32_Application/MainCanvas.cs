@@ -112,7 +112,7 @@ partial class MainCanvas : Canvas
 				m_iVR--;
 				if (oldRotation == 0)
 				{
-					m_iVR -= 360;
+					m_iVR += 360;
 				}
 				m_bRepaint = 1;
 			}
@@ -179,7 +179,7 @@ partial class MainCanvas : Canvas
 				m_iVR--;
 				if (oldRotation == 0)
 				{
-					m_iVR -= 360;
+					m_iVR += 360;
 				}
 				m_bRepaint = 1;
 			}
@@ -812,7 +812,7 @@ partial class MainCanvas : Canvas
 				}
 				else
 				{
-					TUWnd.swapTextColor(iWnd, m_iYesNoY + 2);
+					TUWnd.swapTextColor(iWnd, m_iYesNoY + 6);
 					if (TUWnd2.m_ia2Pos[m_iWndYesNo] != 0)
 					{
 						return 0;
@@ -912,14 +912,16 @@ partial class MainCanvas : Canvas
 			}
 			addRail(railType, m_iRailSpd, fz, fy, fx, tz, ty, tx);
 		}
+		int dz;
 		int dy;
 		int dx;
+		dz = m_iNZ - m_iFZ;
 		dy = m_iNY - m_iFY;
 		dx = m_iNX - m_iFX;
 		m_iFZ = m_iNZ;
 		m_iFY = m_iNY;
 		m_iFX = m_iNX;
-		m_sdwa[12] = m_iNZ + m_iNZ - m_iFZ;
+		m_sdwa[12] = m_iNZ + dz;
 		m_sdwa[13] = m_iNY + dy;
 		m_sdwa[14] = m_iNX + dx;
 		m_sdwa[15] = m_sdwa[15] + dy;

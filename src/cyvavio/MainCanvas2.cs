@@ -400,10 +400,10 @@ internal partial class MainCanvas : Canvas
         }
         else
         {
-            m_lAssetsT = m_lAssetsT + price;
-            addFund(-price);
             if (Train.add(num, typ, com, getYM()) >= 0)
             {
+                m_lAssetsT = m_lAssetsT + price;
+                addFund(-price);
                 added = 1;
             }
             else

@@ -60,7 +60,7 @@ m_g.fillPolygon(xs,ys,count);
 }
 public void drawStringEx(J_String str,int x,int y,int v,int w,int iFC,int iBC)
 {
-drawStringWithBack(str,x,y,w,v,iFC,iBC);
+drawStringWithBack(str,x,y,v,w,iFC,iBC);
 }
 public void drawStringWithBack(J_String str,int x,int y,int v,int w,int iFC,int iBC)
 {

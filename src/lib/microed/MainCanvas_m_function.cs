@@ -275,11 +275,11 @@ partial class MainCanvas : Canvas {
 				j = (fz + dst) / da;
 				if (m_iCmdNow == 1311) {
 					// 一区間：トンネル造りながらは長く伸ばせないように制限する。
-					if (j < -19 || j > Map.getZ_RYX(dh + w, dv + z)) break;
+					if (j < -19 || j > Map.getZ_RYX(dh + ez, dv + ey)) break;
 				} else if (m_iCmdNow != 1211) {
 					if (l == 32767) {
 						if (FastMath.abs((float)(j - Map.getZ_RYX(dh + ez, dv + ey))) > 1.0f) break;
-					} else if (j + 1 < Map.getZ_RYX(dh + w, dv + z)) break;
+					} else if (j + 1 < Map.getZ_RYX(dh + ez, dv + ey)) break;
 				}
 				if (b + h < 0 || b + h > Map.m_gy || a + v < 0 || a + v > Map.m_gx) break;
 			}

@@ -1010,10 +1010,13 @@ partial class MainCanvas : Canvas
 		for(sbyte* p=filter; p!=null && *p!=0; p+=Module1.lstrlenA(p)+1)
 			f+=(f.Length==0?"":"|")+new string(p, 0, Module1.lstrlenA(p), System.Text.Encoding.GetEncoding(932));
 		d.Filter=f;
-		if(d.ShowDialog()!=System.Windows.Forms.DialogResult.OK)
+		if(d.ShowDialog()!=System.Windows.Forms.DialogResult.OK){
+			d.Dispose();
 			return(0);
+		}
 		J_String s=new J_String();
 		s.op_Assign(d.FileName);
+		d.Dispose();
 		sbyte[] b=s.getBytes();
 		int i;
 		for(i=0; i<b.Length && i<max-1; i++)
@@ -1204,7 +1207,7 @@ partial class MainCanvas : Canvas
 					do{
 						dd=Form.getDD(di, aij%144);
 						aij++;
-					}while(dd<2);
+					}while(dd<2 && aij<Train.m_di[ti]+16+144);
 					if(dd==4)
 						aij--;
 					Train.m_SP[ti]=(int)(m_la[0]%86400000L-aij*1000*60*10)/8;

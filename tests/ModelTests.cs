@@ -149,6 +149,9 @@ public class StreamTests
 		try { dis.readByte(); } catch (Exception) { eof = true; }
 		Assert.True(eof);
 		dis.close();
+		System.IO.File.Delete(f);
+		DataInputStream missing = Connector.openDataInputStream(name._toCP());
+		Assert.Throws<IOException>(() => missing.readInt());
 	}
 }
 

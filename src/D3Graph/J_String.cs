@@ -221,7 +221,7 @@ class J_String
 	public byte startsWith(J_String prefix, int toffset)		//<! 
 	{
 		int		i;
-		for(i=0;i<prefix.m_ca.Length;i = i+1)
+		for(i=0;i<prefix.length();i = i+1)
 		{
 			if(charAt(toffset+i)!=prefix.charAt(i))
 				return 0;

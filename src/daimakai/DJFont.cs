@@ -18,7 +18,7 @@ class DJFont : System.IDisposable
     unsafe public DJFont(DJFont obj)		//<! 
     {
         m_iSize = obj.m_iSize;
-        m_hf = obj.m_hf;
+        if (obj.m_hf != null) DJFont_main2(m_iSize);
     }
 
 	public DJFont(int type, int wi, int he)		//<! 
@@ -93,10 +93,12 @@ class DJFont : System.IDisposable
     [System.Runtime.CompilerServices.SpecialName]
     unsafe public void op_Assign(DJFont f)		//<! 
     {
-        using (f)
+        using (DJFont c = new DJFont(f))
         {
-            m_iSize = f.m_iSize;
-            m_hf = f.m_hf;
+            HFONT__* h = m_hf;
+            m_iSize = c.m_iSize;
+            m_hf = c.m_hf;
+            c.m_hf = h;
         }
     }
 	static public int getAscent()		//<! 

@@ -74,10 +74,12 @@ internal partial class MainCanvas : Canvas {
         hc.connect();
         s = new sbyte[1024];
         a = hc.openInputStream();
-        int n = a.read(s);
+        int n;
+        sbyte[] r = new sbyte[0];
+        while ((n = a.read(s)) > 0) { r = TUJLib.arrayresize(r, r.Length + n); System.Array.Copy(s, 0, r, r.Length - n, n); }
         a.close();
         hc.close();
-        putMsg(new J_String(s, 0, n), 3000);
+        putMsg(new J_String(r), 3000);
     }
     public int SPRead(DataInputStream dis, MTP mtp) {
         J_String j_String;

@@ -25,8 +25,9 @@ unsafe partial class InputStream
 	public int m_iPos;
 	public void _ReadFile()
 	{
-		uint n=0;
-		m_ca=new sbyte[Module1.GetFileSize(m_h,null)];
+		uint n=Module1.GetFileSize(m_h,null);
+		if(n==0xFFFFFFFF)throw new IOException();
+		m_ca=new sbyte[n];
 		fixed(sbyte *p=m_ca)Win32.ReadFile(m_h,p,(uint)m_ca.Length,&n,null);
 		m_iPos=0;
 	}

@@ -10,6 +10,7 @@ public static int MILLISECOND=7;
 public long m_i64MS;
 public Calendar(Calendar obj):base()
 {
+m_i64MS=obj.m_i64MS;
 }
 public Calendar():base()
 {
@@ -18,6 +19,7 @@ public static Calendar getInstance()
 {
 Calendar r;
 r=new Calendar();
+r.setTimeInMillis((long)(System.DateTime.Now-new System.DateTime(1970,1,1)).TotalMilliseconds);
 return r;
 }
 public int get(int field)

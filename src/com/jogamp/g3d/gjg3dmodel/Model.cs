@@ -246,7 +246,7 @@ if(m_prQP!=null)
 m_prQP.getColorArray()[n]=c;
 return;
 }
-if(m_prTN!=null){m_prTN.getColorArray()[n]=c;}
+if(m_prTN!=null){if(n<m_prTN.size()){m_prTN.getColorArray()[n]=c;return;}n-=m_prTN.size();}
 if(m_prQN!=null){m_prQN.getColorArray()[n]=c;}
 }
 public void useColor(int d)

@@ -15,7 +15,7 @@ unsafe partial class OutputStream
 			if(m_h!=null)
 			{
 				uint n=0;
-				fixed(sbyte *p=dt)Win32.WriteFile(m_h,p+off,(uint)len,&n,null);
+				fixed(sbyte *p=dt)if(Win32.WriteFile(m_h,p+off,(uint)len,&n,null)==0||n!=(uint)len)throw new IOException();
 				return;
 			}
 			int l=m_ca==null?0:m_ca.Length;

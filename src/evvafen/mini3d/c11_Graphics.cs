@@ -152,8 +152,8 @@ unsafe partial class Graphics
 	{
 		if(m_hDCC!=null)
 		{
-			Win32.DeleteObject(m_hBMP);
 			Win32.DeleteDC(m_hDCC);
+			Win32.DeleteObject(m_hBMP);
 			m_hDCC=null;
 		}
 	}

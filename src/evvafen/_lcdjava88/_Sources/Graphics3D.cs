@@ -121,7 +121,7 @@ partial class Graphics3D
 			}
 			if(obj.m_iPrimitiveType==Primitive.PRIMITIVE_LINES)
 			{
-				m_glColor3f(obj.m_color[c_id]);
+				m_glColor3f(obj.m_color!=null?obj.m_color[c_id]:0xffffff);
 				Win32.glBegin(Win32.GL_LINES);
 				for(int j=0;j<2;j++)m_glVertex3iv(obj.m_vertex,i*2*3+j*3);
 				Win32.glEnd();
@@ -167,7 +167,7 @@ partial class Graphics3D
 					Win32.glEnable(Win32.GL_BLEND);
 					Win32.glDepthMask(0);
 					Win32.glBlendFunc(Win32.GL_SRC_ALPHA,Win32.GL_ONE_MINUS_SRC_ALPHA);
-					m_glColor4f(obj.m_color[c_id],obj.m_fTransparency);
+					m_glColor4f(obj.m_color!=null?obj.m_color[c_id]:0xffffff,obj.m_fTransparency);
 				}
 				else if(obj.m_color!=null)m_glColor3f(obj.m_color[c_id]);
 				else m_glColor3f(0xffffff);

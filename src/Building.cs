@@ -146,7 +146,7 @@ class Building
 
     public static byte isValid(int i)
     {
-        if ( size() <= i ) {
+        if ( i < 0 || size() <= i ) {
             return 0;
         }
         if ( m_type[i] != -1 ) {

@@ -272,6 +272,7 @@ internal partial class MainCanvas : Canvas {
 		int t0 = Transfer.add(2, fmy, fmx, h, g, r0, -2);
 		if (t0 < 0)
 		{
+			Transfer.removeRoute(r0);
 			return (-1);
 		}
 		int r1 = Route.add(h, g, y1, x1);
@@ -283,7 +284,7 @@ internal partial class MainCanvas : Canvas {
 		int t1 = Transfer.add(3, h, g, y1, x1, r1, -2);
 		if (t1 < 0)
 		{
-			Route.remove(r1);
+			Transfer.removeRoute(r1);
 			Destination.removeTransfer(t0);
 			return (-1);
 		}
@@ -303,6 +304,7 @@ internal partial class MainCanvas : Canvas {
 		int t2 = Transfer.add(5, y1, x1, y2, x2, q);
 		if (t2 < 0)
 		{
+			Transfer.removeRoute(q);
 			Destination.removeTransfer(t0);
 			Destination.removeTransfer(t1);
 			return (-1);
@@ -311,6 +313,8 @@ internal partial class MainCanvas : Canvas {
 		int r4 = Route.add(y3, x3, f, e);
 		if (r3 < 0 || r4 < 0)
 		{
+			Transfer.removeRoute(r3);
+			Transfer.removeRoute(r4);
 			Destination.removeTransfer(t0);
 			Destination.removeTransfer(t1);
 			Destination.removeTransfer(t2);
@@ -319,6 +323,8 @@ internal partial class MainCanvas : Canvas {
 		int t3 = Transfer.add(4, y2, x2, f, e, r3, r4);
 		if (t3 < 0)
 		{
+			Transfer.removeRoute(r3);
+			Transfer.removeRoute(r4);
 			Destination.removeTransfer(t0);
 			Destination.removeTransfer(t1);
 			Destination.removeTransfer(t2);
@@ -336,6 +342,7 @@ internal partial class MainCanvas : Canvas {
 		int t4 = Transfer.add(2, f, e, tmy, tmx, r5, -2);
 		if (t4 < 0)
 		{
+			Transfer.removeRoute(r5);
 			Destination.removeTransfer(t0);
 			Destination.removeTransfer(t1);
 			Destination.removeTransfer(t2);

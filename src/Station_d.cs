@@ -28,6 +28,13 @@ internal partial class Station
 
 	public static int add(byte yard, int y, int x)
 	{
+		for (int i = 0; i < size(); i++)
+		{
+			if (isValid(i) != 0 && m_y[i] == y && m_x[i] == x)
+			{
+				return i;
+			}
+		}
 		int num = 0;
 		while (num < size() && m_y[num] != -1)
 		{
@@ -40,14 +47,6 @@ internal partial class Station
 		}
 		else
 		{
-			for (int i = 0; i < size(); i++)
-			{
-				if (isValid(i) != 0 && m_y[i] == y && m_x[i] == x)
-				{
-					result = i;
-					return result;
-				}
-			}
 			if (num == size())
 			{
 				Station.resize(num + 1);
@@ -86,7 +85,7 @@ internal partial class Station
 			st = Station.add(yard, my, mx);
 		}
 		int result = StBuild.add(my, mx, st, gym);
-		if (StBuild.searchIndex(m_y[st], m_x[st]) < 0)
+		if (result >= 0 && StBuild.searchIndex(m_y[st], m_x[st]) < 0)
 		{
 			m_y[st] = (short)my;
 			m_x[st] = (short)mx;
@@ -349,7 +348,7 @@ internal partial class Station
 	{
 		int num = StBuild.searchStIndex(y, x);
 		int num2 = StBuild.remove(y, x);
-		if (m_y[num] == y && m_x[num] == x)
+		if (num >= 0 && m_y[num] == y && m_x[num] == x)
 		{
 			changeStation(num);
 		}

@@ -99,7 +99,6 @@ internal class Traveler {
 					m_sbDTI[n] += (sbyte) 1;
 					
 					if(Destination.isEndTransfer(m_swDI[n],m_sbDTI[n]) == 0){
-						n -= 1;
 						break;
 					}
 					

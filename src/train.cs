@@ -70,7 +70,7 @@ unsafe partial class Train
 		m_IncomeM[ti] = 0;
 		m_IncomeY[ti] = 0;
 
-		setName(ti, m_sSpecName[tp]);
+		setName(ti, m_sSpecName[(tp < m_sSpecName.Length) ? tp : m_sSpecName.Length - 1]);
 
 		clearDia(ti);
 
@@ -207,7 +207,7 @@ unsafe partial class Train
 
 	public static int getStartMS(int n)
 	{
-		return getDiaLe(n, getStartForm(n));
+		return m_aDiaLe[getStartDiaIdx(n)];
 	}
 
 	public static byte isTestRun(int n)

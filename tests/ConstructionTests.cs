@@ -129,4 +129,19 @@ public class ConstructionTests
 		Assert.Equal(2, mc.getMapTyp(50, 51));
 		Assert.Equal(fund, mc.m_la[1]);
 	}
+
+	[Fact]
+	public void RemovingABuildingWhereThereIsNoneIsRefused()
+	{
+		MainCanvas mc = Game.Blank2D(5000, 5000);
+		Game.Menu(mc, 5, 1);	// 土地を買う
+		Game.Repeat(mc, Game.Enter, 3);
+		Game.Press(mc, Game.Cancel);
+		Game.Menu(mc, 5, 5);	// 建物を壊す on the bare land bought
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(0, mc.m_bYesNo);
+		Assert.Equal(2, mc.getMapTyp(50, 50));
+		Building.remove(50, 50);
+		Assert.Equal(0, Building.count());
+	}
 }

@@ -54,6 +54,15 @@ public class StationTests
 		int yard = mc.constructFoBuild(1, 80, 10000, 13000, 80, 10000, 13800);
 		Assert.Equal(1, Station.isYard(Form.m_st[FoBuild.m_fo[yard]]));
 	}
+
+	[Fact]
+	public void AStationBuildingBeyondTheLastStationIsRefused()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		for (int i = 0; i < Station.m_max; i++) Assert.True(mc.constructStation(0, 10 + i / 10 * 4, 10 + i % 10 * 4) >= 0);
+		Assert.Equal(-1, mc.constructStation(0, 100, 100));
+		Assert.Equal(Station.m_max, Station.count());
+	}
 }
 
 public class TrainRouteTests
@@ -87,6 +96,35 @@ public class SlipTests
 		int[] a = Crossing.getTimeNeed(Crossing.searchIndex(50, 20), Crossing.searchIndex(50, 50));
 		Assert.NotNull(a);
 		Assert.Equal(Crossing.searchIndex(50, 50), a[a.Length - 1]);
+	}
+
+	[Fact]
+	public void ADeadEndLinksNoCrossingAndNeighbouringCrossingsHaveARoute()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		for (int x = 10; x <= 40; x++) mc.createRoad(50, x);
+		mc.createRoad(51, 20);
+		mc.createRoad(52, 20);
+		mc.createRoad(52, 19);	// turns west and ends
+		mc.createRoad(49, 21);
+		int c = Crossing.searchIndex(50, 20), d = Crossing.searchIndex(50, 21);
+		Assert.Equal(-1, Crossing.getNI(c, 1));
+		int[] a = Crossing.getTimeNeed(c, d);
+		Assert.NotNull(a);
+		Assert.Equal(d, a[a.Length - 1]);
+	}
+
+	[Fact]
+	public void AWalkerEndingALegLeavesTheNextWalkerItsTime()
+	{
+		Game.NewGame(2);
+		int r0 = Route.add(1, 1, 1, 5), r1 = Route.add(1, 5, 5, 5);
+		int di = Destination.add(1, 1, 5, 5, new int[] { Transfer.add(2, 1, 1, 1, 5, r0, -2), Transfer.add(3, 1, 5, 5, 5, r1, -2) });
+		int a = Traveler.add(di, 0, 1), b = Traveler.add(di, 0, 1);
+		Traveler.m_sdwFT[b] = Route.getScheduledSpeed(r0) * 125 - 1;
+		Traveler.advance(1);
+		Assert.Equal(1, Traveler.m_sbDTI[b]);
+		Assert.Equal(1, Traveler.m_sdwFT[a]);
 	}
 
 	[Fact]

@@ -233,7 +233,7 @@ internal class Crossing
 						num5 = array3[num4];
 						num4++;
 					}
-					if (num4 < 2)
+					if (num4 < 1)
 					{
 						result = null;
 					}
@@ -267,22 +267,22 @@ internal class Crossing
 		int num = Crossing.scanNeighbor_main(n, 0);
 		if (num >= 0)
 		{
-			Crossing.scanNeighbor_main(num >> 2, num & 1);
+			Crossing.scanNeighbor_main(num >> 2, num & 3);
 		}
 		num = Crossing.scanNeighbor_main(n, 1);
 		if (num >= 0)
 		{
-			Crossing.scanNeighbor_main(num >> 2, num & 1);
+			Crossing.scanNeighbor_main(num >> 2, num & 3);
 		}
 		num = Crossing.scanNeighbor_main(n, 2);
 		if (num >= 0)
 		{
-			Crossing.scanNeighbor_main(num >> 2, num & 1);
+			Crossing.scanNeighbor_main(num >> 2, num & 3);
 		}
 		num = Crossing.scanNeighbor_main(n, 3);
 		if (num >= 0)
 		{
-			Crossing.scanNeighbor_main(num >> 2, num & 1);
+			Crossing.scanNeighbor_main(num >> 2, num & 3);
 		}
 	}
 
@@ -302,7 +302,7 @@ internal class Crossing
 				num3 += vX;
 				if (Map.isRoad(num2, num3) == 0)
 				{
-					Crossing.setNI(n, d4, -1);
+					Crossing.setNI(n, num, -1);
 					result = -1;
 					return result;
 				}
@@ -333,8 +333,9 @@ internal class Crossing
 					d4 = num6;
 				}
 			}
+			Crossing.setNI(n, num, -1);
 		}
-		result = 0;
+		result = -1;
 		return result;
 	}
 

@@ -35,14 +35,15 @@ class Destination
             {
                 // 乗り継ぎ配列を比較
                 int j;
-                for (j = 0; j < ta.Length; j++)
+                int n = (ta == null) ? 0 : ta.Length;
+                for (j = 0; j < n; j++)
                 {
                     if (ta[j] != m_swaT[by + j])
                     {
                         break;
                     }
                 }
-                if (j == ta.Length)
+                if (j == n && (n == 8 || m_swaT[by + n] < 0))
                 {
                     return i;
                 }

@@ -48,7 +48,7 @@ class Transfer
                             break;
                         }
                     }
-                    if (j == ra.Length)
+                    if (j == ra.Length && (j == 8 || m_swaR[br + j] < 0))
                     {
                         return i;
                     }

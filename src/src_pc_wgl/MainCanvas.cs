@@ -808,7 +808,7 @@ internal partial class MainCanvas : Canvas {
         } else {
             m_iNY = m_swa[4];
             m_iNX = m_swa[5];
-            if (Building.isOwner(m_swa[4], m_swa[5]) == 0) {
+            if (Building.isOwner(m_swa[4], m_swa[5]) == 0 || Building.getType(m_swa[4], m_swa[5]) < 0) {
                 m_sqwCost = -1L;
             } else {
                 m_sqwCost = getConstructionCost(getMapTyp(m_swa[4], m_swa[5])) / 10L;

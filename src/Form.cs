@@ -175,8 +175,8 @@ class Form {
 		for (i=(size()-1); 0<=i; i--){
 			if (isValid(i)==0) continue;
 			if (i==n) continue;
-			if (getRI(i,0)==rib) return getFB(i, 1)&16383;
-			if (getRI(i,1)==rib) return getFB(i, 0)&16383;
+			if (getRI(i,0)==rib) return getFB(i, 1)<0 ? -1 : getFB(i, 1)&16383;
+			if (getRI(i,1)==rib) return getFB(i, 0)<0 ? -1 : getFB(i, 0)&16383;
 		}
 		return -1;
 	}

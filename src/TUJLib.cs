@@ -1395,11 +1395,11 @@
             a[i] /= vgcd;
         }
 
-        if (a[length-1] == 0) {
+        if (a[length-1] == 0 && a[length-2] != 0) {
             a[length-2] = a[length-2]/abs(a[length-2]);
         }
 
-        if (a[length-2] == 0) {
+        if (a[length-2] == 0 && a[length-1] != 0) {
             a[length-1] = a[length-1]/abs(a[length-1]);
         }
 
@@ -1901,7 +1901,7 @@
         a = getLineEquation_point_yx(0, 0, v0[0], v0[1]);
         b = getLineEquation_point_yx(0, 0, v1[0], v1[1]);
 
-        if (getPointOfIntersection(a, b) == null) {
+        if (getPointOfIntersection(a, b)[0] == 0) {
             return 1;
         }
 

@@ -67,7 +67,7 @@ internal partial class MainCanvas : Canvas
         ai = Rail.getAll_StartEnd(m_sdwa[13], m_sdwa[14]);
         list = new int[0];
 
-        if (ai != null)
+        if (array != null && ai != null)
         {
             for (int i2_main_enum = 0; i2_main_enum < array.Length; i2_main_enum++)
             {
@@ -1299,7 +1299,7 @@ internal partial class MainCanvas : Canvas
             m_iNZ = (m_iCmdNow == 1211) ? m_iFZ : m_sdwa[12];
             m_iNY = m_sdwa[13];
             m_iNX = m_sdwa[14];
-            m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX) * ((m_iCmdNow == 1311) ? 20 : 5);
+            m_sqwCost = (m_iNY == m_iFY && m_iNX == m_iFX) ? -1 : getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX) * ((m_iCmdNow == 1311) ? 20 : 5);
         }
         if (m_iCmdNow == 1106 || m_iCmdNow == 1107)
         {

@@ -62,6 +62,26 @@ public class ConstructionTests
 	}
 
 	[Fact]
+	public void TunnelAndEmbankmentEndingWhereTheyStartAreRefused()
+	{
+		MainCanvas mc = Game.Blank2D(10000, 10000);
+		long fund = mc.m_la[1];
+		Game.Menu(mc, 1, 4);	// トンネル
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(0, mc.m_bYesNo);
+		Assert.True(mc.m_iMsgWait > 0);
+		Game.Press(mc, Game.Cancel);
+		Game.Menu(mc, 1, 5);	// 盛土
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Assert.Equal(0, mc.m_bYesNo);
+		Assert.Equal(fund, mc.m_la[1]);
+		Assert.Equal(0, Rail.size());
+		Assert.Equal(new[] { 80, 10000, 10000, 80, 10000, 10000 }, Sub.divisionMesh(80, 10000, 10000, 80, 10000, 10000));
+	}
+
+	[Fact]
 	public void PlatformYardAndStationBuilding()
 	{
 		MainCanvas mc = Game.WithRail();
@@ -105,6 +125,25 @@ public class ConstructionTests
 		Game.Press(mc, Game.Enter);
 		Game.Press(mc, Game.Enter);
 		Assert.Equal(1, mc.isRoad(50, 50));
+	}
+
+	[Fact]
+	public void ABlockNumberUsedAgainCarriesNoOldSignals()
+	{
+		MainCanvas mc = Game.WithRail();
+		mc.m_swa[5] = 110;
+		Game.Menu(mc, 3, 1);	// 信号を置く
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Cancel);
+		Game.Menu(mc, 3, 2);	// 信号を外す: the two blocks become one
+		Game.Press(mc, Game.Enter);
+		Game.Press(mc, Game.Enter);
+		mc.addRail(0, 8, 80, 20000, 10000, 80, 20000, 13000);
+		int hs = Rail.getHS(Rail.getAll_RZYX(80, 20000, 11000)[0]);
+		Assert.Equal(1, hs);
+		Assert.Equal(-1, Heisoku.m_si0[hs]);
+		Assert.Equal(-1, Heisoku.m_si1[hs]);
 	}
 
 	[Fact]

@@ -32,6 +32,80 @@ public class RailTests
 		Assert.Equal(6, mc.getMapTyp(100, 110));	// land under the rail is bought
 		Assert.True(mc.m_la[1] < 10000000L);
 	}
+
+	[Fact]
+	public void ARailEndingAtRightAnglesToTheOthersOfAJunctionLeadsNowhere()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		mc.addRail(0, 8, 80, 10000, 10000, 80, 10000, 12000);
+		mc.addRail(0, 8, 80, 10000, 12000, 80, 12000, 12000);
+		mc.addRail(0, 8, 80, 10000, 12000, 80, 8000, 12000);
+		Assert.Equal(-1, Rail.getConnect(0, 0));
+		Assert.Equal(2, Rail.getConnect(1 | 0x4000, 0));
+		Rail.init_ary();	// a load computes the connections anew
+		Assert.Equal(-1, Rail.getConnect(0, 0));
+		Heisoku.removeRail(2);
+		Rail.init_ary();
+		Assert.Equal(-1, Rail.getConnect(2, 0));
+	}
+
+	[Fact]
+	public void BlocksWhereTwoRailsMeet()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		mc.addRail(0, 8, 80, 10000, 10000, 80, 10000, 12000);
+		mc.addRail(0, 8, 80, 10000, 12000, 80, 12000, 14000);
+		Assert.Equal(-1, Heisoku.searchAntenna(80, 10000, 12000));
+		Heisoku.division(80, 10000, 12000);
+		Assert.Equal(1, Heisoku.searchAntenna(80, 10000, 12000));
+	}
+
+	[Fact]
+	public void LookupsWhereNoRailPassesFindNone()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		mc.addRail(0, 8, 80, 10000, 10000, 80, 10000, 14000);
+		Assert.Null(Rail.getAllAngle(80, 12000, 10000));
+		Assert.Equal(-1, Rail.getRB_rzyxwv(80, 12000, 10000, 0, 1));
+		Assert.Null(Rail.searchConnectAndOwnM(120, 100));
+		Assert.Equal(-1, Heisoku.division(80, 12000, 10000));
+		mc.m_iFY = 12000;
+		mc.m_iFX = 10000;
+		mc.m_sdwa[13] = 10000;
+		mc.m_sdwa[14] = 10000;
+		Assert.Empty(mc.getAllRail_FR());
+	}
+
+	[Fact]
+	public void AFullTableOfPointsRefusesAnother()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		mc.addRail(0, 8, 80, 10000, 10000, 80, 10000, 14000);
+		mc.addRail(0, 8, 80, 10000, 12000, 80, 12000, 14000);
+		while (Bunki.size() < Bunki.m_max) Bunki.add(80, 10000, 12000, 0);
+		Assert.Equal(-1, Bunki.add(80, 10000, 12000, 0));
+	}
+
+	[Fact]
+	public void AFormWithAnEndNotYetSetLeadsToNoForm()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		mc.addRail(0, 8, 80, 10000, 10000, 80, 10000, 14000);
+		int fb = mc.constructFoBuild(0, 80, 10000, 11000, 80, 10000, 12000);
+		int fo = FoBuild.m_fo[fb];
+		Form.setFB(fo, 1, -1);
+		Assert.Equal(-1, Form.searchIndex_rib(Form.getRI(fo, 0) ^ 0x4000, -1));
+	}
+
+	[Fact]
+	public void VectorsAlongOneLineAreParallel()
+	{
+		MainCanvas mc = Game.NewGame(2);
+		mc.addRail(0, 8, 80, 10000, 10000, 80, 10000, 14000);
+		Assert.Equal(1, Rail.isParallel(0, 0, -3));
+		Assert.Equal(0, Rail.isParallel(0, 1, 1));
+		Assert.Equal(1, TUJLib.compareVector(new[] { 3, 0, 0 }, new[] { -1, 0, 0 }));
+	}
 }
 
 public class StationTests

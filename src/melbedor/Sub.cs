@@ -51,7 +51,7 @@ static public  int[] divisionMesh(int fz,int fy,int fx,int tz,int ty,int tx){
 		if(t0!=0){
 			t4+=t1*t8/t0;
 		}
-		if( t14<t12 && t13<t7 ){
+		if( t14<=t12 && t13<=t7 ){
 			tia2	= TUJLib.arrayadd(tia1,tz,ty,tx);
 			break;
 		}else if(t0==0 || t12*t13<t7*t14){

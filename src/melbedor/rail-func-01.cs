@@ -177,6 +177,8 @@ partial class Rail
 		int[] r = null;
 
 		r = getAll_RZYX(z, y, x);
+		if (r == null)
+			return;
 		for (n = 0; n < r.Length; n++) {
 			division(r[n], z, y, x);
 		}
@@ -309,6 +311,8 @@ partial class Rail
 		int[] r = null;
 
 		r = getAll_RZYX(z, y, x);
+		if (r == null)
+			return null;
 		a = new int[r.Length * 2];
 		for (n = 0; n < r.Length; n++) {
 			d = getAngleYX360(r[n]);
@@ -1303,6 +1307,8 @@ partial class Rail
 		int[] n = null;
 		int ri, tmp;
 		n = getAll_RZYX(z, y, x);
+		if (n == null)
+			return -1;
 		for (ri = 0; ri < n.Length; ri++) {
 			tmp = n[ri];
 			if (getVectorY(tmp) == w && getVectorX(tmp) == v) {
@@ -2203,6 +2209,8 @@ partial class Rail
 		R = getAll_StartEnd(getEndZYX(nb));
 
 		if (R == null) {
+			setConnect(nb, 0, -1);
+			setConnect(nb, 1, -1);
 		} else if ((n = R.Length) == 1) {
 			//終点がない。
 			setConnect(nb, 0, -1);
@@ -2226,6 +2234,7 @@ partial class Rail
 			}
 
 			//終点がない。
+			setConnect(nb, 0, -1);
 			setConnect(nb, 1, -1);
 
 			//(1から)始点の数までの角度を調べる。
@@ -2566,6 +2575,8 @@ partial class Rail
 		
 		a = new int[1];
 		a[0] = searchIndexM(my, mx);
+		if (a[0] < 0)
+			return null;
 
 		return TUJLib.arrayadd(a, searchConnect(a[0]));
 	}

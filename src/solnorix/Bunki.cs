@@ -12,6 +12,7 @@ class Bunki {
 		int[] _a;
 		_a = null;
 		v = addIndex();
+		if (v < 0) return v;
 		m_z[v] = (short)z;
 		m_y[v] = y;
 		m_x[v] = x;

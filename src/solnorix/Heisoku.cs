@@ -18,6 +18,8 @@ class Heisoku {
 			resize(v + 1);
 		}
 		m_ti[v] = -1;
+		m_si0[v] = -1;
+		m_si1[v] = -1;
 		return (short)v;
 	}
 
@@ -264,7 +266,7 @@ class Heisoku {
 			Rail.division(z, y, x);
 			_a = Rail.getAll_StartEnd(z, y, x);
 		}
-		if (_a.Length == 1) return -1;
+		if ((_a == null) || (_a.Length == 1)) return -1;
 		if ((_a.Length == 2) && (Rail.getHS(_a[0]) != Rail.getHS(_a[1]))) return Antenna.searchIndex(z, y, x);
 		int c;
 		c = Antenna.add(1, z, y, x);
@@ -311,7 +313,7 @@ class Heisoku {
 		_a = Rail.getAll_StartEnd(z, y, x);
 		if ((_a == null) || (_a.Length == 1)) return -1;
 		if (_a.Length == 3) return 0;
-		if (Rail.m_iHS[_a[0]] != Rail.m_iHS[_a[1]]) return 1;
+		if (Rail.getHS(_a[0]) != Rail.getHS(_a[1])) return 1;
 		return -1;
 	}
 

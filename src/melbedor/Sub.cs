@@ -130,7 +130,7 @@ static public  int[] getAllMesh_RYX(int y,int x){
 			n++;
 		}
 	}else{
-		if(t2>0){
+		if(t2>0 && x%m_iMS==0){
 			tia1[n]=t1;
 			n++;
 			tia1[n]=t2-1;

@@ -104,6 +104,9 @@ partial class Rail
 	public static void clearCon(int n)
 	{
 		m_ia4Con[n * 4] = -2;
+		m_ia4Con[n * 4 + 1] = -2;
+		m_ia4Con[n * 4 + 2] = -2;
+		m_ia4Con[n * 4 + 3] = -2;
 	}
 
 	//有効なレールの数を数える。
@@ -148,6 +151,8 @@ partial class Rail
 			return -1;
 
 		n2 = add_main(m_typ[n], m_spd[n], z, y, x, m_iTZ[n], m_iTY[n], m_iTX[n]);
+		if (n2 < 0)
+			return -1;
 		m_iHS[n2] = m_iHS[n];
 
 		m_iTZ[n] = (short)z;

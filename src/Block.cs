@@ -150,7 +150,7 @@ class Block
         freeCompressArea();
     }
 
-    public static void eraseDestiantion(int di)
+    public static void eraseDestination(int di)
     {
         for( int i = size()*8-1; i >= 0; i-- ) {
             if ( m_swaDH[i] == di ) {

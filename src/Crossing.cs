@@ -167,86 +167,86 @@ internal class Crossing
 
 	public static int[] getTimeNeed(int si, int di)
 	{
-		int[] array = null;
-		int[] array2 = null;
-		int[] array3 = null;
+		int[] tm = null;
+		int[] pv = null;
+		int[] rt = null;
 		int[] result;
-		int[] array4;
+		int[] r;
 		if (Crossing.size() == 0)
 		{
 			result = null;
 		}
 		else
 		{
-			array = new int[Crossing.size()];
-			array2 = new int[Crossing.size()];
+			tm = new int[Crossing.size()];
+			pv = new int[Crossing.size()];
 			checked
 			{
-				array[si] = 1;
-				int num = 1;
-				int num2 = int.MaxValue;
-				while (array[di] == 0)
+				tm[si] = 1;
+				int t = 1;
+				int tn = int.MaxValue;
+				while (tm[di] == 0)
 				{
-					num2 = int.MaxValue;
+					tn = int.MaxValue;
 					for (int i = 0; i < Crossing.size(); i++)
 					{
-						if (unchecked(num2 > array[i] && array[i] > num))
+						if (unchecked(tn > tm[i] && tm[i] > t))
 						{
-							num2 = array[i];
+							tn = tm[i];
 						}
-						if (array[i] != num)
+						if (tm[i] != t)
 						{
 							continue;
 						}
 						for (int j = 0; j < 4; j++)
 						{
-							int num3 = Crossing.getNI(i, j);
-							if (num3 >= 0 && array[num3] == 0)
+							int ni = Crossing.getNI(i, j);
+							if (ni >= 0 && tm[ni] == 0)
 							{
-								array[num3] = array[i] + Crossing.getNT(i, j);
-								array2[num3] = i;
-								if (num2 > unchecked(array[num3]))
+								tm[ni] = tm[i] + Crossing.getNT(i, j);
+								pv[ni] = i;
+								if (tn > unchecked(tm[ni]))
 								{
-									num2 = array[num3];
+									tn = tm[ni];
 								}
 							}
 						}
 					}
-					if (num == num2)
+					if (t == tn)
 					{
 						break;
 					}
-					num = num2;
+					t = tn;
 				}
-				if (array[di] == 0)
+				if (tm[di] == 0)
 				{
 					result = null;
 				}
 				else
 				{
-					array3 = new int[Crossing.size()];
-					int num4 = 0;
-					int num5 = di;
-					while (num5 != si)
+					rt = new int[Crossing.size()];
+					int len = 0;
+					int ci = di;
+					while (ci != si)
 					{
-						array3[num4] = array2[num5];
-						num5 = array3[num4];
-						num4++;
+						rt[len] = pv[ci];
+						ci = rt[len];
+						len++;
 					}
-					if (num4 < 1)
+					if (len < 1)
 					{
 						result = null;
 					}
 					else
 					{
-						array4 = new int[num4 + 2];
-						array4[0] = array[di];
-						for (int k = 1; k <= num4; k++)
+						r = new int[len + 2];
+						r[0] = tm[di];
+						for (int k = 1; k <= len; k++)
 						{
-							array4[k] = array3[num4 - k];
+							r[k] = rt[len - k];
 						}
-						array4[num4 + 1] = di;
-						result = array4;
+						r[len + 1] = di;
+						result = r;
 					}
 				}
 			}
@@ -291,49 +291,49 @@ internal class Crossing
 		int result;
 		checked
 		{
-			int num = d4;
-			int num2 = Crossing.m_my[n];
-			int num3 = Crossing.m_mx[n];
+			int d0 = d4;
+			int my = Crossing.m_my[n];
+			int mx = Crossing.m_mx[n];
 			while (d4 >= 0)
 			{
 				int vY = Sub.getVY4(d4);
 				int vX = Sub.getVX4(d4);
-				num2 += vY;
-				num3 += vX;
-				if (Map.isRoad(num2, num3) == 0)
+				my += vY;
+				mx += vX;
+				if (Map.isRoad(my, mx) == 0)
 				{
-					Crossing.setNI(n, num, -1);
+					Crossing.setNI(n, d0, -1);
 					result = -1;
 					return result;
 				}
-				if (Map.isRoadCross(num2, num3) != 0)
+				if (Map.isRoadCross(my, mx) != 0)
 				{
-					int num4 = Crossing.searchIndex(num2, num3);
-					Crossing.setNI(n, num, num4);
-					int num5 = (TUJLib.abs(num2 - Crossing.m_my[n]) + TUJLib.abs(num3 - Crossing.m_mx[n])) * 2;
-					Crossing.setNT(n, num, num5);
+					int ci = Crossing.searchIndex(my, mx);
+					Crossing.setNI(n, d0, ci);
+					int nt = (TUJLib.abs(my - Crossing.m_my[n]) + TUJLib.abs(mx - Crossing.m_mx[n])) * 2;
+					Crossing.setNT(n, d0, nt);
 					d4 = (d4 + 2) % 4;
-					Crossing.setNI(num4, d4, n);
-					Crossing.setNT(num4, d4, num5);
-					result = num4 << 2 | d4;
+					Crossing.setNI(ci, d4, n);
+					Crossing.setNT(ci, d4, nt);
+					result = ci << 2 | d4;
 					return result;
 				}
-				int num6 = Map.searchRoadNei4(num2, num3, d4);
-				if (num6 == d4)
+				int d = Map.searchRoadNei4(my, mx, d4);
+				if (d == d4)
 				{
 					continue;
 				}
-				num6 = Map.searchRoadNei4(num2, num3, 0);
-				if (num6 == (d4 + 2) % 4)
+				d = Map.searchRoadNei4(my, mx, 0);
+				if (d == (d4 + 2) % 4)
 				{
-					d4 = Map.searchRoadNei4(num2, num3, num6 + 1);
+					d4 = Map.searchRoadNei4(my, mx, d + 1);
 				}
 				else
 				{
-					d4 = num6;
+					d4 = d;
 				}
 			}
-			Crossing.setNI(n, num, -1);
+			Crossing.setNI(n, d0, -1);
 		}
 		result = -1;
 		return result;

@@ -28,22 +28,22 @@ class Destination
             {				
 				continue;
             }
-            int bx = i * 4;
-            int by = i * 8;
+            int addrP = i * 4;
+            int addrT = i * 8;
             // 形状座標が一致しているとき
-            if (fgy == m_swaP[bx] && fgx == m_swaP[bx + 1] && tgy == m_swaP[bx + 2] && tgx == m_swaP[bx + 3])
+            if (fgy == m_swaP[addrP] && fgx == m_swaP[addrP + 1] && tgy == m_swaP[addrP + 2] && tgx == m_swaP[addrP + 3])
             {
                 // 乗り継ぎ配列を比較
                 int j;
                 int n = (ta == null) ? 0 : ta.Length;
                 for (j = 0; j < n; j++)
                 {
-                    if (ta[j] != m_swaT[by + j])
+                    if (ta[j] != m_swaT[addrT + j])
                     {
                         break;
                     }
                 }
-                if (j == n && (n == 8 || m_swaT[by + n] < 0))
+                if (j == n && (n == 8 || m_swaT[addrT + n] < 0))
                 {
                     return i;
                 }
@@ -72,30 +72,30 @@ class Destination
                 resize(i + 1);
 			}
 			// ためておく場所
-			int bzx = i * 4;
-			int brx = i * 8;
+			int addrP = i * 4;
+			int addrT = i * 8;
 
-            m_swaP[bzx] = (short)fgy;
-            m_swaP[bzx + 1] = (short)fgx;
-            m_swaP[bzx + 2] = (short)tgy;
-            m_swaP[bzx + 3] = (short)tgx;
+            m_swaP[addrP] = (short)fgy;
+            m_swaP[addrP + 1] = (short)fgx;
+            m_swaP[addrP + 2] = (short)tgy;
+            m_swaP[addrP + 3] = (short)tgx;
 
             // 乗り継ぎの初期化
             for (int j = 0; j < 8; j++)
             {
-                m_swaT[brx + j] = -1;
+                m_swaT[addrT + j] = -1;
             }
 
             // 乗り継ぎのデフォは空
             if (ta == null)
             {
-                m_swaT[brx] = -1;
+                m_swaT[addrT] = -1;
             }
             else // 乗り継ぎの初期化
             {
                 for (int j = 0; j < ta.Length; j++)
                 {
-                    m_swaT[brx + j] = (short)(ta[j]);
+                    m_swaT[addrT + j] = (short)(ta[j]);
                 }
             }
             //データー登録OK
@@ -237,7 +237,7 @@ class Destination
     /// </summary>
     public static int getStationIndex(int n, int dti, int tri)
     {
-        int ret = Transfer.getRI(getTI(n, dti), tri) - 0x4000;
+        int ret = Transfer.getRI(getTI(n, dti), tri) - Rail.LFC0000;
         return ret;
     }
 	/// <summary>
@@ -532,7 +532,7 @@ class Destination
     /// <summary>
     /// 有効なブロック行先を駅配列に登録
     /// </summary>
-    public static void renewBlockDestiantion()
+    public static void renewBlockDestination()
     {
         for (int i = 0; i < size(); i++)
         {

@@ -187,7 +187,7 @@ partial class MainCanvas : Canvas
 			v=0;
 		}else{
 			Destination.del(bi);
-			Block.eraseDestiantion(bi);
+			Block.eraseDestination(bi);
 			v=1;
 		}
 		return v;

@@ -540,11 +540,11 @@ internal partial class Station
 	public static void setNameAuto(int n, int y, int x)
 	{
 		J_String j_String = null;
-		int num = y * 8 / Map.m_my;
-		int num2 = x * 8 / Map.m_mx;
-		int num3 = (7 - num) * 8 + num2;
+		int py = y * 8 / Map.m_my;
+		int px = x * 8 / Map.m_mx;
+		int pi = (7 - py) * 8 + px;
 		j_String = new J_String();
-		j_String.op_Assign(m_sPlaceName[num3]);
+		j_String.op_Assign(m_sPlaceName[pi]);
 		if (isYard(n) != 0)
 		{
 			j_String.op_AdditionAssignment("操車場");
@@ -556,11 +556,11 @@ internal partial class Station
 		}
 		else
 		{
-			int num4 = y - num * Map.m_my / 8 - Map.m_my / 16;
-			int num5 = x - num2 * Map.m_mx / 8 - Map.m_mx / 16;
-			if (TUJLib.abs(num4) > TUJLib.abs(num5))
+			int dy = y - py * Map.m_my / 8 - Map.m_my / 16;
+			int dx = x - px * Map.m_mx / 8 - Map.m_mx / 16;
+			if (TUJLib.abs(dy) > TUJLib.abs(dx))
 			{
-				if (num4 > 0)
+				if (dy > 0)
 				{
 					j_String.op_Assign("北");
 				}
@@ -569,7 +569,7 @@ internal partial class Station
 					j_String.op_Assign("南");
 				}
 			}
-			else if (num5 > 0)
+			else if (dx > 0)
 			{
 				j_String.op_Assign("東");
 			}
@@ -577,7 +577,7 @@ internal partial class Station
 			{
 				j_String.op_Assign("西");
 			}
-			j_String.op_AdditionAssignment(m_sPlaceName[num3]);
+			j_String.op_AdditionAssignment(m_sPlaceName[pi]);
 			if (Station.searchIndex_Name(new J_String(j_String)) < 0)
 			{
 				J_String s2 = new J_String(j_String);
@@ -588,16 +588,16 @@ internal partial class Station
 				int[] array = Sub.RND_getAry(8);
 				for (int i = 0; i < 8; i++)
 				{
-					int num6 = array[i];
-					if (num6 < 5)
+					int ai = array[i];
+					if (ai < 5)
 					{
-						j_String.op_Assign(m_sPlaceAdd[num6]);
-						j_String.op_AdditionAssignment(m_sPlaceName[num3]);
+						j_String.op_Assign(m_sPlaceAdd[ai]);
+						j_String.op_AdditionAssignment(m_sPlaceName[pi]);
 					}
 					else
 					{
-						j_String.op_Assign(m_sPlaceName[num3]);
-						j_String.op_AdditionAssignment(m_sPlaceAdd[num6]);
+						j_String.op_Assign(m_sPlaceName[pi]);
+						j_String.op_AdditionAssignment(m_sPlaceAdd[ai]);
 					}
 					if (Station.searchIndex_Name(new J_String(j_String)) < 0)
 					{
@@ -606,11 +606,11 @@ internal partial class Station
 						return;
 					}
 				}
-				int num7 = 1;
+				int chome = 1;
 				while (true)
 				{
-					j_String.op_Assign(m_sPlaceName[num3]);
-					j_String.op_AdditionAssignment(num7);
+					j_String.op_Assign(m_sPlaceName[pi]);
+					j_String.op_AdditionAssignment(chome);
 					j_String.op_AdditionAssignment("丁目");
 					if (Station.searchIndex_Name(new J_String(j_String)) < 0)
 					{
@@ -618,7 +618,7 @@ internal partial class Station
 						Station.setName(n, s4);
 						break;
 					}
-					num7++;
+					chome++;
 				}
 			}
 		}

@@ -85,11 +85,11 @@ internal class Train_rs
 				if (m_arp[num + 1] <= 0L)
 				{
 					b = 1;
-					int num2 = m_ari[num + 1] ^ 16384;
+					int num2 = m_ari[num + 1] ^ Rail.LFC0000;
 					if (Rail.getConnect(num2, 1) < 0)
 					{
-						m_ari[num + 1] = (short)(Rail.getConnect(num2, 0) ^ 16384);
-						m_arp[num + 1] += Rail.length_um((int)m_ari[num + 1] & 16383);
+						m_ari[num + 1] = (short)(Rail.getConnect(num2, 0) ^ Rail.LFC0000);
+						m_arp[num + 1] += Rail.length_um((int)m_ari[num + 1] & Rail.IFC);
 					}
 					else
 					{
@@ -154,7 +154,7 @@ internal class Train_rs
 		int index = getIndex(st, n * 2);
 		if (m_ari[index] == m_ari[index + 1])
 		{
-			return Rail.getAngleYX360(m_ari[index] ^ 16384);
+			return Rail.getAngleYX360(m_ari[index] ^ Rail.LFC0000);
 		}
 		return TUJLib.getAngleYX360(getVectorYX(st, n));
 	}
@@ -164,7 +164,7 @@ internal class Train_rs
 		int index = getIndex(st, n * 2);
 		if (m_ari[index] == m_ari[index + 1])
 		{
-			return Rail.getAngleYX360f(m_ari[index] ^ 16384);
+			return Rail.getAngleYX360f(m_ari[index] ^ Rail.LFC0000);
 		}
 		return TUJLib.getAngleYX360f(getVectorYXf(st, n));
 	}
@@ -174,7 +174,7 @@ internal class Train_rs
 		int rsIndex = getRSIndex(st, n);
 		if (m_ari[rsIndex * 2] == m_ari[rsIndex * 2 + 1])
 		{
-			return Rail.getAngleZ(m_ari[rsIndex * 2] ^ 16384);
+			return Rail.getAngleZ(m_ari[rsIndex * 2] ^ Rail.LFC0000);
 		}
 		return FastMath.asin((float)(((double)getRZf(rsIndex * 2) - (double)getRZf(rsIndex * 2 + 1)) / 200.0));
 	}
@@ -191,7 +191,7 @@ internal class Train_rs
 
 	public static int getRailMaxSP_km(int n)
 	{
-		return Rail.getMaxSP_km((int)getRI(n, 0) & 16383);
+		return Rail.getMaxSP_km((int)getRI(n, 0) & Rail.IFC);
 	}
 
 	public static int getRCZ(int st, int n)
@@ -206,9 +206,9 @@ internal class Train_rs
 		return (float)(((float)m_az[rsIndex * 2] + (float)m_az[rsIndex * 2 + 1]) / 2.0);
 	}
 
-	public static int getRCY(int ri)
+	public static int getRCY(int rs)
 	{
-		return (m_ay[ri * 2] + m_ay[ri * 2 + 1]) / 2;
+		return (m_ay[rs * 2] + m_ay[rs * 2 + 1]) / 2;
 	}
 
 	public static int getRCY(int st, int n)
@@ -216,9 +216,9 @@ internal class Train_rs
 		return getRCY(getRSIndex(st, n));
 	}
 
-	public static float getRCYf(int ri)
+	public static float getRCYf(int rs)
 	{
-		return (float)(((float)m_ay[ri * 2] + (float)m_ay[ri * 2 + 1]) / 2.0);
+		return (float)(((float)m_ay[rs * 2] + (float)m_ay[rs * 2 + 1]) / 2.0);
 	}
 
 	public static float getRCYf(int st, int n)
@@ -226,9 +226,9 @@ internal class Train_rs
 		return getRCYf(getRSIndex(st, n));
 	}
 
-	public static int getRCX(int ri)
+	public static int getRCX(int rs)
 	{
-		return (m_ax[ri * 2] + m_ax[ri * 2 + 1]) / 2;
+		return (m_ax[rs * 2] + m_ax[rs * 2 + 1]) / 2;
 	}
 
 	public static int getRCX(int st, int n)
@@ -236,9 +236,9 @@ internal class Train_rs
 		return getRCX(getRSIndex(st, n));
 	}
 
-	public static float getRCXf(int ri)
+	public static float getRCXf(int rs)
 	{
-		return (float)(((float)m_ax[ri * 2] + (float)m_ax[ri * 2 + 1]) / 2.0);
+		return (float)(((float)m_ax[rs * 2] + (float)m_ax[rs * 2 + 1]) / 2.0);
 	}
 
 	public static float getRCXf(int st, int n)
@@ -289,14 +289,14 @@ internal class Train_rs
 		return m_arp[getIndex(st, p)];
 	}
 
-	public static int getVY(int ri)
+	public static int getVY(int rs)
 	{
-		return m_ay[ri * 2 + 1] - m_ay[ri * 2];
+		return m_ay[rs * 2 + 1] - m_ay[rs * 2];
 	}
 
-	public static int getVX(int ri)
+	public static int getVX(int rs)
 	{
-		return m_ax[ri * 2 + 1] - m_ax[ri * 2];
+		return m_ax[rs * 2 + 1] - m_ax[rs * 2];
 	}
 
 	public static int[] getRYX(int st, int p)
@@ -431,7 +431,7 @@ internal class Train_rs
 		short num = m_ari[st * 2];
 		long num2 = (long)m_arp[st * 2];
 		m_ari[st * 2] = (short)rb;
-		m_arp[st * 2] = (long)m_arp[st * 2] + Rail.length_um(rb & 16383);
+		m_arp[st * 2] = (long)m_arp[st * 2] + Rail.length_um(rb & Rail.IFC);
 		if (setHeisoku(ti, st, 0) == 0)
 		{
 			m_ari[st * 2] = num;
@@ -485,8 +485,8 @@ internal class Train_rs
 
 	public static byte setHeisoku_rs(int ti, int rs, byte bs)
 	{
-		int num = (int)(Rail.m_iHS[m_ari[rs * 2 + 0] & 16383]);
-		int num2 = (int)(Rail.m_iHS[m_ari[rs * 2 + 1] & 16383]);
+		int num = (int)(Rail.m_iHS[m_ari[rs * 2 + 0] & Rail.IFC]);
+		int num2 = (int)(Rail.m_iHS[m_ari[rs * 2 + 1] & Rail.IFC]);
 		if (Heisoku.m_ti[num] != -1 && Heisoku.m_ti[num] != ti)
 		{
 			return 0;
@@ -567,8 +567,8 @@ internal class Train_rs
 
 	public static void reverse_main(int a)
 	{
-		m_ari[a] = (short)(m_ari[a] ^ 16384);
-		m_arp[a] = Rail.length_um((int)m_ari[a] & 16383) - m_arp[a];
+		m_ari[a] = (short)(m_ari[a] ^ Rail.LFC0000);
+		m_arp[a] = Rail.length_um((int)m_ari[a] & Rail.IFC) - m_arp[a];
 	}
 
 	public static void reverseRIRP(int rs)
@@ -655,7 +655,7 @@ internal class Train_rs
 		m_as4 = TUJLib.arrayresize(m_as4, i * 8);
 	}
 
-	public static void eraseAS4(int ri)
+	public static void eraseAS4(int rs)
 	{
 		if (m_as4 == null || m_as4.Length < size() * 8)
 		{
@@ -663,7 +663,7 @@ internal class Train_rs
 		}
 		for (int i = 0; i < 8; i++)
 		{
-			m_as4[ri * 8 + i] = -1;
+			m_as4[rs * 8 + i] = -1;
 		}
 	}
 
@@ -682,9 +682,9 @@ internal class Train_rs
 		}
 	}
 
-	public static void setAS4(int ri, int[] syx)
+	public static void setAS4(int rs, int[] syx)
 	{
-		if (isValid(ri) == 0)
+		if (isValid(rs) == 0)
 		{
 			return;
 		}
@@ -694,7 +694,7 @@ internal class Train_rs
 		}
 		for (int i = 0; i < 8; i++)
 		{
-			m_as4[ri * 8 + i] = syx[i];
+			m_as4[rs * 8 + i] = syx[i];
 		}
 	}
 
@@ -713,9 +713,9 @@ internal class Train_rs
 		}
 	}
 
-	public static void setAS4R_main(int ri)
+	public static void setAS4R_main(int rs)
 	{
-		setAS4(ri, TUJLib.getPolygon_CenterVectorLenD(getRCY(ri), getRCX(ri), getVY(ri), getVX(ri), 192, 28));
+		setAS4(rs, TUJLib.getPolygon_CenterVectorLenD(getRCY(rs), getRCX(rs), getVY(rs), getVX(rs), 192, 28));
 	}
 
 	public static void setTrain(int st, int rb, int y, int x)

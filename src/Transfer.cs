@@ -34,21 +34,21 @@ class Transfer
         {
             if (isValid(i) == 1 && typ == m_typ[i])
             {
-                int bx = i * 4;
-                int br = i * 8;
+                int addrP = i * 4;
+                int addrR = i * 8;
                 // 出発地点 、 到着地点 が一致しているとき
-                if (fgy == m_swaP[bx] && fgx == m_swaP[bx + 1] && tgy == m_swaP[bx + 2] && tgx == m_swaP[bx + 3])
+                if (fgy == m_swaP[addrP] && fgx == m_swaP[addrP + 1] && tgy == m_swaP[addrP + 2] && tgx == m_swaP[addrP + 3])
                 {
                     // 経路データーのチェック
                     int j;
                     for (j = 0; j < ra.Length; j++)
                     {
-                        if (ra[j] != m_swaR[br + j])
+                        if (ra[j] != m_swaR[addrR + j])
                         {
                             break;
                         }
                     }
-                    if (j == ra.Length && (j == 8 || m_swaR[br + j] < 0))
+                    if (j == ra.Length && (j == 8 || m_swaR[addrR + j] < 0))
                     {
                         return i;
                     }
@@ -78,22 +78,22 @@ class Transfer
                 resize(i + 1);
             }
             // ためておく場所
-            int bzx = i * 4;
-            int brx = i * 8;
+            int addrP = i * 4;
+            int addrR = i * 8;
             m_typ[i] = (sbyte)typ;
-            m_swaP[bzx] = (short)fgy;
-            m_swaP[bzx + 1] = (short)fgx;
-            m_swaP[bzx + 2] = (short)tgy;
-            m_swaP[bzx + 3] = (short)tgx;
+            m_swaP[addrP] = (short)fgy;
+            m_swaP[addrP + 1] = (short)fgx;
+            m_swaP[addrP + 2] = (short)tgy;
+            m_swaP[addrP + 3] = (short)tgx;
             // 経路のデフォは空
             for (int j = 0; j < 8; j++)
             {
-                m_swaR[brx + j] = -1;
+                m_swaR[addrR + j] = -1;
             }
             // 経路の初期化
             for (int j = 0; j < ra.Length; j++)
             {
-                m_swaR[brx + j] = (short)ra[j];
+                m_swaR[addrR + j] = (short)ra[j];
             }
             //データー登録OK
             return i;
@@ -418,7 +418,7 @@ class Transfer
     public static byte removeRoute(int rn)
     {
         // 経路の境界チェック
-        if(rn < 0 || rn >= 0x4000)
+        if(rn < 0 || rn >= Rail.LFC0000)
         {
             return 0;
         }
@@ -463,11 +463,11 @@ class Transfer
             for (int j = 0; j < 8; j++)
             {
                 int ii = i * 8 + j;
-                if (m_swaR[ii] < 0x4000)
+                if (m_swaR[ii] < Rail.LFC0000)
                 {
                     break;
                 }
-                if (m_swaR[ii] - 0x4000 == si)
+                if (m_swaR[ii] - Rail.LFC0000 == si)
                 {
                     ra = TUJLib.arrayadd(ra, i);
                     remove(i);

@@ -74,7 +74,7 @@ internal class Traveler {
 			
 			if (Destination.isTrain((int) m_swDI[n],(int) m_sbDTI[n]) != 0) { // 待鉄道客
 				if (m_sdwFT[n] >= 0) { // 列車待合室
-					int ri = getRoute(n,0) & 16383;
+					int ri = getRoute(n,0) & Rail.IFC;
 					Station.addWaitingRide(ri,n);
 					
 					m_sdwFT[n] = int.MinValue;
@@ -152,11 +152,11 @@ internal class Traveler {
 	}
 
 	public static int getStationIndex(int n,int tri) {
-		return Transfer.getRI(getTransferIndex(n),tri) - 16384;
+		return Transfer.getRI(getTransferIndex(n),tri) - Rail.LFC0000;
 	}
 
 	public static int getStationIndexEnd(int n) {
-		return Transfer.getRIEnd(getTransferIndex(n)) - 16384;
+		return Transfer.getRIEnd(getTransferIndex(n)) - Rail.LFC0000;
 	}
 
 	public static J_String getStationName(int n,int tri) {
@@ -184,9 +184,9 @@ internal class Traveler {
 			if (isValid(n) == 0){continue;}
 
 			if (m_sdwFT[n] != int.MinValue){continue;} // 輸送中と待機者のみ
-			if (si != (getRoute(n,m_sbTRI[n]) & 16383)){continue;} // 出発駅
+			if (si != (getRoute(n,m_sbTRI[n]) & Rail.IFC)){continue;} // 出発駅
 
-			sw[getRouteEnd(n) & 16383] += m_swNP[n];
+			sw[getRouteEnd(n) & Rail.IFC] += m_swNP[n];
 		} //for
 
 		tp = new int[Station.size() * 2];
@@ -221,7 +221,7 @@ internal class Traveler {
 
 		for (n = size() - 1; n >= 0; n--) {
 			if (isValid(n) != 0 && m_sdwFT[n] == int.MinValue) { //  有効 && 待機者
-				Station.addWaitingRide(getRoute(n,m_sbTRI[n]) & 16383,n); // 始発駅,待機者Index
+				Station.addWaitingRide(getRoute(n,m_sbTRI[n]) & Rail.IFC,n); // 始発駅,待機者Index
 			}
 		}
 	}
@@ -246,9 +246,9 @@ internal class Traveler {
 	public static int[] takeTrain(int ti) {
 		int n;
 		int sum;
-		int ri;
-		int hi;
-		int di;
+		int fs;
+		int ts;
+		int ci;
 		int[] a = null;
 
 		a = new int[3];
@@ -258,28 +258,28 @@ internal class Traveler {
 		for (n = size() - 1; n >= 0; n--) {
 			if (isValid(n) == 0){continue;}
 			if (m_sdwFT[n] != int.MinValue){continue;} // 待機者
-			ri = getRoute(n,m_sbTRI[n]) & 16383; // 乗車駅
-			if (ri != si) {continue;}
+			fs = getRoute(n,m_sbTRI[n]) & Rail.IFC; // 乗車駅
+			if (fs != si) {continue;}
 			
-			hi = getRoute(n,m_sbTRI[n] + 1) & 16383; // 降車駅
-			if (Train.searchFirstArrive(ri,hi) != ti) {continue;}
+			ts = getRoute(n,m_sbTRI[n] + 1) & Rail.IFC; // 降車駅
+			if (Train.searchFirstArrive(fs,ts) != ti) {continue;}
 			
 			sum = Train.addPassenger(ti,m_swNP[n]); // 乗務可能人数設定
 			if (sum == 0) { // 定員多
 				break;
 				
 			} else if (sum != m_swNP[n]) { // 乗れない奴はやりきれねえ
-				di = createClone(n,m_swNP[n] - sum);
-				if (di < 0) { // 新規できねえ
+				ci = createClone(n,m_swNP[n] - sum);
+				if (ci < 0) { // 新規できねえ
 					Train.m_iPassenger[ti] -= sum;
 					break;
 				}
 
 				m_swNP[n] = (short) sum; // 乗れない奴はまだ待ってもらう
-				Station.addWaitingRide(ri,di);
+				Station.addWaitingRide(fs,ci);
 			}
 
-			Station.delWaitingRide(ri,n);
+			Station.delWaitingRide(fs,n);
 
 			a[0] += m_swNP[n];
 			if (m_sbTRI[n] == (sbyte) 0) { // 出発待ちの場合
@@ -299,7 +299,7 @@ internal class Traveler {
 
 	public static int[] trainGetOff(int ti) {
 		int n;
-		int ri;
+		int ts;
 		int[] a = null;
 		int si = Form.m_st[(int) Train.m_NF[ti]]; // 降車駅
 
@@ -309,14 +309,14 @@ internal class Traveler {
 			if (isValid(n) == 0){continue;}
 			if (m_sdwFT[n] != (-1 - ti)){continue;} // 乗車者
 			
-			ri = getRoute(n,m_sbTRI[n]) & 16383; // 降車者 - 降車駅
-			if (ri != si){continue;}
+			ts = getRoute(n,m_sbTRI[n]) & Rail.IFC; // 降車者 - 降車駅
+			if (ts != si){continue;}
 			
 			a[0] += m_swNP[n];
 			Train.addPassenger(ti,-m_swNP[n]);
 
 			if (Destination.isEndRoute(m_swDI[n],m_sbDTI[n],m_sbTRI[n] + 1) == 0) { // 降車継続
-				Station.addWaitingRide(ri,n);
+				Station.addWaitingRide(ts,n);
 				m_sdwFT[n] = int.MinValue;
 				continue; // 降車
 			}
@@ -487,13 +487,13 @@ internal class Traveler {
 
 	public static void setTrainNonPlacement_Rail(int rn) {
 		int n;
-		int ti;
+		int trs;
 		
 		for (n = 0; n < Train.size(); n++) {
 			if (Train.isValid(n) == 0){continue;}
 
-			for (ti = Train.m_rs[n];ti != -1;ti = Train_rs.m_ac[ti * 2 + 1]) {
-				if (((Train_rs.m_ari[ti * 2] & 16383) == rn) || ((Train_rs.m_ari[ti * 2 + 1] & 16383) == rn)) {
+			for (trs = Train.m_rs[n];trs != -1;trs = Train_rs.m_ac[trs * 2 + 1]) {
+				if (((Train_rs.m_ari[trs * 2] & Rail.IFC) == rn) || ((Train_rs.m_ari[trs * 2 + 1] & Rail.IFC) == rn)) {
 					setTrainNonPlacement(n);
 				}
 			}

@@ -360,7 +360,7 @@ internal partial class MainCanvas : Canvas {
         Train.init_ary();
         Traveler.renewStationWaitingRide();
         Traveler.renewTrainPassenger();
-        Destination.renewBlockDestiantion();
+        Destination.renewBlockDestination();
         setMapIdxAll();
         renewSumLv();
         setFund();

@@ -456,6 +456,6 @@ internal class Crossing
 
 	public static int size()
 	{
-		return checked((int)Crossing.m_my.LongLength);
+		return Crossing.m_my.Length;
 	}
 }

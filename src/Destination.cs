@@ -181,8 +181,7 @@ class Destination
     /// </summary>
     public static int getPB(int n, int i)
     {
-        int ret = m_swaP[n * 4 + i] / Map.m_bms;
-        return ret;
+        return m_swaP[n * 4 + i] / Map.m_bms;
     }
     /// <summary>
     /// ブロックインデックス
@@ -237,8 +236,7 @@ class Destination
     /// </summary>
     public static int getStationIndex(int n, int dti, int tri)
     {
-        int ret = Transfer.getRI(getTI(n, dti), tri) - Rail.LFC0000;
-        return ret;
+        return Transfer.getRI(getTI(n, dti), tri) - Rail.LFC0000;
     }
 	/// <summary>
 	/// 指定した乗継線配列がある
@@ -296,80 +294,70 @@ class Destination
     /// </summary>
     public static int getRoute(int n, int dti, int tri)
     {
-        int ret = Transfer.getRI(getTI(n, dti), tri);
-        return ret;
+        return Transfer.getRI(getTI(n, dti), tri);
     }
     /// <summary>
     /// 乗継線の最後にある経路番号の取得
     /// </summary>
     public static int getRouteEnd(int n, int dti)
     {
-        int ret = Transfer.getRIEnd(getTI(n, dti));
-        return ret;
+        return Transfer.getRIEnd(getTI(n, dti));
     }
     /// <summary>
     /// 指定乗換と指定経路と指定乗継線ポイントの角度
     /// </summary>
     public static float getAngle(int n, int dti, int tri)
     {
-        float ret = Transfer.getAngle(getTI(n, dti), tri);
-        return ret;
+        return Transfer.getAngle(getTI(n, dti), tri);
     }
     /// <summary>
     /// 指定乗継線の連続した経路で指定距離上のY,X座標を取得
     /// </summary>
     public static int[] getRYX(int n, int dti, int tri, int ms)
     {
-        int[] ret = Transfer.getRYX(getTI(n, dti), tri, ms);
-        return ret;
+        return Transfer.getRYX(getTI(n, dti), tri, ms);
     }
     /// <summary>
     /// 指定乗継線の連続した経路で指定距離上のY,X座標を取得  浮動小数点型
     /// </summary>
     public static float[] getRYXf(int n, int dti, int tri, int ms)
     {
-        float[] ret = Transfer.getRYXf(getTI(n, dti), tri, ms);
-        return ret;
+        return Transfer.getRYXf(getTI(n, dti), tri, ms);
     }
     /// <summary>
     /// 出だし
 	/// </summary>
     public static int[] getRYXStart(int n)
     {
-        int[] ret = Transfer.getRYXStart(getTI(n, 0));
-        return ret;
+        return Transfer.getRYXStart(getTI(n, 0));
     }
     /// <summary>
     /// 終わり
 	/// </summary>
 	public static int[] getRYXEnd(int n)
 	{
-		int[] ret = Transfer.getRYXEnd(getTIEnd(n));
-        return ret;
+		return Transfer.getRYXEnd(getTIEnd(n));
     }
     /// <summary>
     /// 乗継線の経路番号の取得
     /// </summary>
     public static int getRouteIndex(int n, int dti, int tri)
     {
-        int ret = Transfer.getRI(getTI(n, dti), tri);
-        return ret;
+        return Transfer.getRI(getTI(n, dti), tri);
     }
     /// <summary>
-    /// 指定乗換と指定経路の経路長さの取得
+    /// 指定乗換と指定経路の終点座標のアドレスの取得
     /// </summary>
     public static int getRouteTYXAddress(int n, int dti, int tri)
     {
-        int ret = Transfer.getRouteTYXAddress(getTI(n, dti), tri);
-        return ret;
+        return Transfer.getRouteTYXAddress(getTI(n, dti), tri);
     }
     /// <summary>
     /// 指定乗換と指定経路の予定速度の取得[km/h]
     /// </summary>
     public static int getScheduledSpeedRoute(int n, int dti, int tri)
     {
-        int ret = Transfer.getScheduledSpeedRoute(getTI(n, dti), tri);
-        return ret;
+        return Transfer.getScheduledSpeedRoute(getTI(n, dti), tri);
     }
     /// <summary>
     /// 乗り換え経路の種類
@@ -393,16 +381,14 @@ class Destination
     /// </summary>
     public static int getTypeStart(int n)
     {
-        int ret = Transfer.getTypeStart(getTI(n, 0));
-        return ret;
+        return Transfer.getTypeStart(getTI(n, 0));
     }
     /// <summary>
     /// 乗継線の最後の種別
     /// </summary>
     public static int getTypeEnd(int n)
     {
-        int ret = Transfer.getTypeEnd(getTIEnd(n));
-        return ret;
+        return Transfer.getTypeEnd(getTIEnd(n));
     }
     /// <summary>
     /// 乗継線の乗継番号の取得
@@ -447,8 +433,7 @@ class Destination
     /// </summary>
     public static byte isEndRoute(int n, int dti, int tri)
     {
-        byte ret = Transfer.isEndRoute(getTI(n, dti), tri);
-        return ret;
+        return Transfer.isEndRoute(getTI(n, dti), tri);
     }
     /// <summary>
     /// 終わり乗継番号が有るかどうか
@@ -464,16 +449,14 @@ class Destination
     /// </summary>
     public static byte isTrain(int n, int dti)
     {
-        byte ret = Transfer.isTrain(getTI(n, dti));
-        return ret;
+        return Transfer.isTrain(getTI(n, dti));
     }
     /// <summary>
     /// 列車の乗継線かどうか
     /// </summary>
     public static byte isTrain(int n)
     {
-        byte ret = Transfer.isTrain(getTI(n, 1));
-        return ret;
+        return Transfer.isTrain(getTI(n, 1));
     }
     /// <summary>
     /// 有効なデーターかを調べる
@@ -494,8 +477,7 @@ class Destination
     /// </summary>
     public static byte isWalk(int n)
     {
-        byte ret = Transfer.isWalk(getTI(n, 0));
-        return ret;
+        return Transfer.isWalk(getTI(n, 0));
     }
     /// <summary>
     /// 指定終着情報を削除する  
@@ -584,7 +566,6 @@ class Destination
     /// </summary>
     public static int size()
     {
-        int size = m_swaP.Length / 4;
-        return size;
+        return m_swaP.Length / 4;
     }
 }

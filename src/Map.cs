@@ -239,8 +239,7 @@ internal class Map
 	public static int getRoadNextD360(int my, int mx, int d)
 	{
 		int roadD = Map.getRoadD(my, mx);
-		int result = roadD + TUJLib.diffAngle360(d, roadD) / 91 * 180;
-		return result;
+		return roadD + TUJLib.diffAngle360(d, roadD) / 91 * 180;
 	}
 
 	public static int getRoadNextD4(int my, int mx, int d4)
@@ -323,8 +322,7 @@ internal class Map
 			{
 				roadD = Map.getRoadD4(my, mx, roadD + 1);
 			}
-			int[] roadRTYX = Map.getRoadRTYX(my, mx, roadD);
-			return roadRTYX;
+			return Map.getRoadRTYX(my, mx, roadD);
 		}
 	}
 

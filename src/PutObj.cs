@@ -1,10 +1,10 @@
 class PutObj {
-	public int m_bry; // set_by_hand
-	public int m_brx; // set_by_hand
-	public short[] m_id; // short[]
-	public short[] m_z; // short[]
-	public short[] m_y; // short[]
-	public short[] m_x; // short[]
+	public int m_bry;
+	public int m_brx;
+	public short[] m_id;
+	public short[] m_z;
+	public short[] m_y;
+	public short[] m_x;
 	public float[] m_a;
 	public uint m_uiDL;
 	public byte m_bDL;

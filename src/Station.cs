@@ -74,8 +74,7 @@ internal partial class Station
 		{
 			si = getStIndexNeighbor(yard, fz, fy, fx, tz, ty, tx);
 		}
-		int result = Form.addFoBuild(yard, si, fi, ri, fz, fy, fx, tz, ty, tx, gym);
-		return result;
+		return Form.addFoBuild(yard, si, fi, ri, fz, fy, fx, tz, ty, tx, gym);
 	}
 
 	public static int addStBuild(byte yard, int my, int mx, int st, int gym)
@@ -153,20 +152,17 @@ internal partial class Station
 				array = TUJLib.arrayadd(array, i, getWaitingNum(i));
 			}
 		}
-		int[] result = TUJLib.sortAry(array, 2, 1, 1);
-		return result;
+		return TUJLib.sortAry(array, 2, 1, 1);
 	}
 
 	public static int getGYM(int n)
 	{
-		int result = ((StBuild.getGYM_si(n) < Form.getGYM_si(n)) ? StBuild.getGYM_si(n) : Form.getGYM_si(n));
-		return result;
+		return ((StBuild.getGYM_si(n) < Form.getGYM_si(n)) ? StBuild.getGYM_si(n) : Form.getGYM_si(n));
 	}
 
 	public static int getValue(int n, int ym)
 	{
-		int result = StBuild.getValue_si(n, ym) + Form.getValue_si(n, ym);
-		return result;
+		return StBuild.getValue_si(n, ym) + Form.getValue_si(n, ym);
 	}
 
 	public static J_String getName(int my, int mx)
@@ -244,8 +240,7 @@ internal partial class Station
 
 	public static int getWaitingNum(int n)
 	{
-		int result = m_wrT[n].getNum();
-		return result;
+		return m_wrT[n].getNum();
 	}
 
 	public static byte isOriginStBuild(int y, int x)
@@ -269,20 +264,17 @@ internal partial class Station
 
 	public static byte isValid(int i)
 	{
-		byte result = ((i < 0 || size() <= i) ? ((byte)0) : (m_y[i] != -1 ? ((byte)1) : ((byte)0)));
-		return result;
+		return ((i < 0 || size() <= i) ? ((byte)0) : (m_y[i] != -1 ? ((byte)1) : ((byte)0)));
 	}
 
 	public static byte isYard(int n)
 	{
-		byte result = ((m_PLM[n] >= 0) ? ((byte)0) : ((byte)1));
-		return result;
+		return ((m_PLM[n] >= 0) ? ((byte)0) : ((byte)1));
 	}
 
 	public static byte isYard_fi(int fi)
 	{
-		byte result = ((Form.m_st[fi] >= 0 && m_PLM[Form.m_st[fi]] < 0) ? ((byte)1) : ((byte)0));
-		return result;
+		return ((Form.m_st[fi] >= 0 && m_PLM[Form.m_st[fi]] < 0) ? ((byte)1) : ((byte)0));
 	}
 
 	public static byte remove(int n)
@@ -361,8 +353,8 @@ internal partial class Station
 		int num = StBuild.searchStation(n);
 		if (num != -1)
 		{
-			m_y[n] = (short)StBuild.m_my[num];
-			m_x[n] = (short)StBuild.m_mx[num];
+			m_y[n] = StBuild.m_my[num];
+			m_x[n] = StBuild.m_mx[num];
 			return;
 		}
 		array = Form.searchFoBuild_Station(n);
@@ -436,8 +428,7 @@ internal partial class Station
 			}
 			if (m_y[i] == my && m_x[i] == mx)
 			{
-				int result = i;
-				return result;
+				return i;
 			}
 		}
 		return -1;
@@ -505,8 +496,7 @@ internal partial class Station
 
 	public static int searchStIndex_rail(int ri)
 	{
-		int result = FoBuild.searchIndex_rail(ri);
-		return result;
+		return FoBuild.searchIndex_rail(ri);
 	}
 
 	[CLSCompliant(false)]
@@ -635,8 +625,7 @@ internal partial class Station
 
 	public static int size()
 	{
-		int result = m_y.Length;
-		return result;
+		return m_y.Length;
 	}
 
 	static Station()

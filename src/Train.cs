@@ -1136,7 +1136,7 @@ unsafe partial class Train
 			else
 			{
 				m_ac[ti] = 4;
-				// 現駅から制駆り距離だけ引いておく
+				// 現駅から制動距離だけ引いておく
 				m_NP[ti] -= bd;
 			}
 		}

@@ -197,7 +197,7 @@ internal class Train_rs
 	public static int getRCZ(int st, int n)
 	{
 		int rsIndex = getRSIndex(st, n);
-		return ((int)m_az[rsIndex * 2] + (int)m_az[rsIndex * 2 + 1]) / 2;
+		return (m_az[rsIndex * 2] + m_az[rsIndex * 2 + 1]) / 2;
 	}
 
 	public static float getRCZf(int st, int n)
@@ -364,7 +364,7 @@ internal class Train_rs
 		{
 			return 0;
 		}
-		if (m_as4[n * 8 + 2] == (int)m_as4[n * 8 + 4] && m_as4[n * 8 + 3] == m_as4[n * 8 + 5])
+		if (m_as4[n * 8 + 2] == m_as4[n * 8 + 4] && m_as4[n * 8 + 3] == m_as4[n * 8 + 5])
 		{
 			return 0;
 		}
@@ -372,7 +372,7 @@ internal class Train_rs
 		{
 			return 0;
 		}
-		if (m_as4[n * 8 + 6] == (int)m_as4[n * 8 + 0] && m_as4[n * 8 + 7] == m_as4[n * 8 + 1])
+		if (m_as4[n * 8 + 6] == m_as4[n * 8 + 0] && m_as4[n * 8 + 7] == m_as4[n * 8 + 1])
 		{
 			return 0;
 		}
@@ -429,7 +429,7 @@ internal class Train_rs
 	public static byte moveRail(int ti, int st, int rb)
 	{
 		short num = m_ari[st * 2];
-		long num2 = (long)m_arp[st * 2];
+		long num2 = m_arp[st * 2];
 		m_ari[st * 2] = (short)rb;
 		m_arp[st * 2] = (long)m_arp[st * 2] + Rail.length_um(rb & Rail.IFC);
 		if (setHeisoku(ti, st, 0) == 0)
@@ -550,7 +550,7 @@ internal class Train_rs
 
 	public static int reverse(int st, int ti)
 	{
-		if ((long)m_arp[st * 2] < 0L)
+		if (m_arp[st * 2] < 0L)
 		{
 			advance(st, -m_arp[st * 2], ti);
 		}
@@ -577,8 +577,8 @@ internal class Train_rs
 		short num = m_ari[rs + 0];
 		m_ari[rs + 0] = m_ari[rs + 1];
 		m_ari[rs + 1] = num;
-		long num2 = (long)m_arp[rs + 0];
-		m_arp[rs + 0] = (long)m_arp[rs + 1];
+		long num2 = m_arp[rs + 0];
+		m_arp[rs + 0] = m_arp[rs + 1];
 		m_arp[rs + 1] = num2;
 	}
 

@@ -105,8 +105,7 @@ class Transfer
         ra = new int[2];
         ra[0] = st0;
         ra[1] = st1;
-        int ret = add(typ, fgy, fgx, tgy, tgx, ra);
-        return ret;
+        return add(typ, fgy, fgx, tgy, tgx, ra);
     }
     /// <summary>
     /// 利用者のいる乗り継ぎの数
@@ -258,16 +257,14 @@ class Transfer
     /// </summary>
     public static int[] getRYXStart(int n)
     {
-        int[] ret = Route.getRYX(getRI(n, 0), 0);
-        return ret;
+        return Route.getRYX(getRI(n, 0), 0);
     }
     /// <summary>
     /// 終わり
     /// </summary>
     public static int[] getRYXEnd(int n)
     {
-        int[] ret = Route.getRYX(getRIEnd(n), 0);
-        return ret;
+        return Route.getRYX(getRIEnd(n), 0);
     }
     /// <summary>
     /// 乗継線の経路番号の取得
@@ -301,36 +298,32 @@ class Transfer
         return -1;
     }
     /// <summary>
-    /// 指定乗換と指定経路の経路長さの取得
+    /// 指定乗換と指定経路の終点座標のアドレスの取得
     /// </summary>
     public static int getRouteTYXAddress(int n, int tri)
     {
-        int ret = Route.getTYXAddress(getRI(n, tri));
-        return ret;
+        return Route.getTYXAddress(getRI(n, tri));
     }
     /// <summary>
     /// 指定乗換と指定経路の予定速度の取得[km/h]
     /// </summary>
     public static int getScheduledSpeedRoute(int n, int tri)
     {
-        int ret = Route.getScheduledSpeed(getRI(n, tri));
-        return ret;
+        return Route.getScheduledSpeed(getRI(n, tri));
     }
     /// <summary>
     /// 乗継線の最初の種別
     /// </summary>
     public static int getTypeStart(int n)
     {
-        int ret = Route.getType(getRI(n, 0), 0);
-        return ret;
+        return Route.getType(getRI(n, 0), 0);
     }
     /// <summary>
     /// 乗継線の最後の種別
     /// </summary>
     public static int getTypeEnd(int n)
     {
-        int ret = Route.getType(getRIEnd(n), 1);
-        return ret;
+        return Route.getType(getRIEnd(n), 1);
     }
     /// <summary>
     /// 乗り継ぎ初期化
@@ -492,7 +485,6 @@ class Transfer
     /// </summary>
     public static int size()
     {
-        int size = m_typ.Length;
-        return size;
+        return m_typ.Length;
     }
 }

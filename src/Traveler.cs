@@ -11,7 +11,7 @@ internal class Traveler {
 	public static sbyte[] m_sbTRI; // (api)Transfer.m_*[]
 
 	public static int[] m_sdwFT; // Train.m_*[]/Station.m_*[]
-	public static short[] m_swNP; // Train.m_iPassenger[]/Station.m_iWRi[]
+	public static short[] m_swNP; // Train.m_iPassenger[]/Station.m_wrT[]
 	
 	/****** public static short[] m_ (end) ******/
 	

@@ -2,13 +2,13 @@ class WaitingRide {
 public  short[] m_swT;
 public  void addTraveler(int tr){
 	if(m_swT!=null){
-		int t1	= 0;
-		while(t1<m_swT.Length){
-			if(m_swT[t1]<0){
-				m_swT[t1]=(short)tr;
+		int i	= 0;
+		while(i<m_swT.Length){
+			if(m_swT[i]<0){
+				m_swT[i]=(short)tr;
 				return;
 			}
-			t1++;
+			i++;
 		}
 	}
 	m_swT	= TUJLib.arrayadd(m_swT,(short)tr);
@@ -17,34 +17,33 @@ public  void clearTraveler(){
 	m_swT=null;
 }
 public  void delTraveler(int tr){
-	int t1	= size();
-	while(--t1>=0){
-		if(m_swT[t1]==tr){
-			m_swT[t1]=(short)-1;
+	int i	= size();
+	while(--i>=0){
+		if(m_swT[i]==tr){
+			m_swT[i]=(short)-1;
 			break;
 		}
 	}
 }
 public  int getNum(){
-	int t1;
-	int t2;
+	int sum;
+	int ret;
 	if(m_swT==null){
-		t2=0;
+		ret=0;
 	}else{
-		t1=0;
-		int t3=m_swT.Length;
-		while(--t3>=0){
-			if(m_swT[t3]>=0){
-				t1+=(int) Traveler.m_swNP[m_swT[t3]];
+		sum=0;
+		int i=m_swT.Length;
+		while(--i>=0){
+			if(m_swT[i]>=0){
+				sum+=Traveler.m_swNP[m_swT[i]];
 			}
 		}
-		t2=t1;
+		ret=sum;
 	}
-	return t2;
+	return ret;
 }
 public  int size(){
-	int t1	= m_swT.Length;
-	return t1;
+	return m_swT.Length;
 }
 
 }

@@ -17,9 +17,9 @@ internal class Crossing
 			{
 				break;
 			}
-			if (Crossing.isValid(num) != 0 && (int)Crossing.m_my[num] == my)
+			if (Crossing.isValid(num) != 0 && Crossing.m_my[num] == my)
 			{
-				if ((int)Crossing.m_mx[num] == mx)
+				if (Crossing.m_mx[num] == mx)
 				{
 					Crossing.scanNeighbor(num);
 					return num;
@@ -348,9 +348,9 @@ internal class Crossing
 			{
 				break;
 			}
-			if (Crossing.isValid(num) != 0 && (int)Crossing.m_my[num] == my)
+			if (Crossing.isValid(num) != 0 && Crossing.m_my[num] == my)
 			{
-				if ((int)Crossing.m_mx[num] == mx)
+				if (Crossing.m_mx[num] == mx)
 				{
 					return num;
 				}

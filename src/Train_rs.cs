@@ -89,7 +89,7 @@ internal class Train_rs
 					if (Rail.getConnect(num2, 1) < 0)
 					{
 						m_ari[num + 1] = (short)(Rail.getConnect(num2, 0) ^ Rail.LFC0000);
-						m_arp[num + 1] += Rail.length_um((int)m_ari[num + 1] & Rail.IFC);
+						m_arp[num + 1] += Rail.length_um(m_ari[num + 1] & Rail.IFC);
 					}
 					else
 					{
@@ -145,7 +145,7 @@ internal class Train_rs
 			array[i] = st;
 			i++;
 		}
-		while ((st = (int)m_ac[st * 2 + 1]) != -1);
+		while ((st = m_ac[st * 2 + 1]) != -1);
 		return TUJLib.arrayresize(array, i);
 	}
 
@@ -191,7 +191,7 @@ internal class Train_rs
 
 	public static int getRailMaxSP_km(int n)
 	{
-		return Rail.getMaxSP_km((int)getRI(n, 0) & Rail.IFC);
+		return Rail.getMaxSP_km(getRI(n, 0) & Rail.IFC);
 	}
 
 	public static int getRCZ(int st, int n)
@@ -323,14 +323,14 @@ internal class Train_rs
 	{
 		for (int i = 0; i < n; i++)
 		{
-			st = (int)m_ac[st * 2 + 1];
+			st = m_ac[st * 2 + 1];
 		}
 		return st;
 	}
 
 	public static int getPassageMonth(int rs, int ym)
 	{
-		return ym - (int)m_gym[rs];
+		return ym - m_gym[rs];
 	}
 
 	public static int getValue(int pr, int rs, int ym)
@@ -341,9 +341,9 @@ internal class Train_rs
 	public static long getValueAll(int pr, int st, int ym)
 	{
 		long num = 0L;
-		for (int i = st; i != -1; i = (int)m_ac[i * 2 + 1])
+		for (int i = st; i != -1; i = m_ac[i * 2 + 1])
 		{
-			num += (long)getValue(pr, i, ym);
+			num += getValue(pr, i, ym);
 		}
 		return num;
 	}
@@ -431,7 +431,7 @@ internal class Train_rs
 		short num = m_ari[st * 2];
 		long num2 = m_arp[st * 2];
 		m_ari[st * 2] = (short)rb;
-		m_arp[st * 2] = (long)m_arp[st * 2] + Rail.length_um(rb & Rail.IFC);
+		m_arp[st * 2] = m_arp[st * 2] + Rail.length_um(rb & Rail.IFC);
 		if (setHeisoku(ti, st, 0) == 0)
 		{
 			m_ari[st * 2] = num;
@@ -449,7 +449,7 @@ internal class Train_rs
 		while (num != -1)
 		{
 			remove_rs(num);
-			num = (int)m_ac[num * 2 + 1];
+			num = m_ac[num * 2 + 1];
 		}
 	}
 
@@ -466,7 +466,7 @@ internal class Train_rs
 		}
 		while (m_ac[n * 2] >= 0)
 		{
-			n = (int)m_ac[n * 2];
+			n = m_ac[n * 2];
 		}
 		return n;
 	}
@@ -485,8 +485,8 @@ internal class Train_rs
 
 	public static byte setHeisoku_rs(int ti, int rs, byte bs)
 	{
-		int num = (int)(Rail.m_iHS[m_ari[rs * 2 + 0] & Rail.IFC]);
-		int num2 = (int)(Rail.m_iHS[m_ari[rs * 2 + 1] & Rail.IFC]);
+		int num = Rail.m_iHS[m_ari[rs * 2 + 0] & Rail.IFC];
+		int num2 = Rail.m_iHS[m_ari[rs * 2 + 1] & Rail.IFC];
 		if (Heisoku.m_ti[num] != -1 && Heisoku.m_ti[num] != ti)
 		{
 			return 0;
@@ -556,7 +556,7 @@ internal class Train_rs
 		}
 		int[] allRS = getAllRS(st);
 		int num = setAllRS_r(allRS);
-		for (int i = num; i != -1; i = (int)m_ac[i * 2 + 1])
+		for (int i = num; i != -1; i = m_ac[i * 2 + 1])
 		{
 			reverse_main(i * 2);
 			reverse_main(i * 2 + 1);
@@ -568,7 +568,7 @@ internal class Train_rs
 	public static void reverse_main(int a)
 	{
 		m_ari[a] = (short)(m_ari[a] ^ Rail.LFC0000);
-		m_arp[a] = Rail.length_um((int)m_ari[a] & Rail.IFC) - m_arp[a];
+		m_arp[a] = Rail.length_um(m_ari[a] & Rail.IFC) - m_arp[a];
 	}
 
 	public static void reverseRIRP(int rs)
@@ -611,7 +611,7 @@ internal class Train_rs
 			num = rsa[i];
 			if (m_ac[num2] != -1)
 			{
-				m_ac[(int)m_ac[num2] * 2 + 1] = (short)rsa[i];
+				m_ac[m_ac[num2] * 2 + 1] = (short)rsa[i];
 				m_ac[num2 + 1] = -1;
 			}
 		}
@@ -629,7 +629,7 @@ internal class Train_rs
 		while (num != -1)
 		{
 			eraseAS4(num);
-			num = (int)m_ac[num * 2 + 1];
+			num = m_ac[num * 2 + 1];
 		}
 	}
 
@@ -678,7 +678,7 @@ internal class Train_rs
 		while (num != -1)
 		{
 			eraseAS4(num);
-			num = (int)m_ac[num * 2 + 1];
+			num = m_ac[num * 2 + 1];
 		}
 	}
 
@@ -709,7 +709,7 @@ internal class Train_rs
 		while (num != -1)
 		{
 			setAS4R_main(num);
-			num = (int)m_ac[num * 2 + 1];
+			num = m_ac[num * 2 + 1];
 		}
 	}
 
@@ -721,7 +721,7 @@ internal class Train_rs
 	public static void setTrain(int st, int rb, int y, int x)
 	{
 		long num = Rail.getPos_cm_yx(rb, y, x) * 1800000L - 178200000L;
-		for (int i = st; i != -1; i = (int)m_ac[i * 2 + 1])
+		for (int i = st; i != -1; i = m_ac[i * 2 + 1])
 		{
 			m_ari[i * 2 + 0] = (short)rb;
 			m_ari[i * 2 + 1] = (short)rb;

@@ -72,7 +72,7 @@ internal class Traveler {
 		for (n = size() - 1; n >= 0; n--) {
 			if (isValid(n) == 0) {continue;}
 			
-			if (Destination.isTrain((int) m_swDI[n],(int) m_sbDTI[n]) != 0) { // 待鉄道客
+			if (Destination.isTrain(m_swDI[n],m_sbDTI[n]) != 0) { // 待鉄道客
 				if (m_sdwFT[n] >= 0) { // 列車待合室
 					int ri = getRoute(n,0) & Rail.IFC;
 					Station.addWaitingRide(ri,n);
@@ -144,7 +144,7 @@ internal class Traveler {
 		list = new int[0];
 
 		for (n = 0; n < size(); n++) {
-			if (Destination.isTrain((int) m_swDI[n],(int) m_sbDTI[n]) == 0){continue;} // 途中下車data用
+			if (Destination.isTrain(m_swDI[n],m_sbDTI[n]) == 0){continue;} // 途中下車data用
 			if (m_sdwFT[n] == (-1 - ti)) {list = TUJLib.arrayadd(list,n);}
 		}
 
@@ -253,7 +253,7 @@ internal class Traveler {
 
 		a = new int[3];
 		
-		int si = Form.m_st[(int) Train.m_NF[ti]]; // 乗車駅
+		int si = Form.m_st[Train.m_NF[ti]]; // 乗車駅
 
 		for (n = size() - 1; n >= 0; n--) {
 			if (isValid(n) == 0){continue;}
@@ -301,7 +301,7 @@ internal class Traveler {
 		int n;
 		int ts;
 		int[] a = null;
-		int si = Form.m_st[(int) Train.m_NF[ti]]; // 降車駅
+		int si = Form.m_st[Train.m_NF[ti]]; // 降車駅
 
 		a = new int[3];
 
@@ -381,7 +381,7 @@ internal class Traveler {
 	public static int[] getRYX(int n) {
 		if ((m_sdwFT[n] < 0)
 			&& (m_sdwFT[n] != int.MinValue)
-			&& (Destination.isTrain((int) m_swDI[n],(int) m_sbDTI[n]) != 0)) {
+			&& (Destination.isTrain(m_swDI[n],m_sbDTI[n]) != 0)) {
 			return Train.getRCYX(-m_sdwFT[n] - 1,0);
 		} else {
 			return Destination.getRYX(m_swDI[n],m_sbDTI[n],m_sbTRI[n],m_sdwFT[n]);
@@ -391,7 +391,7 @@ internal class Traveler {
 	public static float[] getRYXf(int n) {
 		if ((m_sdwFT[n] < 0)
 			&& (m_sdwFT[n] != int.MinValue)
-			&& (Destination.isTrain((int) m_swDI[n],(int) m_sbDTI[n]) != 0)) {
+			&& (Destination.isTrain(m_swDI[n],m_sbDTI[n]) != 0)) {
 			return Train.getRCYXf(-m_sdwFT[n] - 1,0);
 		} else {
 			return Destination.getRYXf(m_swDI[n],m_sbDTI[n],m_sbTRI[n],m_sdwFT[n]);

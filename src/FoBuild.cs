@@ -166,8 +166,8 @@ class FoBuild {
 
 
 			int fb=nb&0x3FFF;
-			bool isTyp = (nb&0x4000)!=0;
-			if(isTyp){
+			bool bEnd = (nb&0x4000)!=0;
+			if(bEnd){
 				RZYX[0]=m_tz[fb];
 				RZYX[1]=m_ty[fb];
 				RZYX[2]=m_tx[fb];
@@ -610,13 +610,13 @@ class FoBuild {
 			}
 		}
 
-		int[] ret_fo;
+		int[] ret_fb;
 		if (fb_list_idx == 0) {
-			ret_fo=null;
+			ret_fb=null;
 		} else {
-			ret_fo=TUJLib.arrayresize(fb_list,fb_list_idx);
+			ret_fb=TUJLib.arrayresize(fb_list,fb_list_idx);
 		}
-		return ret_fo;
+		return ret_fb;
 	}
 
 	public static int getPos_h_cm(int n, int y,int x){

@@ -198,8 +198,8 @@ class Form {
 	}
 	
 	public static int searchIndex_ri(int ri){
-		int fx = FoBuild.searchIndex_ri(ri);
-		if (0<=fx) return FoBuild.m_fo[fx&16383];
+		int fb = FoBuild.searchIndex_ri(ri);
+		if (0<=fb) return FoBuild.m_fo[fb&16383];
 		return -1;		
 	}
 
@@ -217,10 +217,10 @@ class Form {
 	}
 	
 	public static int searchStIndex_gyx(int gy, int gx){
-		int[] fx = null;
-		fx = searchIndex_gyx(gy, gx);
-		if (fx.Length==0) return -1;
-		return m_st[fx[0]];
+		int[] fo = null;
+		fo = searchIndex_gyx(gy, gx);
+		if (fo.Length==0) return -1;
+		return m_st[fo[0]];
 	}
 	
 	public static void setFB(int n, int p, int v){

@@ -124,16 +124,16 @@ class Heisoku {
 	/// ２個以上が同じだった場合はそれを分離する
 	/// </summary>
 	public static void different(int[] ri) {
-		int r00, m;
+		int hs, m;
 		if (ri == null) return;
-		r00 = -1;
+		hs = -1;
 		for (int i = 0; i < ri.Length; i += 1) {
 			m = ri[i];
 			if (Rail.isValid(m) == 0) continue;
-			if (r00 == -1) {
-				r00 = Rail.m_iHS[m];
+			if (hs == -1) {
+				hs = Rail.m_iHS[m];
 			}
-			else if (r00 == Rail.m_iHS[m]) {
+			else if (hs == Rail.m_iHS[m]) {
 				Rail.m_iHS[m] = add();
 			}
 		}
@@ -216,17 +216,17 @@ class Heisoku {
 	/// <summary>停車場建物を取り除く</summary>
 	/// <returns>取り除いた建物の編成両数</returns>
 	public static int removeFoBuild(int fz, int fy, int fx, int tz, int ty, int tx) {
-		int fo_n;
+		int fb;
 		int total;
-		fo_n = FoBuild.searchIndex(fz, fy, fx, tz, ty, tx);
-		if (fo_n < 0) return 0;
-		total = FoBuild.getFormTotalLength(FoBuild.m_fo[fo_n]);
-		int z1 = FoBuild.m_fz[fo_n];
-		int y1 = FoBuild.m_fy[fo_n];
-		int x1 = FoBuild.m_fx[fo_n];
-		int z2 = FoBuild.m_tz[fo_n];
-		int y2 = FoBuild.m_ty[fo_n];
-		int x2 = FoBuild.m_tx[fo_n];
+		fb = FoBuild.searchIndex(fz, fy, fx, tz, ty, tx);
+		if (fb < 0) return 0;
+		total = FoBuild.getFormTotalLength(FoBuild.m_fo[fb]);
+		int z1 = FoBuild.m_fz[fb];
+		int y1 = FoBuild.m_fy[fb];
+		int x1 = FoBuild.m_fx[fb];
+		int z2 = FoBuild.m_tz[fb];
+		int y2 = FoBuild.m_ty[fb];
+		int x2 = FoBuild.m_tx[fb];
 		Rail.removeFoBuild(fz, fy, fx, tz, ty, tx);
 		checkSignalAntennaHeisoku(fz, fy, fx);
 		checkSignalAntennaHeisoku(tz, ty, tx);

@@ -2409,9 +2409,9 @@ partial class Rail
 		//左下右上
 		int[] r = null;
 		int t, ty, tx;
-		int my, mx;
-		my = Map.m_rfy;
-		mx = Map.m_rfx;
+		int fy, fx;
+		fy = Map.m_rfy;
+		fx = Map.m_rfx;
 		ty = Map.m_rty;
 		tx = Map.m_rtx;
 
@@ -2425,7 +2425,7 @@ partial class Rail
 					continue;
 				}
 
-				if (TUJLib.isLineInRectangle_yx(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n], my, mx, ty, tx) == 0) {
+				if (TUJLib.isLineInRectangle_yx(m_iFY[n], m_iFX[n], m_iTY[n], m_iTX[n], fy, fx, ty, tx) == 0) {
 					continue;
 				}
 

@@ -21,50 +21,50 @@ static public  int[] divisionMesh(int fz,int fy,int fx,int tz,int ty,int tx){
 		tia1[0]=fz;
 		tia1[1]=fy;
 		tia1[2]=fx;
-	int t0,t1,t2,t3,t4,t5,t6,t7,t8,t9,t10,t11,t12,t13,t14;
+	int vx,vy,gx,gy,gxy,cx,cy,adx,dx,gyx,cz,dy,ady,avx,avy;
 	int[] tia2;
-	int t99=(tz-fz);
-		t1=ty-fy;
-		t0=tx-fx;
-		t14=(int)FastMath.abs(t1);
-		t13=(int)FastMath.abs(t0);
-	int t98;
-	int t97= TUJLib.getSign(t1);
-		t98= TUJLib.getSign(t0);
-		t10=fz;
-		t6=fy;
-		t5=fx;
+	int vz=(tz-fz);
+		vy=ty-fy;
+		vx=tx-fx;
+		avy=(int)FastMath.abs(vy);
+		avx=(int)FastMath.abs(vx);
+	int sx;
+	int sy= TUJLib.getSign(vy);
+		sx= TUJLib.getSign(vx);
+		cz=fz;
+		cy=fy;
+		cx=fx;
 	while(true){
-		t3= t6+m_iMS*t97;
-		t3=t3/m_iMS*m_iMS;
-		t11=t3-fy;
-		t12=(int)FastMath.abs(t11);
-		t9=fx;
-		if(t1!=0){
-			t9+=t0*t11/t1;
+		gy= cy+m_iMS*sy;
+		gy=gy/m_iMS*m_iMS;
+		dy=gy-fy;
+		ady=(int)FastMath.abs(dy);
+		gyx=fx;
+		if(vy!=0){
+			gyx+=vx*dy/vy;
 		}
-		t2= t5+m_iMS*t98;
-		t2=t2/m_iMS*m_iMS;
-		t8=t2-fx;
-		t7=(int)FastMath.abs(t8);
-		t4=fy;
-		if(t0!=0){
-			t4+=t1*t8/t0;
+		gx= cx+m_iMS*sx;
+		gx=gx/m_iMS*m_iMS;
+		dx=gx-fx;
+		adx=(int)FastMath.abs(dx);
+		gxy=fy;
+		if(vx!=0){
+			gxy+=vy*dx/vx;
 		}
-		if( t14<=t12 && t13<=t7 ){
+		if( avy<=ady && avx<=adx ){
 			tia2	= TUJLib.arrayadd(tia1,tz,ty,tx);
 			break;
-		}else if(t0==0 || t12*t13<t7*t14){
-			t10=fz+t99*t11/t1;
-			t6=t3;
-			t5=t9;
+		}else if(vx==0 || ady*avx<adx*avy){
+			cz=fz+vz*dy/vy;
+			cy=gy;
+			cx=gyx;
 		}else{
-			t10=fz+t99*t8/t0;
-			t6=t4;
-			t5=t2;
+			cz=fz+vz*dx/vx;
+			cy=gxy;
+			cx=gx;
 		}
-		tia1	= TUJLib.arrayadd(tia1,t10,t6,t5);
-		if( t14<=t12 && t13<=t7 ){
+		tia1	= TUJLib.arrayadd(tia1,cz,cy,cx);
+		if( avy<=ady && avx<=adx ){
 			tia2=tia1;
 			break;
 		}
@@ -231,34 +231,34 @@ static public  int[] getUseMeshRail(int fy,int fx,int ty,int tx,int len){
 	
 }
 static public  int[] getUseMeshLine(int fy,int fx,int ty,int tx){
-	int t1;
+	int lmx;
 	int[] tia1	= null;
 		tia1=new int[0];
-	int t2;
-	int t3;
-	t3	= ty-fy;
-		t2=tx-fx;
-	int t4;
-	int t5;
-	float f6;
-	if(FastMath.abs(t3)>FastMath.abs(t2)){
-		f6=FastMath.abs(t3);
+	int vx;
+	int vy;
+	vy	= ty-fy;
+		vx=tx-fx;
+	int cnt;
+	int lmy;
+	float fl;
+	if(FastMath.abs(vy)>FastMath.abs(vx)){
+		fl=FastMath.abs(vy);
 	}else{
-		f6=FastMath.abs(t2);
+		fl=FastMath.abs(vx);
 	}
-	t4	= (int)f6;
-		t5=-1;
-		t1=-1;
-	for(int t6=0;t6<t4;t6++){
-		int t7	= (fy+t3*t6/t4)/m_iMS;
-		int t8=(fx+t2*t6/t4)/m_iMS;
-		if( t7<0 || t7>=m_iMY || t8<0 || t8>=m_iMX ){
+	cnt	= (int)fl;
+		lmy=-1;
+		lmx=-1;
+	for(int i=0;i<cnt;i++){
+		int my	= (fy+vy*i/cnt)/m_iMS;
+		int mx=(fx+vx*i/cnt)/m_iMS;
+		if( my<0 || my>=m_iMY || mx<0 || mx>=m_iMX ){
 			continue;
 		}
-		if( t5!=t7 || t1!=t8 ){
-			tia1	= TUJLib.arrayadd(tia1,t7,t8);
-			t5=t7;
-			t1=t8;
+		if( lmy!=my || lmx!=mx ){
+			tia1	= TUJLib.arrayadd(tia1,my,mx);
+			lmy=my;
+			lmx=mx;
 		}
 	}
 	return tia1;

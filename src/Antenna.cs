@@ -14,7 +14,7 @@ internal class Antenna
 		int result;
 		if (num != -1)
 		{
-			result = checked(-1 - unchecked(Antenna.m_t[num]));
+			result = -1 - Antenna.m_t[num];
 		}
 		else
 		{
@@ -25,11 +25,11 @@ internal class Antenna
 				{
 					break;
 				}
-				num = checked(num + 1);
+				num = num + 1;
 			}
 			if (num == Antenna.size())
 			{
-				Antenna.resize(checked(num + 1));
+				Antenna.resize(num + 1);
 			}
 			Antenna.m_t[num] = (sbyte)t;
 			Antenna.m_z[num] = (short)z;
@@ -47,12 +47,12 @@ internal class Antenna
 
 	public static int getType(int n)
 	{
-		return checked(unchecked(Antenna.isValid(n) != 0) ? unchecked((int)Antenna.m_t[n]) : (-1));
+		return Antenna.isValid(n) != 0 ? Antenna.m_t[n] : -1;
 	}
 
 	public static byte isElevated(int n)
 	{
-		return unchecked(Antenna.m_z[n] != 0) ? ((byte)1) : ((byte)0);
+		return Antenna.m_z[n] != 0 ? ((byte)1) : ((byte)0);
 	}
 
 	public static byte isValid(int n)
@@ -188,7 +188,7 @@ internal class Antenna
 		}
 		else
 		{
-			result = checked((int)Antenna.m_t.LongLength);
+			result = Antenna.m_t.Length;
 		}
 		return result;
 	}

@@ -1,13 +1,13 @@
 class FoBuild {
-	public static sbyte[] m_typ ; // [] 0:線路 1:門 2:⇔
+	public static sbyte[] m_typ ; // [] 0:車庫 1:ホーム
 
-	public static short[] m_fo  ;// 禁じ手()[]
-	public static short[] m_ri  ;// 工()[]
+	public static short[] m_fo  ;// フォーム[]
+	public static short[] m_ri  ;// レール[]
 	public static short[] m_fz  ;// 起点Z[]
-	public static int[] m_fy  ;// []Y1
+	public static int[] m_fy  ;// 起点Y[]
 	public static int[] m_fx  ;// 起点X[]
 	public static short[] m_tz  ;// 終点Z[]
-	public static int[] m_ty  ;// []Y2
+	public static int[] m_ty  ;// 終点Y[]
 	public static int[] m_tx  ;// 終点X[]
 	public static short[] m_gym  ;// 工YM[]
 
@@ -95,16 +95,13 @@ class FoBuild {
 		}
 
 		public static float getCZ(int n){
-			float z=((m_fz[n]+(float)m_tz[n])/2);
-			return z;
+			return ((m_fz[n]+(float)m_tz[n])/2);
 		}
 		public static float getCY(int n){
-			float y=(float)(((double)(float)m_fy[n]+(float)m_ty[n])/2);
-			return y;
+			return (float)(((double)(float)m_fy[n]+(float)m_ty[n])/2);
 		}
 		public static float getCX(int n){
-			float x=(float)(((double)(float)m_fx[n]+(float)m_tx[n])/2);
-			return x;
+			return (float)(((double)(float)m_fx[n]+(float)m_tx[n])/2);
 		}
 
 		public static int[] getAll_Form(int fo){
@@ -149,12 +146,10 @@ class FoBuild {
 			return fi;
 		}
 		public static int getPassageMonth(int n,int ym){
-			int month=ym-m_gym[n];
-			return month;
+			return ym-m_gym[n];
 		}
 		public static int getRI(int n){
-			int ri=m_ri[n];
-			return ri;
+			return m_ri[n];
 		}
 		public static int[] getRZYX(int nb){
 			int[] RZYX=null;
@@ -181,8 +176,7 @@ class FoBuild {
 		public static int getValue(int n,int ym){
 			int passageM=getPassageMonth (n,ym);
 			int cost=getCost (n);
-			int asset=Sub.getAssets(cost,40,passageM);
-			return asset;
+			return Sub.getAssets(cost,40,passageM);
 		}
 
 		public static int getValue_fi(int fi,int ym){
@@ -196,8 +190,7 @@ class FoBuild {
 		}
 
 		public static int[] getPosRZYX(int n, int l){
-			int[] gzyx = TUJLib.addVector (getStartZYX (n),getVectorZYX (n),l);
-			return gzyx;
+			return TUJLib.addVector (getStartZYX (n),getVectorZYX (n),l);
 		}
 		public static int getPosRZYX(int n,int z,int y,int x){
 			if(isValid(n)==0){
@@ -220,8 +213,7 @@ class FoBuild {
 			gy = m_fy [n];
 			gx = m_fx [n];
 
-			int[] gzyx = new int[]{gz,gy,gx};
-			return gzyx;
+			return new int[]{gz,gy,gx};
 		}
 
 		public static int[] getVectorZYX(int n){
@@ -233,8 +225,7 @@ class FoBuild {
 			ry = getVectorY(n);
 			rx = getVectorX(n);
 
-			int[] rzyx = new int[]{rz,ry,rx};
-			return rzyx;
+			return new int[]{rz,ry,rx};
 		}
 		public static int getVectorZ(int n){
 			int rz;
@@ -295,8 +286,7 @@ class FoBuild {
 				}
 			}
 		}
-		int[] r = TUJLib.arrayresize (i_cross, index);
-		return r;
+		return TUJLib.arrayresize (i_cross, index);
 	}
 	public static int[] getAll_Region(int fy,int fx,int ty,int tx,int lo,int hi){
 		int[] ret_v=null;
@@ -322,12 +312,10 @@ class FoBuild {
 		return TUJLib.getAngle(getVY(n),getVX(n));
 	}
 	public static int getVY(int n){
-		int vy=m_ty[n]-m_fy[n];
-		return vy;
+		return m_ty[n]-m_fy[n];
 	}
 	public static int getVX(int n){
-		int vx=m_tx[n]-m_fx[n];
-		return vx;
+		return m_tx[n]-m_fx[n];
 	}
 	public static int getLength(int fb){
 		return TUJLib.getLength (
@@ -629,21 +617,18 @@ class FoBuild {
 		}
 		int wa_length_h = length_h_cm (n);
 		int wa_tz_h = m_tz [n] - m_fz [n];			// 終点Z-始点Z
-			int z_gyx_h = m_fz [n] +  ( ( wa_tz_h*getPos_h_cm(n,y,x) + wa_length_h/2*TUJLib.getSign(wa_tz_h) ) / wa_length_h );
-			return z_gyx_h;
+			return m_fz [n] +  ( ( wa_tz_h*getPos_h_cm(n,y,x) + wa_length_h/2*TUJLib.getSign(wa_tz_h) ) / wa_length_h );
 	}
 
 	public static int getZ(int n){
-		int z = (m_fz [n]+m_tz[n])/2;
-		return z;
+		return (m_fz [n]+m_tz[n])/2;
 	}
 
 	public static int length_h_cm(int n){
 		if(isValid(n)==0){
 			return -1;
 		}
-		int len=TUJLib.getLength(m_fy [n],m_fx [n], m_ty [n],m_tx [n]);
-		return len;
+		return TUJLib.getLength(m_fy [n],m_fx [n], m_ty [n],m_tx [n]);
 	}
 
 	public static int searchIndex(int fz, int fy, int fx,

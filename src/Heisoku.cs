@@ -6,7 +6,7 @@ class Heisoku {
 	/// <summary>支線信号番号</summary>
 	public static short[] m_si1;
 
-	/// <summary>通し番号を順に振ったレール番号</summary>
+	/// <summary>通し番号を順に振った閉塞番号</summary>
 	public static short add() {
 		int v;
 		v = 0;
@@ -214,7 +214,7 @@ class Heisoku {
 	}
 
 	/// <summary>停車場建物を取り除く</summary>
-	/// <returns>取り除いた建物の編成両数</returns>
+	/// <returns>取り除いた建物の編成の長さ</returns>
 	public static int removeFoBuild(int fz, int fy, int fx, int tz, int ty, int tx) {
 		int fb;
 		int total;
@@ -329,7 +329,7 @@ class Heisoku {
 		return (byte)1;
 	}
 
-	/// <summary>通し番号を順に割り振ったレールの番号を取り除く</summary>
+	/// <summary>通し番号を順に割り振った閉塞の番号を取り除く</summary>
 	public static byte remove(int n) {
 		if ((n < 0) || (n >= size())) return (byte)0;
 		m_ti[n] = -2;

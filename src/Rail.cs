@@ -17,8 +17,8 @@ partial class Rail
 		//ある配列を拡張。
 		n1 = extend(typ, spd, fz, fy, fx, tz, ty, tx);
 		if (n1 >= 0) {
-			renewConnect((int)m_iFZ[n1], m_iFY[n1], m_iFX[n1]);
-			renewConnect((int)m_iTZ[n1], m_iTY[n1], m_iTX[n1]);
+			renewConnect(m_iFZ[n1], m_iFY[n1], m_iFX[n1]);
+			renewConnect(m_iTZ[n1], m_iTY[n1], m_iTX[n1]);
 			renewFormRIRP_rail(n1);
 			renewPutList();
 			return n1;
@@ -162,11 +162,11 @@ partial class Rail
 		m_iSS[n2] = -1;
 
 		renewConnect(z, y, x);
-		renewConnect((int)m_iFZ[n], m_iFY[n], m_iFX[n]);
-		renewConnect((int)m_iTZ[n2], m_iTY[n2], m_iTX[n2]);
+		renewConnect(m_iFZ[n], m_iFY[n], m_iFX[n]);
+		renewConnect(m_iTZ[n2], m_iTY[n2], m_iTX[n2]);
 
 		//終点の信号は後半のレールに移す。
-		setSignal(n2, 1, (int)m_iSE[n]);
+		setSignal(n2, 1, m_iSE[n]);
 		setSignal(n, 1, -1);
 
 		renewFoBuildRI_rail(n);
@@ -762,7 +762,7 @@ partial class Rail
 		return m_iHS[rn & 16383];
 	}
 
-	//最高経験速度。
+	//最高制限速度。
 	public static int getMaxSP_km(int n)
 	{
 		return m_spd[n] * 50;
@@ -809,7 +809,7 @@ partial class Rail
 		return hs;
 	}
 
-	//経験速度取得。
+	//制限速度取得。
 	public static int getSpd(int n)
 	{
 		return m_spd[n & 16383];
@@ -1628,7 +1628,7 @@ partial class Rail
 		int ret;
 		int kari;
 		int n = nb & 16383;
-		kari = (int)m_iTZ[n] - (int)m_iFZ[n];
+		kari = m_iTZ[n] - m_iFZ[n];
 		if ((nb & 16384) == 0) {
 			ret = kari;
 		} else {
@@ -1643,7 +1643,7 @@ partial class Rail
 		int ret;
 		int kari;
 		int n = nb & 16383;
-		kari = (int)m_iTY[n] - (int)m_iFY[n];
+		kari = m_iTY[n] - m_iFY[n];
 		if ((nb & 16384) == 0) {
 			ret = kari;
 		} else {
@@ -1658,7 +1658,7 @@ partial class Rail
 		int ret;
 		int kari;
 		int n = nb & 16383;
-		kari = (int)m_iTX[n] - (int)m_iFX[n];
+		kari = m_iTX[n] - m_iFX[n];
 		if ((nb & 16384) == 0) {
 			ret = kari;
 		} else {
@@ -1674,8 +1674,8 @@ partial class Rail
 		if (isValid(n) == 0)
 			return -1;
 		L = length_h_cm(n);
-		D = (int)m_iTZ[n] - (int)m_iFZ[n];
-		z = (int)m_iFZ[n] + (D * getPos_h_cm(n, y, x) + L / 2 * TUJLib.getSign(D)) / L;
+		D = m_iTZ[n] - m_iFZ[n];
+		z = m_iFZ[n] + (D * getPos_h_cm(n, y, x) + L / 2 * TUJLib.getSign(D)) / L;
 		return z;
 	}
 	//メッシュは何の変哲もないので無視できる。
@@ -1683,7 +1683,7 @@ partial class Rail
 	public static int getZ_MYX(int n, int my, int mx)
 	{
 		int z;
-		z = (int)m_iFZ[n] + ((int)m_iTZ[n] - (int)m_iFZ[n]) * getPosMC_cm(n, my, mx) / (int)length_cm(n);
+		z = m_iFZ[n] + (m_iTZ[n] - m_iFZ[n]) * getPosMC_cm(n, my, mx) / length_cm(n);
 		return z;
 	}
 
@@ -1925,7 +1925,7 @@ partial class Rail
 		}
 
 		if (m_iLenC[n] == 0) {
-			m_iLenC[n] = TUJLib.getLength((int)m_iFZ[n], m_iFY[n], m_iFX[n], (int)m_iTZ[n], m_iTY[n], m_iTX[n]);
+			m_iLenC[n] = TUJLib.getLength(m_iFZ[n], m_iFY[n], m_iFX[n], m_iTZ[n], m_iTY[n], m_iTX[n]);
 		}
 		return m_iLenC[n];
 	}
@@ -2117,8 +2117,8 @@ partial class Rail
 		m_iTX[n] = t3;
 		m_iSE[n] = (short)t4;
 
-		renewConnect(m_iFZ[n], (int)m_iFY[n], (int)m_iFX[n]);
-		renewConnect(m_iTZ[n], (int)m_iTY[n], (int)m_iTX[n]);
+		renewConnect(m_iFZ[n], m_iFY[n], m_iFX[n]);
+		renewConnect(m_iTZ[n], m_iTY[n], m_iTX[n]);
 
 		//接続先も繋ぎなおさないといけない。
 		renewPutList();
@@ -2627,7 +2627,7 @@ partial class Rail
 		renewPutList();
 	}
 
-	//ステーションの状態を変える。
+	//信号の状態を変える。
 	public static void setSignalSt(int hi, int v)
 	{
 		int n;
@@ -2641,7 +2641,7 @@ partial class Rail
 		}
 	}
 
-	//経験速度変更。
+	//制限速度変更。
 	public static void setSpd(int n, int v)
 	{
 		m_spd[n] = (sbyte)v;

@@ -15,14 +15,12 @@ internal class Signal
 			Signal.resize(num + 1);
 		}
 		m_st[num] = 5;
-		int result = num;
-		return result;
+		return num;
 	}
 
 	public static byte isValid(int n)
 	{
-		byte result = ((n >= 0 && n < size()) ? ((byte)((m_st[n] != -1) ? 1u : 0u)) : ((byte)0));
-		return result;
+		return ((n >= 0 && n < size()) ? ((byte)((m_st[n] != -1) ? 1u : 0u)) : ((byte)0));
 	}
 
 	public static byte remove(int n)
@@ -55,7 +53,6 @@ internal class Signal
 
 	public static int size()
 	{
-		int result = ((m_st != null) ? m_st.Length : 0);
-		return result;
+		return ((m_st != null) ? m_st.Length : 0);
 	}
 }

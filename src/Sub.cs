@@ -143,8 +143,7 @@ static public  int[] getAllMesh_RYX(int y,int x){
 			n++;
 		}
 	}
-	int[] tia2=TUJLib.arrayresize(tia1,n);
-	return tia2;
+	return TUJLib.arrayresize(tia1,n);
 }
 static public  int[] extendMesh9(int my,int mx){
 	int[] tia1=null;
@@ -175,8 +174,7 @@ static public  int[] extendMesh9(int my,int mx){
 	if(my<m_iMY-1 && mx<m_iMX-1){
 		tia1=TUJLib.arrayadd(tia1,my+1,mx+1);
 	}
-	int[] tia2=tia1;
-	return tia2;
+	return tia1;
 }
 static public  int[] extendMesh9(int[] a){
 	int t1;
@@ -192,12 +190,10 @@ static public  int[] extendMesh9(int[] a){
 	return tia3;
 }
 static public  int getDiaIndex(){
-	int t1	= (int)(m_la[0]/1000/60/10%(24*6));
-	return t1;
+	return (int)(m_la[0]/1000/60/10%(24*6));
 }
 static public  long getLength_um(int fy,int fx,int ty,int tx){
-	long t2=(long)TUJLib.getLength_f(fy,fx,ty,tx)*1000*60*10/10*30;
-	return t2;
+	return (long)TUJLib.getLength_f(fy,fx,ty,tx)*1000*60*10/10*30;
 }
 static public  int[] getUseMeshRail(int fy,int fx,int ty,int tx,int len){
 	int[] tia1=null;
@@ -332,8 +328,7 @@ static public  int[] RtoM(int y,int x){
 	if(tia1.Length==6){
 		tia1=TUJLib.arrayadd(tia1,t2-1,t1-1);
 	}
-	int[] tia2=tia1;
-	return tia2;
+	return tia1;
 }
 static public  int toDark(int c,float r){
 	int t1,t2,t3;
@@ -385,8 +380,7 @@ static public  int pow_2_16(int n){
 	if((n&0x0001)!=0){
 		f3=1.04427375122f;
 	}
-	int t3=(int)(pow_2_8(n/2)*f3);
-	return t3;
+	return (int)(pow_2_8(n/2)*f3);
 }
 static public  int RND_get(int n){
 	if(RND_count<1 || RND_count>2047){
@@ -399,8 +393,7 @@ static public  int RND_get(int n){
 	RND_count++;
 	int t1	= (1561650090-RND_type)/RND_count;
 		RND_count+=n;
-	int t2	= t1%n;
-	return t2;
+	return t1%n;
 }
 static public  int[] RND_getAry(int n){
 	int[] tia2=null;
@@ -415,7 +408,6 @@ static public  int[] RND_getAry(int n){
 		tia2[t2]=tia2[t1];
 		tia2[t1]=t3;
 	}
-	int[] tia3=tia2;
-	return tia3;
+	return tia2;
 }
 }

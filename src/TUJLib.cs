@@ -31,7 +31,7 @@
         }
 
         short[] a2 = null;
-        a2 = (short[])arrayresize(a, length);
+        a2 = arrayresize(a, length);
 
         a2[length-1] = v;
 
@@ -48,7 +48,7 @@
         }
 
         int[] a2 = null;
-        a2 = (int[])arrayresize(a, length);
+        a2 = arrayresize(a, length);
 
         length--;a2[length] = v3;
         length--;a2[length] = v2;
@@ -63,8 +63,7 @@
     {
         int[] a2 = null;
         a2 = arrayadd(a, v0, v1);
-        int[] a3 = arrayadd(a2, v2);
-        return a3;
+        return arrayadd(a2, v2);
     }
 
     static public float[] arrayadd(float[] a, float v)
@@ -76,7 +75,7 @@
         }
 
         float[] a2 = null;
-        a2 = (float[])arrayresize(a, length);
+        a2 = arrayresize(a, length);
 
         a2[length-1] = v;
 
@@ -89,8 +88,7 @@
     {
         int[] a2 = null;
         a2 = arrayadd(a, v0);
-        int[] a3 = arrayadd(a2, v1);
-        return a3;
+        return arrayadd(a2, v1);
     }
 
 
@@ -103,7 +101,7 @@
         }
 
         int[] a2 = null;
-        a2 = (int[])arrayresize(a, length);
+        a2 = arrayresize(a, length);
 
         a2[length-1] = v;
 
@@ -122,7 +120,7 @@
         } else if (b == null) {
             a2 = a;
         } else {
-            a3 = (long[])arrayresize(a, a.Length+b.Length);
+            a3 = arrayresize(a, a.Length+b.Length);
             JSystem.arraycopy(b, 0, a3, a.Length, b.Length);
             a2 = a3;
         }
@@ -137,11 +135,11 @@
 
 
         if (a == null) {
-            a2 = (int[])arrayresize_idx(b,idx,len);
+            a2 = arrayresize_idx(b,idx,len);
         } else if (b == null) {
             a2 = a;
         } else {
-            a3 = (int[])arrayresize(a, a.Length+len);
+            a3 = arrayresize(a, a.Length+len);
             JSystem.arraycopy(b, idx, a3, a.Length, len);
             a2 = a3;
         }
@@ -160,7 +158,7 @@
         } else if (b == null) {
             a2 = a;
         } else {
-            a3 = (int[])arrayresize(a, a.Length+b.Length);
+            a3 = arrayresize(a, a.Length+b.Length);
             JSystem.arraycopy(b, 0, a3, a.Length, b.Length);
             a2 = a3;
         }
@@ -1190,9 +1188,9 @@
             if (w2 < 0) {
                 w2 = -w2;
                 v2 = -v2;
-                return (float)FastMath.atan2(v2, w2)+180;
+                return FastMath.atan2(v2, w2)+180;
             } else {
-                return (float)FastMath.atan2(v2, w2);
+                return FastMath.atan2(v2, w2);
             }
 
 
@@ -1238,12 +1236,12 @@
 
         r = (float)((x) / sqrt_f(size));
 
-        r = (float)FastMath.acos(r);
+        r = FastMath.acos(r);
 
         if (y >= 0) {
             return r;
         } else {
-            return (float)(360 - r);
+            return 360 - r;
         }
 
     }
@@ -1276,12 +1274,12 @@
 
         r = (float)((x) / sqrt_f(size));
 
-        r = (float)FastMath.acos(r);
+        r = FastMath.acos(r);
 
         if (y >= 0) {
             return r;
         } else {
-            return (float)(360 - r);
+            return 360 - r;
         }
 
     }
@@ -2300,7 +2298,7 @@
     static public int sqrt_sqw(long a) {
 
         if (a < 1073741824) {
-            return (int)((int)Math.sqrt((int)a));
+            return Math.sqrt((int)a);
         } else {
             return (int)(sqrt_f((float)((float)a/1073741824f))*32768f);
         }
@@ -2308,7 +2306,7 @@
     }
 
     static public float sqrt_f(float f) {
-        return (float)FastMath.sqrt(f);
+        return FastMath.sqrt(f);
     }
 
     static public int sqrti_sqw(long a) {

@@ -596,9 +596,9 @@ internal partial class MainCanvas : Canvas {
 		System.GC.Collect();
 		setFund(10000000);
 		Block.init(by * bx);
-		for (int iZ = 0; iZ < Sub.m_iBY; iZ++) {
-			for (int iY = 0; iY < Sub.m_iBX; iY++) {
-				setMapVal_byx(iZ, iY, 0);
+		for (int iY = 0; iY < Sub.m_iBY; iY++) {
+			for (int iX = 0; iX < Sub.m_iBX; iX++) {
+				setMapVal_byx(iY, iX, 0);
 			}
 		}
 		setMapTypAll(4);

@@ -4,111 +4,111 @@ internal partial class MainCanvas : Canvas
   {
     int dx;
     int dy;
-    int rightAccel;
-    int upAccel;
     int leftAccel;
-    int downAccel;
-    int iBlockSize = (int) m_swa[2] * ((int) m_sba[23] + 1);
-    leftAccel = 0;
+    int backwardAccel;
+    int forwardAccel;
+    int rightAccel;
+    int step = (int) m_swa[2] * ((int) m_sba[23] + 1);
+    forwardAccel = 0;
     if (m_sbaKey[0] == (sbyte) 1)
-      leftAccel = 1;
+      forwardAccel = 1;
     else if (m_swaKey[0] >= (short) 160)
-      leftAccel = iBlockSize * ms / 384;
+      forwardAccel = step * ms / 384;
     int cy1;
-    if (leftAccel > ((int) m_sbaKey[0] & 2) / 2)
-      cy1 = leftAccel;
+    if (forwardAccel > ((int) m_sbaKey[0] & 2) / 2)
+      cy1 = forwardAccel;
     else
       cy1 = ((int) m_sbaKey[0] & 2) / 2;
-    leftAccel = cy1;
+    forwardAccel = cy1;
     int cx1;
-    if (leftAccel < (int) m_swa[0] - (int) m_swa[4] - 1)
-      cx1 = leftAccel;
+    if (forwardAccel < (int) m_swa[0] - (int) m_swa[4] - 1)
+      cx1 = forwardAccel;
     else
       cx1 = (int) m_swa[0] - (int) m_swa[4] - 1;
-    leftAccel = cx1;
-    upAccel = 0;
+    forwardAccel = cx1;
+    backwardAccel = 0;
     if (m_sbaKey[1] == (sbyte) 1)
-      upAccel = 1;
+      backwardAccel = 1;
     else if (m_swaKey[1] >= (short) 160)
-      upAccel = iBlockSize * ms / 384;
+      backwardAccel = step * ms / 384;
     int cx2;
-    if (upAccel > ((int) m_sbaKey[1] & 2) / 2)
-      cx2 = upAccel;
+    if (backwardAccel > ((int) m_sbaKey[1] & 2) / 2)
+      cx2 = backwardAccel;
     else
       cx2 = ((int) m_sbaKey[1] & 2) / 2;
-    upAccel = cx2;
+    backwardAccel = cx2;
     int num1;
-    if (upAccel < (int) m_swa[4])
-      num1 = upAccel;
+    if (backwardAccel < (int) m_swa[4])
+      num1 = backwardAccel;
     else
       num1 = (int) m_swa[4];
-    upAccel = num1;
-    rightAccel = 0;
+    backwardAccel = num1;
+    leftAccel = 0;
     if (m_sbaKey[2] == (sbyte) 1)
-      rightAccel = 1;
+      leftAccel = 1;
     else if (m_swaKey[2] >= (short) 160)
-      rightAccel = iBlockSize * ms / 384;
+      leftAccel = step * ms / 384;
     int cx3;
-    if (rightAccel > ((int) m_sbaKey[2] & 2) / 2)
-      cx3 = rightAccel;
+    if (leftAccel > ((int) m_sbaKey[2] & 2) / 2)
+      cx3 = leftAccel;
     else
       cx3 = ((int) m_sbaKey[2] & 2) / 2;
-    rightAccel = cx3;
+    leftAccel = cx3;
     int num2;
-    if (rightAccel < (int) m_swa[5])
-      num2 = rightAccel;
+    if (leftAccel < (int) m_swa[5])
+      num2 = leftAccel;
     else
       num2 = (int) m_swa[5];
-    rightAccel = num2;
-    downAccel = 0;
+    leftAccel = num2;
+    rightAccel = 0;
     if (m_sbaKey[3] == (sbyte) 1)
-      downAccel = 1;
+      rightAccel = 1;
     else if (m_swaKey[3] >= (short) 160)
-      downAccel = iBlockSize * ms / 384;
+      rightAccel = step * ms / 384;
     int cx4;
-    if (downAccel > ((int) m_sbaKey[3] & 2) / 2)
-      cx4 = downAccel;
+    if (rightAccel > ((int) m_sbaKey[3] & 2) / 2)
+      cx4 = rightAccel;
     else
       cx4 = ((int) m_sbaKey[3] & 2) / 2;
-    downAccel = cx4;
+    rightAccel = cx4;
     int num3;
-    if (downAccel < (int) m_swa[1] - (int) m_swa[5] - 1)
-      num3 = downAccel;
+    if (rightAccel < (int) m_swa[1] - (int) m_swa[5] - 1)
+      num3 = rightAccel;
     else
       num3 = (int) m_swa[1] - (int) m_swa[5] - 1;
-    downAccel = num3;
+    rightAccel = num3;
     if ((int) this.m_sba[5] < 2)
     {
-      if (leftAccel > 0)
+      if (forwardAccel > 0)
       {
-        this.m_swa[4] += (short) leftAccel;
+        this.m_swa[4] += (short) forwardAccel;
         if (this.getCursorY((int) this.m_swa[4]) >= Frame.getHeight() - this.getFontSize() - this.m_iBlockSize)
-          this.m_sdwa[15] += leftAccel * (int) this.m_swa[6];
+          this.m_sdwa[15] += forwardAccel * (int) this.m_swa[6];
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
       }
-      if (upAccel > 0)
+      if (backwardAccel > 0)
       {
-        this.m_swa[4] -= (short) upAccel;
+        this.m_swa[4] -= (short) backwardAccel;
         int num4 = ((int) this.m_sba[4] & 3) * (this.getFontSize() * 2);
         if (this.getCursorY((int) this.m_swa[4]) < num4 + this.getFontSize())
-          this.m_sdwa[15] -= upAccel * (int) this.m_swa[6];
+          this.m_sdwa[15] -= backwardAccel * (int) this.m_swa[6];
+        this.m_iMsgWait = 0;
+        this.m_bRepaint = (byte) 1;
+      }
+      if (leftAccel > 0)
+      {
+        this.m_swa[5] -= (short) leftAccel;
+        if (this.getCursorX((int) this.m_swa[5]) < this.m_iBlockSize)
+          this.m_sdwa[16] -= leftAccel * (int) this.m_swa[6];
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
       }
       if (rightAccel > 0)
       {
-        this.m_swa[5] -= (short) rightAccel;
-        if (this.getCursorX((int) this.m_swa[5]) < this.m_iBlockSize)
-          this.m_sdwa[16] -= rightAccel * (int) this.m_swa[6];
-        this.m_iMsgWait = 0;
-        this.m_bRepaint = (byte) 1;
-      }
-      if (downAccel > 0)
-      {
-        this.m_swa[5] += (short) downAccel;
+        this.m_swa[5] += (short) rightAccel;
         if (this.getCursorX((int) this.m_swa[5]) > Frame.getWidth() - this.m_iBlockSize * 2)
-          this.m_sdwa[16] += downAccel * (int) this.m_swa[6];
+          this.m_sdwa[16] += rightAccel * (int) this.m_swa[6];
         this.m_iMsgWait = 0;
         this.m_bRepaint = (byte) 1;
       }
@@ -156,21 +156,21 @@ internal partial class MainCanvas : Canvas
           int num6 = (int) this.m_swa[6] * 1000;
           int dy1 = (int) ((double) (float) num6 * this.get3DVY());
           int dx1 = (int) ((double) (float) num6 * this.get3DVX());
-          int dx2 = num4 + -dy1 * leftAccel;
-          int dy2 = num5 + -dx1 * leftAccel;
-          int dx3 = dx2 + dy1 * upAccel;
-          int dy3 = dy2 + dx1 * upAccel;
-          int dx4 = dx3 + -dx1 * rightAccel;
-          int dy4 = dy3 + dy1 * rightAccel;
-          dx = dx4 + dx1 * downAccel;
-          dy = dy4 + -dy1 * downAccel;
+          int dx2 = num4 + -dy1 * forwardAccel;
+          int dy2 = num5 + -dx1 * forwardAccel;
+          int dx3 = dx2 + dy1 * backwardAccel;
+          int dy3 = dy2 + dx1 * backwardAccel;
+          int dx4 = dx3 + -dx1 * leftAccel;
+          int dy4 = dy3 + dy1 * leftAccel;
+          dx = dx4 + dx1 * rightAccel;
+          dy = dy4 + -dy1 * rightAccel;
         }
         else
         {
           int num6 = get3DVY() >= 0.0 ? (int) this.m_swa[6] * 500 : -(int) this.m_swa[6] * 500;
           int num7 = get3DVX() >= 0.0 ? (int) this.m_swa[6] * 500 : -(int) this.m_swa[6] * 500;
-          int dx1 = ((num4 + -num6 * leftAccel + num6 * upAccel) + -num7 * rightAccel) + num7 * downAccel;
-          dy = ((num5 + -num7 * leftAccel + num7 * upAccel) + num6 * rightAccel) + -num6 * downAccel;
+          int dx1 = ((num4 + -num6 * forwardAccel + num6 * backwardAccel) + -num7 * leftAccel) + num7 * rightAccel;
+          dy = ((num5 + -num7 * forwardAccel + num7 * backwardAccel) + num6 * leftAccel) + -num6 * rightAccel;
           dx = dx1;
         }
       }
@@ -336,13 +336,13 @@ internal partial class MainCanvas : Canvas
 
   public int checkCursorKeyR(int ms)
   {
-    int forward = (int) this.m_swa[2] * ((int) this.m_sba[23] + 1);
+    int step = (int) this.m_swa[2] * ((int) this.m_sba[23] + 1);
 
     int forwardAccel = 0;
     if ((int) MainCanvas.m_sbaKey[0] == 1)
       forwardAccel = 1;
     else if ((int) MainCanvas.m_swaKey[0] >= 160)
-      forwardAccel = forward * ms / 384;
+      forwardAccel = step * ms / 384;
     int num = forwardAccel <= ((int) MainCanvas.m_sbaKey[0] & 2) / 2 ? ((int) MainCanvas.m_sbaKey[0] & 2) / 2 : forwardAccel;
     int forwardAccel1 = num;
 
@@ -350,7 +350,7 @@ internal partial class MainCanvas : Canvas
     if ((int) MainCanvas.m_sbaKey[1] == 1)
       backwardAccel = 1;
     else if ((int) MainCanvas.m_swaKey[1] >= 160)
-      backwardAccel = forward * ms / 384;
+      backwardAccel = step * ms / 384;
     int cx1;
     if (backwardAccel > ((int) MainCanvas.m_sbaKey[1] & 2) / 2)
       cx1 = backwardAccel;
@@ -358,29 +358,29 @@ internal partial class MainCanvas : Canvas
       cx1 = ((int) MainCanvas.m_sbaKey[1] & 2) / 2;
     int backwardAccel1 = cx1;
 
-    int spanAccel = 0;
+    int leftAccel = 0;
     if ((int) MainCanvas.m_sbaKey[2] == 1)
-      spanAccel = 1;
+      leftAccel = 1;
     else if ((int) MainCanvas.m_swaKey[2] >= 160)
-      spanAccel = forward * ms / 384;
+      leftAccel = step * ms / 384;
     int cx2;
-    if (spanAccel > ((int) MainCanvas.m_sbaKey[2] & 2) / 2)
-      cx2 = spanAccel;
+    if (leftAccel > ((int) MainCanvas.m_sbaKey[2] & 2) / 2)
+      cx2 = leftAccel;
     else
       cx2 = ((int) MainCanvas.m_sbaKey[2] & 2) / 2;
-    int spanAccel1 = cx2;
+    int leftAccel1 = cx2;
 
-    int crossAccel = 0;
+    int rightAccel = 0;
     if ((int) MainCanvas.m_sbaKey[3] == 1)
-      crossAccel = 1;
+      rightAccel = 1;
     else if ((int) MainCanvas.m_swaKey[3] >= 160)
-      crossAccel = forward * ms / 384;
+      rightAccel = step * ms / 384;
     int cx3;
-    if (crossAccel > ((int) MainCanvas.m_sbaKey[3] & 2) / 2)
-      cx3 = crossAccel;
+    if (rightAccel > ((int) MainCanvas.m_sbaKey[3] & 2) / 2)
+      cx3 = rightAccel;
     else
       cx3 = ((int) MainCanvas.m_sbaKey[3] & 2) / 2;
-    int crossAccel1 = cx3;
+    int rightAccel1 = cx3;
     if ((int) this.m_sba[5] < 2)
     {
       int cx4 = 0;
@@ -423,9 +423,9 @@ internal partial class MainCanvas : Canvas
         this.m_bRepaint = (byte) 1;
       }
       int num7;
-      if (spanAccel1 > 0 && (int) this.m_sdwa[14] > 0)
+      if (leftAccel1 > 0 && (int) this.m_sdwa[14] > 0)
       {
-        int num2 = spanAccel1 * (int) this.m_swa[7];
+        int num2 = leftAccel1 * (int) this.m_swa[7];
         int cy2;
         if (num2 < (int) this.m_sdwa[14])
           cy2 = num2;
@@ -441,9 +441,9 @@ internal partial class MainCanvas : Canvas
       else
         num7 = cy1;
       int num8 = num7;
-      if (crossAccel1 > 0 && (int) this.m_sdwa[14] < Map.getRXMax())
+      if (rightAccel1 > 0 && (int) this.m_sdwa[14] < Map.getRXMax())
       {
-        int num2 = crossAccel1 * (int) this.m_swa[7];
+        int num2 = rightAccel1 * (int) this.m_swa[7];
         int cy2;
         if (num2 < Map.getRXMax() - (int) this.m_sdwa[14])
           cy2 = num2;
@@ -523,10 +523,10 @@ internal partial class MainCanvas : Canvas
         int cy2 = cy1 + -num2 * forwardAccel1;
         int ry3 = ry2 + num1 * backwardAccel1;
         int cy3 = cy2 + num2 * backwardAccel1;
-        int ry4 = ry3 + -num2 * spanAccel1;
-        int cy4 = cy3 + num1 * spanAccel1;
-        ry = ry4 + num2 * crossAccel1;
-        cy1 = cy4 + -num1 * crossAccel1;
+        int ry4 = ry3 + -num2 * leftAccel1;
+        int cy4 = cy3 + num1 * leftAccel1;
+        ry = ry4 + num2 * rightAccel1;
+        cy1 = cy4 + -num1 * rightAccel1;
       }
       else
       {

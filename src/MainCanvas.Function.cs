@@ -81,19 +81,19 @@ partial class MainCanvas : Canvas {
 	public int[] getBuildingList(int t) {
 		int a;
 		int[] ia = null;
-		int hi;
-		int oi = 0;
+		int oi;
+		int hi = 0;
 
-		hi = 0;
+		oi = 0;
 		if (t >= 37) {
-			hi = t - 37 + 1;
+			oi = t - 37 + 1;
 		} else {
-			oi = t - 25 + 1;
+			hi = t - 25 + 1;
 		}
 		ia = new int[1];
 		ia[0] = 0;
 		for (a = 0; a < m_iMPCnt; a++) {
-			if (oi == m_iMPHL[a] && hi == m_iMPOL[a]) {
+			if (hi == m_iMPHL[a] && oi == m_iMPOL[a]) {
 				ia = TUJLib.arrayadd(ia, a + 65536); //TYPE_BUILD << 16
 			}
 		}
@@ -166,9 +166,9 @@ partial class MainCanvas : Canvas {
 		int[] iRZYX = null;
 		int[] ya = null;
 		int[] ZYX = null;
-		int da9, da, fz, dst;
+		int cnt, da, fz, dst;
 		int a, b, dh, dv, dl, aa;
-		int cy, cx, ez, ey;
+		int cy, cx, vy, vx;
 		int dia, h, v, w, z;
 		byte drawType;
 		l = m_iCmdPrm;
@@ -201,17 +201,17 @@ partial class MainCanvas : Canvas {
 		dh = m_iFY;
 		dv = m_iFX;
 		m_sqwCost = 0;
-		ez = h * m_swa[7]; // 方向
-		ey = v * m_swa[7];
+		vy = h * m_swa[7]; // 方向
+		vx = v * m_swa[7];
 		if (m_iCmdNow == 1311) {
-			if (m_iFZ < -19 || m_iFZ > Map.getZ_RYX(dh + ez, dv + ey))
+			if (m_iFZ < -19 || m_iFZ > Map.getZ_RYX(dh + vy, dv + vx))
 				return;
-		} else if (m_iCmdNow != 1211 && m_iFZ < Map.getZ_RYX(dh + ez, dv + ey)) {
+		} else if (m_iCmdNow != 1211 && m_iFZ < Map.getZ_RYX(dh + vy, dv + vx)) {
 			return;
 		}
 		if (b + h < 0 || b + h > Map.m_gy || a + v < 0 || a + v > Map.m_gx)
 			return;
-		da9 = 0;
+		cnt = 0;
 		dl = 0;
 		aa = 0;
 		for (;;) {
@@ -223,14 +223,14 @@ partial class MainCanvas : Canvas {
 			if (iRZYX != null) {
 				if ((iRZYX).Length > 2) {
 					// 十字路、または別方向の分岐路線
-					if (da9 > 0) {
+					if (cnt > 0) {
 						b = b - h;
 						a = a - v;
 					}
 					break;
 				}
 				if ((iRZYX).Length == 2 && (FoBuild.searchIndex_ri(iRZYX[0]) >= 0 || FoBuild.searchIndex_ri(iRZYX[1]) >= 0)) {
-					if (da9 > 0) {
+					if (cnt > 0) {
 						b = b - h;
 						a = a - v;
 					}
@@ -239,26 +239,26 @@ partial class MainCanvas : Canvas {
 				for (j = 0; j < (iRZYX).Length; j++) {
 					// 接続の向きに違和感がある。
 					if (TUJLib.diffAngle90(dia, Rail.getAngleYX360(iRZYX[j])) > 30) {
-						if (da9 > 0) {
+						if (cnt > 0) {
 							b = b - h;
 							a = a - v;
 						}
 						break;
 					}
 				}
-				if (da9 != 0 || (iRZYX).Length > 2) break;
+				if (cnt != 0 || (iRZYX).Length > 2) break;
 			}
-			if ((da9 == 0 && iRZYX == null) || (b == cy && a == cx)) {
+			if ((cnt == 0 && iRZYX == null) || (b == cy && a == cx)) {
 				ZYX = Rail.getAll_RZYX(fz / da, dh, dv);
 				if (ZYX != null && Bunki.isSet(fz / da, dh, dv, dia, Rail.getVectorY(ZYX[0]), Rail.getVectorX(ZYX[0])) == 0) {
-					if (da9 > 0) {
+					if (cnt > 0) {
 						b = b - h;
 						a = a - v;
 					}
 					break;
 				}
 			}
-			if (da9 != 0) {
+			if (cnt != 0) {
 				ya = getUseMeshRail_Buy(m_iFY, m_iFX, dh, dv, 19);
 				for (ui = ya.Length; ui > 0; ui -= 2) {
 					if (getMapTyp(ya[ui - 2], ya[ui - 1]) == 24) {
@@ -275,15 +275,15 @@ partial class MainCanvas : Canvas {
 				j = (fz + dst) / da;
 				if (m_iCmdNow == 1311) {
 					// 一区間：トンネル造りながらは長く伸ばせないように制限する。
-					if (j < -19 || j > Map.getZ_RYX(dh + ez, dv + ey)) break;
+					if (j < -19 || j > Map.getZ_RYX(dh + vy, dv + vx)) break;
 				} else if (m_iCmdNow != 1211) {
 					if (l == 32767) {
-						if (FastMath.abs((float)(j - Map.getZ_RYX(dh + ez, dv + ey))) > 1.0f) break;
-					} else if (j + 1 < Map.getZ_RYX(dh + ez, dv + ey)) break;
+						if (FastMath.abs((float)(j - Map.getZ_RYX(dh + vy, dv + vx))) > 1.0f) break;
+					} else if (j + 1 < Map.getZ_RYX(dh + vy, dv + vx)) break;
 				}
 				if (b + h < 0 || b + h > Map.m_gy || a + v < 0 || a + v > Map.m_gx) break;
 			}
-			da9 = da9 + 1;
+			cnt = cnt + 1;
 			fz = fz + dst;
 			b = b + h;
 			a = a + v;

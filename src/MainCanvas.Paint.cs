@@ -773,30 +773,30 @@ partial class MainCanvas : Canvas
 		if(m_iPutChar==2){
 		}else{
 			if(m_sba[5]<2){
-				int z=getPYfromRY(m_sdwa[13]);
-				int y=getSXfromRX(m_sdwa[14]);
+				int y=getPYfromRY(m_sdwa[13]);
+				int x=getSXfromRX(m_sdwa[14]);
 				m_tug.setColor(0);
-				g.drawRect(y-4,z-4,9,9);
-				g.drawRect(y-2,z-2,5,5);
+				g.drawRect(x-4,y-4,9,9);
+				g.drawRect(x-2,y-2,5,5);
 				m_tug.setColor(16777215);
-				g.drawRect(y-3,z-3,7,7);
+				g.drawRect(x-3,y-3,7,7);
 				if(m_sba[5]==0){
 					m_tug.setColor(0x99FF99);
 				}
-				g.drawLine(0,z,Frame.getWidth(),z);
-				g.drawLine(y,0,y,Frame.getHeight());
+				g.drawLine(0,y,Frame.getWidth(),y);
+				g.drawLine(x,0,x,Frame.getHeight());
 			}
 			if(m_iFY==-1){
 				putCoordinateR();
 			}else{
 				if(m_sba[5]<2){
-					int x=getPYfromRY(m_iFY);
-					int z=getSXfromRX(m_iFX);
+					int y=getPYfromRY(m_iFY);
+					int x=getSXfromRX(m_iFX);
 					m_tug.setColor(16711680);
-					g.drawRect(z-5,x-5,11,11);
-					g.drawRect(z-3,x-3,7,7);
+					g.drawRect(x-5,y-5,11,11);
+					g.drawRect(x-3,y-3,7,7);
 					m_tug.setColor(0);
-					g.drawRect(z-4,x-4,9,9);
+					g.drawRect(x-4,y-4,9,9);
 				}
 				if(m_iFT==0||m_iFT==1||m_iFT==2){
 					extendRail(0,m_iFT);
@@ -1260,20 +1260,20 @@ partial class MainCanvas : Canvas
 		int[] c={0x3366CC,10092543,14535782,11180339,0x448833,1131554,12630160,0x886644};
 		return (t>=0&&t<8)?c[t]:16777215;
 	}
-	public void drawMesh(Graphics g, int y, int x, int s, int c)
+	public void drawMesh(Graphics g, int x, int y, int s, int c)
 	{
 		m_tug.setColor(c);
 		if(m_bPutSketch==0){
-			g.fillRect(y,x,s,s);
+			g.fillRect(x,y,s,s);
 		}else if(m_sba[11]!=0){
 			if(m_iBlockSize>14){
-				y=y+1;
 				x=x+1;
+				y=y+1;
 				s=s-2;
 			}
-			g.drawRect(y,x,s,s);
+			g.drawRect(x,y,s,s);
 			if(m_iBlockSize>10){
-				g.drawRect(y+1,x+1,s-2,s-2);
+				g.drawRect(x+1,y+1,s-2,s-2);
 			}
 		}
 	}

@@ -35,21 +35,21 @@ partial class MainCanvas : Canvas {
     }
 
     public void createMap_building(int my, int mx) {
-        int i, x, y, iBエリア;
+        int i, x, y, bu;
         for (i = 0; i < 8; i++) {
             y = my + RND_get(7) - 3;
             x = mx + RND_get(7) - 3;
             if (getMapTyp(y, x) != 4) continue;
-            iBエリア = m_iIdx++;
-            constructBuilding_main(y, x, RND_get(5) / 3 + 37, -1, iBエリア);
+            bu = m_iIdx++;
+            constructBuilding_main(y, x, RND_get(5) / 3 + 37, -1, bu);
 
         }
         for (i = 0; i < 16; i++) {
             y = my + RND_get(11) - 5;
             x = mx + RND_get(11) - 5;
             if (getMapTyp(y, x) != 4) continue;
-            iBエリア = m_iIdx++;
-            constructBuilding_main(y, x, RND_get(5) / 3 + 25, -1, iBエリア);
+            bu = m_iIdx++;
+            constructBuilding_main(y, x, RND_get(5) / 3 + 25, -1, bu);
         }
     }
 
@@ -84,31 +84,31 @@ partial class MainCanvas : Canvas {
 
 
     public void createModel_main(Model m, int[] po, int[] co, int[] li) {
-        int iMapco = 0, iNorCo = 0, iMapCo = 0, iNorco = 0, iMapqco = 0, ip = 0, i, j;
-        int[] Tco0 = null, Pco0 = null, Qco0 = null, Pqco0 = null;
-        Pqco0 = Qco0 = Pco0 = Tco0 = null;
+        int iTP = 0, iTN = 0, iCo = 0, iQN = 0, iQP = 0, ip = 0, i, j;
+        int[] iaTN = null, iaTP = null, iaQN = null, iaQP = null;
+        iaQP = iaQN = iaTP = iaTN = null;
         setModelPrimitive(m, po, li);
-        if (m.m_prTN != null) Tco0 = m.m_prTN.getTextureCoordArray();
-        if (m.m_prTP != null) Pco0 = m.m_prTP.getTextureCoordArray();
-        if (m.m_prQN != null) Qco0 = m.m_prQN.getTextureCoordArray();
-        if (m.m_prQP != null) Pqco0 = m.m_prQP.getTextureCoordArray();
+        if (m.m_prTN != null) iaTN = m.m_prTN.getTextureCoordArray();
+        if (m.m_prTP != null) iaTP = m.m_prTP.getTextureCoordArray();
+        if (m.m_prQN != null) iaQN = m.m_prQN.getTextureCoordArray();
+        if (m.m_prQP != null) iaQP = m.m_prQP.getTextureCoordArray();
         for (i = 0; ip < po.Length; i++) {
             if (po[ip] == 3) {
                 ip += 10;
                 for (j = 0; j < 6; j++) {
                     if ((li[i] < 0) && (m_bBuNorNow != 0)) {
-                        Pco0[iMapco++] = co[iMapCo++];
+                        iaTP[iTP++] = co[iCo++];
                     } else {
-                        Tco0[iNorCo++] = co[iMapCo++];
+                        iaTN[iTN++] = co[iCo++];
                     }
                 }
             } else {
                 ip += 13;
                 for (j = 0; j < 8; j++) {
                     if ((li[i] < 0) && (m_bBuNorNow != 0)) {
-                        Pqco0[iMapqco++] = co[iMapCo++];
+                        iaQP[iQP++] = co[iCo++];
                     } else {
-                        Qco0[iNorco++] = co[iMapCo++];
+                        iaQN[iQN++] = co[iCo++];
                     }
                 }
             }

@@ -69,12 +69,12 @@ internal partial class MainCanvas : Canvas
 
         if (array != null && ai != null)
         {
-            for (int i2_main_enum = 0; i2_main_enum < array.Length; i2_main_enum++)
+            for (int i = 0; i < array.Length; i++)
             {
-                int num = array[i2_main_enum];
-                for (int i2_main_iinc = 0; i2_main_iinc < ai.Length; i2_main_iinc++)
+                int num = array[i];
+                for (int j = 0; j < ai.Length; j++)
                 {
-                    if (num == ai[i2_main_iinc])
+                    if (num == ai[j])
                     {
                         list = TUJLib.arrayadd(list, num);
                     }
@@ -95,12 +95,12 @@ internal partial class MainCanvas : Canvas
             num2 = array.Length;
         }
         list = new int[0];
-        int i2_main_enum = 0;
-        while (i2_main_enum < num2)
+        int i = 0;
+        while (i < num2)
         {
-            list = TUJLib.arrayadd(list, array[i2_main_enum]);
-            list = TUJLib.arrayadd(list, Rail.getCrossM(array[i2_main_enum], y, x));
-            i2_main_enum++;
+            list = TUJLib.arrayadd(list, array[i]);
+            list = TUJLib.arrayadd(list, Rail.getCrossM(array[i], y, x));
+            i++;
         }
         return list;
     }
@@ -171,13 +171,13 @@ internal partial class MainCanvas : Canvas
             return array;
         }
         int[] list = new int[0];
-        for (int i2_main_iinc = 0; i2_main_iinc < ra.Length; i2_main_iinc++)
+        for (int i = 0; i < ra.Length; i++)
         {
-            list = TUJLib.arrayadd(list, ra[i2_main_iinc]);
-            list = TUJLib.arrayadd(list, Rail.m_iFY[ra[i2_main_iinc]]);
-            list = TUJLib.arrayadd(list, Rail.m_iFX[ra[i2_main_iinc]]);
-            list = TUJLib.arrayadd(list, Rail.m_iTY[ra[i2_main_iinc]]);
-            list = TUJLib.arrayadd(list, Rail.m_iTX[ra[i2_main_iinc]]);
+            list = TUJLib.arrayadd(list, ra[i]);
+            list = TUJLib.arrayadd(list, Rail.m_iFY[ra[i]]);
+            list = TUJLib.arrayadd(list, Rail.m_iFX[ra[i]]);
+            list = TUJLib.arrayadd(list, Rail.m_iTY[ra[i]]);
+            list = TUJLib.arrayadd(list, Rail.m_iTX[ra[i]]);
         }
         array = list;
         return array;

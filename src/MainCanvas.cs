@@ -135,7 +135,7 @@ partial class MainCanvas : Canvas
 	public int m_bCStation;		//駅
 	public int m_bCTrain;
 	public int m_bCSignal;
-	public int m_bCPorp;
+	public int m_bCProp;
 	public int m_bCRoad;
 	public int m_bCFunc;
 	public int m_bCInfo;
@@ -1133,7 +1133,7 @@ partial class MainCanvas : Canvas
 	//--------------------
 	public int advanceTrain(int ft)
 	{
-		int ti, di, f, aij, md, dd, ri, rcA, rcB, gge;
+		int ti, di, f, pos, md, dd, ri, rcA, rcB, cost;
 		int[] ia=null;
 
 		f=0;
@@ -1180,8 +1180,8 @@ partial class MainCanvas : Canvas
 						Train.m_NP[ti]=Train.m_NP[ti]+Train.getBrakingDistance(ti, 0x0);
 						continue;
 					}
-					aij=Train.m_di[ti]+16;
-					dd=Form.getDD(di, aij);
+					pos=Train.m_di[ti]+16;
+					dd=Form.getDD(di, pos);
 					if(dd==4 || FoBuild.getFormTotalLength(di)<Train.length_cm(ti)){
 						Train.searchForm(ti);
 						if(ti==m_iTrainIdx)m_bPutTrainStC= 0x0;
@@ -1205,12 +1205,12 @@ partial class MainCanvas : Canvas
 						continue;
 					}
 					do{
-						dd=Form.getDD(di, aij%144);
-						aij++;
-					}while(dd<2 && aij<Train.m_di[ti]+16+144);
+						dd=Form.getDD(di, pos%144);
+						pos++;
+					}while(dd<2 && pos<Train.m_di[ti]+16+144);
 					if(dd==4)
-						aij--;
-					Train.m_SP[ti]=(int)(m_la[0]%86400000L-aij*1000*60*10)/8;
+						pos--;
+					Train.m_SP[ti]=(int)(m_la[0]%86400000L-pos*1000*60*10)/8;
 					Train.m_SP[ti]%=10800000;
 					if(dd==2)
 						Train.m_SP[ti]+=35625;
@@ -1242,9 +1242,9 @@ partial class MainCanvas : Canvas
 		}
 		if((Module1.timeGetTime()-m_dwLastRefresh)>=16)
 			m_bRepaint=0x01;
-		gge=(int)(m_la[2]/(0x005*0x3c*0x3e8));
-		addFund(-gge);
-		m_la[12]+=gge;
+		cost=(int)(m_la[2]/(0x005*0x3c*0x3e8));
+		addFund(-cost);
+		m_la[12]+=cost;
 		m_la[2]%=(0x05*0x3c*0x3e8);
 		return(f);
 	}

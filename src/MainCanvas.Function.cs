@@ -437,7 +437,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getDiaRecordTime() {
-    return (int)(m_la[0] % 604800000L);
+    return (int)(m_la[0] % Sub.dWeek);
 	}
 
 	public int getMYfromSY(int y) {

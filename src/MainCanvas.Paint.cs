@@ -72,11 +72,11 @@ partial class MainCanvas : Canvas
 				if(lt<=0){
 					break;
 				}
-				m_iIdx=(int)(lt/86400000)-32;
-				if(lt<86400000){
+				m_iIdx=(int)(lt/Sub.dDay)-32;
+				if(lt<Sub.dDay){
 					ps=lt;
 				}else{
-					ps=86400000;
+					ps=Sub.dDay;
 				}
 				nextFrame((int)(ps/8),1);
 				repaint();

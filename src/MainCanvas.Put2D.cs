@@ -1,27 +1,27 @@
 using System;
 
 /// <summary>
-/// ïFÇËé∏ÇÌÇÍÇﬁ
+/// 全体図、2Dの線路と信号、ダイヤ、ウィンドウの表示と撤去。
 /// </summary>
 internal partial class MainCanvas : Canvas {
 
-    // í†Ç…ï\é¶
+    // 全体図に表示
 
     /// <summary>
-    /// m_sbaÇ21Ç>ÇÃéûÇÃÇª
+    /// 全体図を表示する。
     /// </summary>
     public void putMapS(Graphics g) {
         m_tug.setColor(102);
         g.fillRect(0, 0, Frame.getWidth(), Frame.getHeight());
 
         int i, j, k, i2, x, y, rc, yBase, xBase, size;
-        //ä€ìáÇÃïîï™
+        //地図の下地
         yBase = Frame.getHeight() / 2 - Map.m_my / 2;
         xBase = Frame.getWidth() / 2 - Map.m_mx / 2;
         m_tug.setColor(2250001);
         g.fillRect(xBase, yBase, Map.m_mx, Map.m_my);
         y = yBase + Map.m_my - 1;
-        //ínå`ÇÃïîï™
+        //地形の部分
         for (i = 0; i < Map.m_my; i++) {
             for (j = 0; j < Map.m_mx; j++) {
                 int typ = getMapTyp(i, j);
@@ -135,7 +135,7 @@ internal partial class MainCanvas : Canvas {
                 }
             }
         }
-        //ê¸Ç°
+        //線路
         int r;
         for (r = 0; r < Rail.size(); r++) {
             if (Rail.isValid(r) == 0) {
@@ -153,7 +153,7 @@ internal partial class MainCanvas : Canvas {
             m_tug.setColor(rc);
             g.drawLine(xBase + Rail.m_iFX[r] / m_swa[6], y - Rail.m_iFY[r] / m_swa[6], xBase + Rail.m_iTX[r] / m_swa[6], y - Rail.m_iTY[r] / m_swa[6]);
         }
-        //ì˜é‘óÕ
+        //列車
         int t, m;
         if (m_sba[12] != 0) {
             for (t = 0; t < Train.size(); t++) {
@@ -166,7 +166,7 @@ internal partial class MainCanvas : Canvas {
                 }
             }
         }
-        //ê›íuó\íËÇÃÇ‹ÇÆÇﬂÇÃÇƒÇµÇÕÅEÇÛ
+        //設置予定の範囲
         size = getPutSizeY();
         x = getPutSizeX();
         m_tug.setColor(16777215);
@@ -174,7 +174,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê›íuó\íËÇÏçXêVÇ∑ÇÈÅB
+    /// 設置予定を更新する。
     /// </summary>
     public void renewPutObj(int ig, int ry, int rx) {
         int i, j, mx, my, typ, num;
@@ -198,42 +198,42 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// 3DÇÃîwåiÇÃãﬂÇ≠ÇÃÉëȨ́ÉXY
+    /// 3Dの背景の近くの位置Y
     /// </summary>
     public float get3DPosY() {
         return (float)(FastMath.sin(m_swa[3]) * 13856d);
     }
 
     /// <summary>
-    /// 3DÇÃîwåiÇÃãﬂÇ≠ÇÃÉëȨ́ÉXX
+    /// 3Dの背景の近くの位置X
     /// </summary>
     public float get3DPosX() {
         return (float)(FastMath.cos(m_swa[3]) * 13856d);
     }
 
     /// <summary>
-    /// 3DÇÃîwåiÇÃãﬂÇ≠ÇÃÉxÉNÉgÉãY
+    /// 3Dの背景の近くのベクトルY
     /// </summary>
     public float get3DVY() {
         return FastMath.sin(m_swa[3]);
     }
 
     /// <summary>
-    /// 3DÇÃîwåiÇÃãﬂÇ≠ÇÃÉxÉNÉgÉãX
+    /// 3Dの背景の近くのベクトルX
     /// </summary>
     public float get3DVX() {
         return FastMath.cos(m_swa[3]);
     }
 
     /// <summary>
-    /// ê¸Ç°Ç≥Ç≥Ç‹ÇÃêF
+    /// 線路の色
     /// </summary>
     public int getRailColor(int rn) {
         return getRailColor_spd(Rail.m_spd[rn]);
     }
 
     /// <summary>
-    /// ê¸Ç°ÇÃÇsÇãÅÇﬂÇÈÅB
+    /// 速度の色を求める。
     /// </summary>
     public int getRailColor_spd(int spd) {
         int ret;
@@ -244,7 +244,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°ÇÃêFÇÉZÉbÉgÇ∑ÇÈÅB
+    /// 線路の色をセットする。
     /// </summary>
     public void setRailColor(int c) {
         m_prRail2.getColorArray()[0] = c;
@@ -252,7 +252,7 @@ internal partial class MainCanvas : Canvas {
 
     //msg
     /// <summary>
-    /// ï\é¶Ç∑ÇÈÅB
+    /// 表示する。
     /// </summary>
     public unsafe void putMsg(sbyte* s, int t) {
         J_String jstr = null;
@@ -269,7 +269,7 @@ internal partial class MainCanvas : Canvas {
 
     //dia
     /// <summary>
-    /// íaóÒÉOÉâÉtÇï¿çsÇ≈ï`âÊÅB
+    /// ダイヤの範囲を二段に分けて描画。
     /// </summary>
     public void putDiaData_plan(int y, int x, int f, int t) {
 
@@ -282,7 +282,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// íaóÒÉOÉâÉtÇï`âÊÅB
+    /// ダイヤの範囲を描画。
     /// </summary>
     public void putDiaData_plan_main(int y, int x, int f, int t) {
         if (f >= 72) {
@@ -294,7 +294,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// íaóÒÇÃçÏê¨
+    /// ダイヤの目盛りの作成
     /// </summary>
     public void putDiaGraduation() {
         int i, j;
@@ -316,7 +316,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// íaóÒÇÃçÏê¨ÇÃìGãtÇÃï__
+    /// ダイヤの表の作成
     /// </summary>
     public void putDiaMain() {
         //hyou
@@ -337,7 +337,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ÇsÇÃíaóÒÅEïùÇÖÅEÇcçXêV
+    /// 分岐点のダイヤ・状態の更新
     /// </summary>
     public void putPointDia() {
 
@@ -351,7 +351,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ÇeÇâÖã⁄íaóÒÅEïùÇÖÅEÇcçXêV
+    /// ホームのダイヤ・状態の更新
     /// </summary>
     public void putFormDia() {
         putDiaMain();
@@ -368,7 +368,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// Ç`ïîÇ≈óvÇÈÇsÇÃê›íu
+    /// 駅のウィンドウの表示
     /// </summary>
     public void putStation() {
         putStationState(m_iWndStationName, searchStationIndex());
@@ -378,7 +378,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ÇªÇÃç⁄ïWÇ™âÊñValidâ©ÇÇ`Å`Ç§ÅB
+    /// その座標が画面内かどうか。
     /// </summary>
     public byte isScreen(int y, int x) {
         byte ret;
@@ -397,7 +397,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°Çëæñ⁄Ç…íuÇ≠ÅBÇt<=ÇbÇ∏ÇÈÇ∆Ç¢Ç§àèéùÇøÅB
+    /// 線路を太目に置く。
     /// </summary>
     public void putRail(int fz, int fy, int fx, int tz, int ty, int tx, int c, byte el) {
         if (m_sba[5] < 2) {
@@ -422,7 +422,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°Ç2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅB
+    /// 線路を2D画面で太目に置く。
     /// </summary>
     public void putRail2D(int rn, int c, byte el, byte hs) {
         putRail2D_main(rn, c, el, hs);
@@ -430,7 +430,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°Ç2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅB
+    /// 線路を2D画面で太目に置く。
     /// </summary>
     public void putRail2D(int fy, int fx, int ty, int tx, int c, byte el, byte hs) {
         int fpy, fsx, tpy, tsx;
@@ -477,14 +477,14 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°Ç2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅB(ê⁄Ç∑ÇÈê¸Ç°‚ÉîÉFÉbÉN)
+    /// 線路を2D画面で太目に置く。(置くリストから)
     /// </summary>
     public void putRail2D(int idx) {
         putRail2D_main(Rail.m_iaPutList[idx], Rail.m_iaPutList[idx + 1], Rail.m_iaPutList[idx + 2], Rail.m_iaPutList[idx + 4], Rail.m_iaPutList[idx + 5], Rail.m_iaPutList[idx + 7], Rail.m_iaPutList[idx + 8]);
     }
 
     /// <summary>
-    /// ê¸Ç°Ç2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅBÅiâBÇ≥ÇÍÇΩemnÅjéÊìæÉÅÉ\ÉbÉh
+    /// 線路を2D画面で太目に置く。
     /// </summary>
     public void putRail2D_main(int rn, int c, byte el, byte hs) {
         if (Rail.isValid(rn) == 0)
@@ -523,7 +523,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°Ç2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅBÅiâBÇ≥ÇÍÇΩemnÅjéÊìæÉÅÉ\ÉbÉhÅÇ
+    /// 線路を2D画面で太目に置く。
     /// </summary>
     public void putRail2D_main(int el, int rt, int hi, int fy, int fx, int ty, int tx) {
         int fpy, fsx, tpy, tsx, wc, rc, inc;
@@ -595,7 +595,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ê¸Ç°ÅiçÏê¨íÜÅjÇÃÉOÉäÉbÉhÉâÉCÉìÇ2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅB
+    /// 線路（作成中）のグリッドラインを2D画面で太目に置く。
     /// </summary>
     public void putRailGrid2D(int fy, int fx, int ty, int tx) {
         if (m_bRailGrid == 0)
@@ -624,7 +624,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// êMçÜÇ2Dâÿ¥Ç≈ëæñ⁄Ç…íuÇ≠ÅB
+    /// 信号を2D画面に置く。
     /// </summary>
     public void putSignal2D(int rn) {
         int[] c = null;
@@ -907,20 +907,20 @@ internal partial class MainCanvas : Canvas {
     //propaty
 
     /// <summary>
-    /// é‘íºìIÇÃÉpÉâÉ[É^ÅBéÅÇµÇ¬Ç‹ÇÒÇ∫Çú
+    /// 車両のパラメータ。
     /// </summary>
     public void putCarPrm() {
     }
 
     /// <summary>
-    /// Ç’Ç≈Ç‡ÇËÅEÇ®Ç›Ç≈Ç‡ÇËÇÃç∂â∫ÇÃâÀâÃçs
+    /// メイン画面の高さ
     /// </summary>
     public int getMainHeight() {
         return Frame.getHeight() - getFontSizeBig() * 3;
     }
 
     /// <summary>
-    /// åÜçèåﬂÇ›ÉäÉXÉgÇçÏÇÈÅBÅiìôópÅj
+    /// 乗っている旅客のリストを作る。
     /// </summary>
     public void setTakeTrainInf() {
         if (m_iTrainIdx < 0)
@@ -934,14 +934,14 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ëSë¢éY
+    /// 全資産
     /// </summary>
     public long getAssets() {
         return m_la[4] + m_la[6] + m_la[8] + m_la[10];
     }
 
     /// <summary>
-    /// éÜíáå´ç¿ïWÇìG≠Çë©ÇÒîZÅB
+    /// カーソルを列車の座標に合わせる。
     /// </summary>
     public void setCursorTrain() {
         m_sdwa[13] = m_sdwa[15] = Train.getRCY(m_iTrainIdx, 0);
@@ -954,7 +954,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ìGéÈÉ‚çÏÇÈÅB
+    /// カーソルを旅客の座標に合わせる。
     /// </summary>
     public byte setCursorTraveler() {
         byte ret;
@@ -980,7 +980,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// åöï®ÇÃílíBÇÃäÑëçòaÇãÅÇﬂÇÈÅB
+    /// 建物の段階の総和を求める。
     /// </summary>
     public void renewSumLv() {
         m_iSumHouseLv = m_iSumOfficeLv = 0;
@@ -999,7 +999,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ÉOÉäÉbÉhÉÅÉbÉVÉÖÇÇAÇ◊ÇƒçXêVÅB
+    /// グリッドメッシュをすべて更新。
     /// </summary>
     public void setMapIdxAll() {
         int i, j;
@@ -1032,7 +1032,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ^DJStream.readIfÇÃÉëÉbÉpÅB
+    /// DataInputStreamを読むラッパ。
     /// </summary>
     public int readDIS(DataInputStream dis, ref J_String s) {
         int ctr;
@@ -1052,7 +1052,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ^DJStream.readIfÇÃÉëÉbÉpÅBÇlÇçÏÇÈ
+    /// DataInputStreamを読むラッパ。配列を埋める。
     /// </summary>
     public void readDIS(DataInputStream dis, long[] v) {
         try {
@@ -1064,7 +1064,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ^DJStream.readIfÇÃÉëÉbÉpÅBÇlÇçÏÇÈ
+    /// DataInputStreamを読むラッパ。配列を埋める。
     /// </summary>
     public void readDIS(DataInputStream dis, int[] v) {
         try {
@@ -1076,7 +1076,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ^DJStream.readIfÇÃÉëÉbÉpÅBÇlÇçÏÇÈ
+    /// DataInputStreamを読むラッパ。配列を埋める。
     /// </summary>
     public void readDIS(DataInputStream dis, short[] v) {
         try {
@@ -1086,7 +1086,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ^DJStream.readIfÇÃÉëÉbÉpÅBÇrÇçÏÇÈÅB
+    /// DataInputStreamを読むラッパ。配列を埋める。
     /// </summary>
     public void readDIS(DataInputStream dis, sbyte[] v) {
         try {
@@ -1096,7 +1096,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ç≈èâÇÃÉTÉCÉYÇ≈îzóÒÇçÏÇÈÅB
+    /// 最初のサイズで配列を作る。
     /// </summary>
     public long[] readDISAry(DataInputStream dis, long[] v) {
         int i = dis.readInt();
@@ -1108,7 +1108,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ç≈èâÇÃÉTÉCÉYÇ≈îzóÒÇçÏÇÈÅB
+    /// 最初のサイズで配列を作る。
     /// </summary>
     public int[] readDISAry(DataInputStream dis, int[] v) {
         int i = dis.readInt();
@@ -1120,7 +1120,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ç≈èâÇÃÉTÉCÉYÇ≈îzóÒÇçÏÇÈÅB
+    /// 最初のサイズで配列を作る。
     /// </summary>
     public short[] readDISAry(DataInputStream dis, short[] v) {
         int i = dis.readInt();
@@ -1132,7 +1132,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ç≈èâÇÃÉTÉCÉYÇ≈îzóÒÇçÏÇÈÅB
+    /// 最初のサイズで配列を作る。
     /// </summary>
     public sbyte[] readDISAry(DataInputStream dis, sbyte[] v) {
         int i = dis.readInt();
@@ -1144,7 +1144,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ÇlÇÃÉOÉãÅ[ÉvÅB
+    /// 範囲の線路の速度を変える。
     /// </summary>
     public void changeRail() {
         int i;
@@ -1160,7 +1160,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// ÇlÇÃÉOÉãÅ[ÉvÅBÅiç¬ê◊âºÇÃí«â¡Åj
+    /// 範囲の線路を撤去する。
     /// </summary>
     public void removeRail() {
         int rn, j, i;
@@ -1192,7 +1192,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// åöï®ÇçÌèúÇ∑ÇÈÅBÇªÇµÇƒé‘óÕÇí«âAÅB
+    /// ホームを撤去する。そして列車を線路から外す。
     /// </summary>
     public void removeFoBuild() {
         int st, n;
@@ -1208,7 +1208,7 @@ internal partial class MainCanvas : Canvas {
     }
 
     /// <summary>
-    /// åöï®ÇçÌèúÇ∑ÇÈÅBÇªÇµÇƒé‘óÕÇí«âAÅB
+    /// ホームを撤去する。そして列車を線路から外す。
     /// </summary>
     public void removeFoBuild(int my, int mx) {
         byte n;

@@ -1210,7 +1210,7 @@ partial class MainCanvas : Canvas
 					}while(dd<2 && pos<Train.m_di[ti]+16+144);
 					if(dd==4)
 						pos--;
-					Train.m_SP[ti]=(int)(m_la[0]%86400000L-pos*1000*60*10)/8;
+					Train.m_SP[ti]=(int)(m_la[0]%Sub.dDay-pos*1000*60*10)/8;
 					Train.m_SP[ti]%=10800000;
 					if(dd==2)
 						Train.m_SP[ti]+=35625;
@@ -1220,7 +1220,7 @@ partial class MainCanvas : Canvas
 						Train.m_SP[ti]=-1875;
 					continue;
 				}
-				ri=Train.getRI(ti, 0x0) ^ 0x4000;
+				ri=Train.getRI(ti, 0x0) ^ Rail.LFC0000;
 				rcA=Rail.getConnect(ri, 0);
 				rcB=Rail.getConnect(ri, 1);
 				if(rcA<0){
@@ -1376,7 +1376,7 @@ partial class MainCanvas : Canvas
 	public void moveRail(int ti, int rb)
 	{
 		int ry, rx, vmIdx;
-		Train.moveRail(ti, rb ^ 0x4000);
+		Train.moveRail(ti, rb ^ Rail.LFC0000);
 		if(ti!=m_iTrainIdx)
 			return;
 		if(Train.m_NF[ti]==(-2))

@@ -43,7 +43,7 @@ internal partial class MainCanvas : Canvas {
 	}
 
 	public int constructStation() {
-		return constructStation(0, (int)m_swa[4], (int)m_swa[5]);
+		return constructStation(0, m_swa[4], m_swa[5]);
 	}
 
 	public int searchStIndexNeighbor(int my, int mx) {
@@ -192,7 +192,7 @@ internal partial class MainCanvas : Canvas {
 			}
 			return (-1);
 		}
-		x = (9 - (int)m_sba[17]) * 5;
+		x = (9 - m_sba[17]) * 5;
 		da = Station.getStList(fmy, fmx, x);
 		ea = Station.getStList(tmy, tmx, x);
 		for (int j = 0; j < da.Length; j++)
@@ -395,7 +395,7 @@ internal partial class MainCanvas : Canvas {
 		s = fx / m_swa[6];
 		ab = ty / m_swa[6];
 		aa = tx / m_swa[6];
-		q = (7 - (int)m_sba[17]) * 16;
+		q = (7 - m_sba[17]) * 16;
 		if (abs(t - ab) + abs(s - aa) > q)
 		{
 			return null;
@@ -410,46 +410,46 @@ internal partial class MainCanvas : Canvas {
 		u = s;
 		System.GC.Collect();
 		result = new int[m_swa[0] * m_swa[1]];
-		result[t * (int)m_swa[1] + s] = 1;
+		result[t * m_swa[1] + s] = 1;
 		for (j = 1; j < q; j++)
 		{
 			for (int i = z; i <= v; i++)
 			{
 				for (int h = y; h <= u; h++)
 				{
-					if (result[i * (int)m_swa[1] + h] == j)
+					if (result[i * m_swa[1] + h] == j)
 					{
-						int g = (i - 1) * (int)m_swa[1] + h;
+						int g = (i - 1) * m_swa[1] + h;
 						if (i > 0 && result[g] == 0)
 						{
 							result[g] = j + 1;
 						}
-						g = (i + 1) * (int)m_swa[1] + h;
-						if (i < (int)m_swa[0] - 1 && result[g] == 0)
+						g = (i + 1) * m_swa[1] + h;
+						if (i < m_swa[0] - 1 && result[g] == 0)
 						{
 							result[g] = j + 1;
 						}
-						g = i * (int)m_swa[1] + h - 1;
+						g = i * m_swa[1] + h - 1;
 						if (h > 0 && result[g] == 0)
 						{
 							result[g] = j + 1;
 						}
-						g = i * (int)m_swa[1] + h + 1;
-						if (h < (int)m_swa[1] - 1 && result[g] == 0)
+						g = i * m_swa[1] + h + 1;
+						if (h < m_swa[1] - 1 && result[g] == 0)
 						{
 							result[g] = j + 1;
 						}
 					}
 				}
 			}
-			if (result[ab * (int)m_swa[1] + aa] > 0)
+			if (result[ab * m_swa[1] + aa] > 0)
 			{
 				break;
 			}
 			if (z > 0) { z--; }
 			if (y > 0) { y--; }
-			if (v < (int)m_swa[0] - 1) { v++; }
-			if (u < (int)m_swa[1] - 1) { u++; }
+			if (v < m_swa[0] - 1) { v++; }
+			if (u < m_swa[1] - 1) { u++; }
 		}
 		if (j == q)
 		{
@@ -544,9 +544,9 @@ internal partial class MainCanvas : Canvas {
 		int b;
 		int c;
 		c = y + w;
-		a = c * (int)m_swa[1];
+		a = c * m_swa[1];
 		b = x + v;
-		if (c < 0 || c >= (int)m_swa[0] || b < 0 || b >= (int)m_swa[1])
+		if (c < 0 || c >= m_swa[0] || b < 0 || b >= m_swa[1])
 		{
 			result = 0;
 		}
@@ -563,7 +563,7 @@ internal partial class MainCanvas : Canvas {
 			}
 			else
 			{
-				result = ((e < ma[y * (int)m_swa[1] + x]) ? (byte)1 : (byte)0);
+				result = ((e < ma[y * m_swa[1] + x]) ? (byte)1 : (byte)0);
 			}
 		}
 		return result;
@@ -613,9 +613,9 @@ internal partial class MainCanvas : Canvas {
 			}
 		}
 		m_swa[4] = (short)(RND_get(m_swa[0] / 3) + m_swa[0] / 3);
-		aI = (int)m_swa[4];
+		aI = m_swa[4];
 		m_swa[5] = (short)(RND_get(m_swa[1] / 3) + m_swa[1] / 3);
-		aJ = (int)m_swa[5];
+		aJ = m_swa[5];
 		m_sdwa[13] = m_swa[4] * m_swa[6];
 		m_sdwa[14] = m_swa[5] * m_swa[6];
 		q = aI * m_swa[6] + m_swa[6] / 2;
@@ -641,8 +641,8 @@ internal partial class MainCanvas : Canvas {
 			createMap_building(ak[aT * 2], ak[aT * 2 + 1]);
 		}
 		while (m_iIdx < 288) {
-			int aY = RND_get((int)m_swa[0]);
-			int aX = RND_get((int)m_swa[1]);
+			int aY = RND_get(m_swa[0]);
+			int aX = RND_get(m_swa[1]);
 			if (getMapTyp(aY, aX) == 4 && searchNeiRoad4(aY, aX, 0) >= 0) {
 				int n = 25;
 				if (RND_get(3) == 0) {
@@ -709,18 +709,18 @@ internal partial class MainCanvas : Canvas {
 		int n = 0;
 
 		for (byte bGo = 1; bGo != 0; n++) {
-			iC = 9 - (int)m_sba[17];
+			iC = 9 - m_sba[17];
 			iF = RND_get(iC * 4) + iC * 2;
 			if (n > 1) {
 				if (vy == 0) {
 					if (iH == 0) {
 						iH += RND_get(3) - 1;
-					} else if (iI % (int)m_swa[6] == 0 && RND_get(2) == 0) {
+					} else if (iI % m_swa[6] == 0 && RND_get(2) == 0) {
 						iH = 0;
 					}
 				} else if (iG == 0) {
 					iG += RND_get(3) - 1;
-				} else if (iJ % (int)m_swa[6] == 0 && RND_get(2) == 0) {
+				} else if (iJ % m_swa[6] == 0 && RND_get(2) == 0) {
 					iG = 0;
 				}
 			}
@@ -731,15 +731,15 @@ internal partial class MainCanvas : Canvas {
 					iD += iH * (int)(m_swa[6] / 2);
 					iB += iG * (int)(m_swa[6] / 2);
 				} else {
-					iD += iH * (int)m_swa[6];
-					iB += iG * (int)m_swa[6];
+					iD += iH * m_swa[6];
+					iB += iG * m_swa[6];
 				}
 				iC = (iJ + iD) / 2 / m_swa[6];
 				iA = (iI + iB) / 2 / m_swa[6];
 				iJ = iD;
 				iI = iB;
 				createRoad(iC, iA);
-				if (iC == 5 || iC == (int)m_swa[0] - 6 || iA == 5 || iA == (int)m_swa[1] - 6) {
+				if (iC == 5 || iC == m_swa[0] - 6 || iA == 5 || iA == m_swa[1] - 6) {
 					bGo = 0;
 					break;
 				}
@@ -803,9 +803,9 @@ internal partial class MainCanvas : Canvas {
 			iA = iI;
 			iB = iJ;
 			if (i == 0) {
-				iB += iH * (int)m_swa[6];
+				iB += iH * m_swa[6];
 			} else if (iH == 0) {
-				iA += i * (int)m_swa[6];
+				iA += i * m_swa[6];
 			} else {
 				iA += i * (int)(m_swa[6] / 2);
 				iB += iH * (int)(m_swa[6] / 2);
@@ -818,7 +818,7 @@ internal partial class MainCanvas : Canvas {
 			}
 			iI = iA;
 			iJ = iB;
-			if (iG >= 2 && (iG >= 10 || iC <= 0 || iC >= (int)m_swa[0] - 1 || iF <= 0 || iF >= (int)m_swa[1] - 1)) {
+			if (iG >= 2 && (iG >= 10 || iC <= 0 || iC >= m_swa[0] - 1 || iF <= 0 || iF >= m_swa[1] - 1)) {
 				i = getSign(my - iC);
 				iH = getSign(mx - iF);
 			}
@@ -836,10 +836,10 @@ internal partial class MainCanvas : Canvas {
 			iA = smx + RND_get(rmx);
 		} while (searchNeiRoad4(iB, iA, 0) >= 0);
 		createRoad(iB, iA);
-		createMap_extendRoadC_main(iB * (int)m_swa[6] + (int)m_swa[6] / 2, iA * (int)m_swa[6] + (int)m_swa[6], 0, 1);
-		createMap_extendRoadC_main(iB * (int)m_swa[6] + (int)m_swa[6], iA * (int)m_swa[6] + (int)m_swa[6] / 2, 1, 0);
-		createMap_extendRoadC_main(iB * (int)m_swa[6] + (int)m_swa[6] / 2, iA * (int)m_swa[6], 0, -1);
-		createMap_extendRoadC_main(iB * (int)m_swa[6], iA * (int)m_swa[6] + (int)m_swa[6] / 2, -1, 0);
+		createMap_extendRoadC_main(iB * m_swa[6] + m_swa[6] / 2, iA * m_swa[6] + m_swa[6], 0, 1);
+		createMap_extendRoadC_main(iB * m_swa[6] + m_swa[6], iA * m_swa[6] + m_swa[6] / 2, 1, 0);
+		createMap_extendRoadC_main(iB * m_swa[6] + m_swa[6] / 2, iA * m_swa[6], 0, -1);
+		createMap_extendRoadC_main(iB * m_swa[6], iA * m_swa[6] + m_swa[6] / 2, -1, 0);
 		int[] result;
 		result = new int[2];
 		result[0] = iB;
@@ -860,16 +860,16 @@ internal partial class MainCanvas : Canvas {
 			iE = ry;
 			iC = rx;
 			if (iB == 0) {
-				iC += iH * (int)m_swa[6];
+				iC += iH * m_swa[6];
 			} else if (iH == 0) {
-				iE += iB * (int)m_swa[6];
+				iE += iB * m_swa[6];
 			} else {
 				iE += iB * (int)(m_swa[6] / 2);
 				iC += iH * (int)(m_swa[6] / 2);
 			}
 			int iG;
-			iA = (iE + ry) / 2 / (int)m_swa[6];
-			iG = (iC + rx) / 2 / (int)m_swa[6];
+			iA = (iE + ry) / 2 / m_swa[6];
+			iG = (iC + rx) / 2 / m_swa[6];
 			iF = createRoad(iA, iG);
 			if (iD > 0) {
 				if (iF == 15 || iF == 19 || iF == 21 || iF == 22 || iF == 23) break;
@@ -880,19 +880,19 @@ internal partial class MainCanvas : Canvas {
 				if (vy == 0) {
 					if (iB == 0) {
 						iB += RND_get(3) - 1;
-					} else if (rx % (int)m_swa[6] == 0 && RND_get(2) == 0) {
+					} else if (rx % m_swa[6] == 0 && RND_get(2) == 0) {
 						iB = 0;
 					}
 				} else if (iH == 0) {
 					iH += RND_get(3) - 1;
-				} else if (ry % (int)m_swa[6] == 0 && RND_get(2) == 0) {
+				} else if (ry % m_swa[6] == 0 && RND_get(2) == 0) {
 					iH = 0;
 				}
 			}
 			if (iA < 2) break;
-			if (iA > (int)m_swa[0] - 3) break;
+			if (iA > m_swa[0] - 3) break;
 			if (iG < 2) break;
-			if (iG > (int)m_swa[1] - 3) break;
+			if (iG > m_swa[1] - 3) break;
 			iD++;
 		}
 	}
@@ -938,7 +938,7 @@ internal partial class MainCanvas : Canvas {
 
 	public void createRoad() {
 		if (m_sqwCost >= 0) {
-			createRoad((int)m_swa[4], (int)m_swa[5]);
+			createRoad(m_swa[4], m_swa[5]);
 			addFund(-m_sqwCost);
 		}
 	}

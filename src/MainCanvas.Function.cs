@@ -369,9 +369,9 @@ partial class MainCanvas : Canvas {
 		if (typ == 3) {
 			// 何もしない。
 		} else if (typ == 2) {
-			clearGroundID(buyTochi(Sub.getUseMeshRail(fy, fx, ty, tx, -1), (byte)1));
+			clearGroundID(buyTochi(Sub.getUseMeshRail(fy, fx, ty, tx, -1), 1));
 		} else {
-			clearGroundID(buyTochi(getUseMeshRail_Buy(fy, fx, ty, tx, 19), (byte)0));
+			clearGroundID(buyTochi(getUseMeshRail_Buy(fy, fx, ty, tx, 19), 0));
 		}
 	}
 

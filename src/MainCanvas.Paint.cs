@@ -46,10 +46,10 @@ partial class MainCanvas : Canvas
 		putDT();
 		putBalanceName();
 		if(m_sXML.length()!=0){
-			for(i=(int)m_swa[0]*(int)m_swa[1]/200;i>=0;i--){
+			for(i=m_swa[0]*m_swa[1]/200;i>=0;i--){
 				constructBuilding(RND_get(m_swa[0]),RND_get(m_swa[1]),RND_get(2)+25+RND_get(2)*12,-1);
 			}
-			for(i=(int)m_swa[0]*(int)m_swa[1]/5000;i>=0;i--){
+			for(i=m_swa[0]*m_swa[1]/5000;i>=0;i--){
 				constructBuilding(RND_get(m_swa[0]),RND_get(m_swa[1]),RND_get(24)+25,-1);
 			}
 			loadTopogr(m_sXML._toCP(),0);

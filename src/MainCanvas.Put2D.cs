@@ -964,7 +964,7 @@ internal partial class MainCanvas : Canvas {
         } else {
             c = Traveler.getRYX(m_iIdx);
             if (c == null) {
-                ret = (byte)1;
+                ret = 1;
             } else {
                 m_sdwa[13] = m_sdwa[15] = c[0];
                 m_sdwa[14] = m_sdwa[16] = c[1];
@@ -973,7 +973,7 @@ internal partial class MainCanvas : Canvas {
                 m_la[16] = m_sdwa[16] * 1000;
                 m_swa[4] = (short)(int)(m_la[15] / 10 / m_swa[6] / m_swa[6]);
                 m_swa[5] = (short)(int)(m_la[16] / 10 / m_swa[6] / m_swa[6]);
-                ret = (byte)1;
+                ret = 1;
             }
         }
         return ret;
@@ -1009,8 +1009,8 @@ internal partial class MainCanvas : Canvas {
                 addBlockP(Building.m_my[i] / Map.m_bms, Building.m_mx[i] / Map.m_bms, Building.m_type[i]);
             }
         }
-        for (i = 0; i < (int)m_swa[0]; i++) {
-            for (j = 0; j < (int)m_swa[1]; j++) {
+        for (i = 0; i < m_swa[0]; i++) {
+            for (j = 0; j < m_swa[1]; j++) {
                 if (getMapTyp(i, j) != 6) {
                     continue;
                 }

@@ -579,7 +579,7 @@ partial class MainCanvas : Canvas
 			}
 		}
 		int result;
-		result = checkWndKey(iWnd, (byte)1);
+		result = checkWndKey(iWnd, 1);
 		return result;
 	}
 
@@ -696,7 +696,7 @@ partial class MainCanvas : Canvas
 	public int checkWndKey(int iWnd)
 	{
 		int result;
-		result = checkWndKey(iWnd, (byte)0);
+		result = checkWndKey(iWnd, 0);
 		return result;
 	}
 

@@ -1036,9 +1036,9 @@ partial class MainCanvas : Canvas
 	{
 		m_swa[0]=(short)y;
 		m_swa[1]=(short)x;
-		Sub.init((int)m_swa[0], (int)m_swa[1], (int)m_swa[6]);
+		Sub.init(m_swa[0], m_swa[1], m_swa[6]);
 		Block.init(Sub.m_iBY * Sub.m_iBX);
-		Map.init((int)m_swa[0], (int)m_swa[1], (int)m_swa[6], (int)m_swa[7]);
+		Map.init(m_swa[0], m_swa[1], m_swa[6], m_swa[7]);
 		Crossing.init(0);
 		m_sdwaMapIdx=new int[(m_swa[0]*m_swa[1])];
 		m_sbaSelectRegion=new sbyte[(m_swa[0]*m_swa[1])];

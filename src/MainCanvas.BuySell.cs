@@ -120,8 +120,7 @@ internal partial class MainCanvas : Canvas
             }
         }
 
-        int[] result = TUJLib.arrayresize(resultArray, count + 1);
-        return result;
+        return TUJLib.arrayresize(resultArray, count + 1);
     }
 
     public int advanceTrain_timeRequired(int kind, int speed)
@@ -362,8 +361,7 @@ internal partial class MainCanvas : Canvas
             m_la[12] = m_la[12] + (price - landValue);
             addFund(-price);
         }
-        int[] result = am;
-        return result;
+        return am;
     }
 
     public void buyTochi()
@@ -385,8 +383,7 @@ internal partial class MainCanvas : Canvas
 
     public byte buyTrain()
     {
-        byte result = buyTrain_main(m_iBuyTrainS + m_iBuyTrainC, m_iBuyTrainCom + 1, m_iTrainC + m_iTrainS);
-        return result;
+        return buyTrain_main(m_iBuyTrainS + m_iBuyTrainC, m_iBuyTrainCom + 1, m_iTrainC + m_iTrainS);
     }
 
     public byte buyTrain_main(int typ, int com, int num)

@@ -533,8 +533,7 @@ internal partial class MainCanvas : Canvas {
 			y = y + w;
 			x = x + v;
 		}
-		int result = a;
-		return result;
+		return a;
 	}
 
 	public byte createRoute_min(int[] ma, int y, int x, int w, int v)
@@ -749,8 +748,7 @@ internal partial class MainCanvas : Canvas {
 		ia[1] = iI;
 		ia[2] = iH;
 		ia[3] = iG;
-		int[] result = ia;
-		return result;
+		return ia;
 	}
 
 	public int[] createMap_extendRoadP(int[] p, int idx)
@@ -909,8 +907,7 @@ internal partial class MainCanvas : Canvas {
 		ia[3] = TUJLib.getSign(FastMath.cos(iA));
 		ia[0] += ia[2] * (int)(m_swa[6] / 2);
 		ia[1] += ia[3] * (int)(m_swa[6] / 2);
-		int[] result = ia;
-		return result;
+		return ia;
 	}
 
 	public int createRoad(int my, int mx) {

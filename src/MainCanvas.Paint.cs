@@ -947,8 +947,7 @@ partial class MainCanvas : Canvas
 			}
 			my=my+getSign(w-y);
 		}
-		long ret = q;
-		return ret;
+		return q;
 	}
 	public void selectRegionR(int fy, int fx, int ty, int tx)
 	{

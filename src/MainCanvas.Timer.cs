@@ -285,8 +285,7 @@ internal partial class MainCanvas : Canvas
             }
         }
         while ((1 << v & d) == 0);
-        int result = v;
-        return result;
+        return v;
     }
 
     public void startScenario(int st)
@@ -1466,16 +1465,14 @@ internal partial class MainCanvas : Canvas
     {
         y *= 10000000.0;
         y -= (double)m_sdwa[20];
-        int result = (int)(y / 9.0);
-        return result;
+        return (int)(y / 9.0);
     }
 
     public int getRX(double x)
     {
         x *= 10000000.0;
         x -= (double)m_sdwa[21];
-        int result = (int)(x / 9.0 * FastMath.cos((float)((double)m_sdwa[20] / 10000000.0)));
-        return result;
+        return (int)(x / 9.0 * FastMath.cos((float)((double)m_sdwa[20] / 10000000.0)));
     }
 
     // ファイルをまるごと読み、0で終える。開けなければnull

@@ -629,8 +629,7 @@ partial class MainCanvas : Canvas
 		{
 			clicked = 0;
 		}
-		byte result = clicked;
-		return result;
+		return clicked;
 	}
 
 	public int checkWndKey(int iWnd, byte dia)

@@ -14,69 +14,37 @@ internal partial class MainCanvas : Canvas
       forwardAccel = 1;
     else if (m_swaKey[0] >= 160)
       forwardAccel = step * ms / 384;
-    int cy1;
-    if (forwardAccel > (m_sbaKey[0] & 2) / 2)
-      cy1 = forwardAccel;
-    else
-      cy1 = (m_sbaKey[0] & 2) / 2;
-    forwardAccel = cy1;
-    int cx1;
-    if (forwardAccel < m_swa[0] - m_swa[4] - 1)
-      cx1 = forwardAccel;
-    else
-      cx1 = m_swa[0] - m_swa[4] - 1;
-    forwardAccel = cx1;
+    if (forwardAccel < (m_sbaKey[0] & 2) / 2)
+      forwardAccel = (m_sbaKey[0] & 2) / 2;
+    if (forwardAccel > m_swa[0] - m_swa[4] - 1)
+      forwardAccel = m_swa[0] - m_swa[4] - 1;
     backwardAccel = 0;
     if (m_sbaKey[1] == 1)
       backwardAccel = 1;
     else if (m_swaKey[1] >= 160)
       backwardAccel = step * ms / 384;
-    int cx2;
-    if (backwardAccel > (m_sbaKey[1] & 2) / 2)
-      cx2 = backwardAccel;
-    else
-      cx2 = (m_sbaKey[1] & 2) / 2;
-    backwardAccel = cx2;
-    int num1;
-    if (backwardAccel < m_swa[4])
-      num1 = backwardAccel;
-    else
-      num1 = m_swa[4];
-    backwardAccel = num1;
+    if (backwardAccel < (m_sbaKey[1] & 2) / 2)
+      backwardAccel = (m_sbaKey[1] & 2) / 2;
+    if (backwardAccel > m_swa[4])
+      backwardAccel = m_swa[4];
     leftAccel = 0;
     if (m_sbaKey[2] == 1)
       leftAccel = 1;
     else if (m_swaKey[2] >= 160)
       leftAccel = step * ms / 384;
-    int cx3;
-    if (leftAccel > (m_sbaKey[2] & 2) / 2)
-      cx3 = leftAccel;
-    else
-      cx3 = (m_sbaKey[2] & 2) / 2;
-    leftAccel = cx3;
-    int num2;
-    if (leftAccel < m_swa[5])
-      num2 = leftAccel;
-    else
-      num2 = m_swa[5];
-    leftAccel = num2;
+    if (leftAccel < (m_sbaKey[2] & 2) / 2)
+      leftAccel = (m_sbaKey[2] & 2) / 2;
+    if (leftAccel > m_swa[5])
+      leftAccel = m_swa[5];
     rightAccel = 0;
     if (m_sbaKey[3] == 1)
       rightAccel = 1;
     else if (m_swaKey[3] >= 160)
       rightAccel = step * ms / 384;
-    int cx4;
-    if (rightAccel > (m_sbaKey[3] & 2) / 2)
-      cx4 = rightAccel;
-    else
-      cx4 = (m_sbaKey[3] & 2) / 2;
-    rightAccel = cx4;
-    int num3;
-    if (rightAccel < m_swa[1] - m_swa[5] - 1)
-      num3 = rightAccel;
-    else
-      num3 = m_swa[1] - m_swa[5] - 1;
-    rightAccel = num3;
+    if (rightAccel < (m_sbaKey[3] & 2) / 2)
+      rightAccel = (m_sbaKey[3] & 2) / 2;
+    if (rightAccel > m_swa[1] - m_swa[5] - 1)
+      rightAccel = m_swa[1] - m_swa[5] - 1;
     if (this.m_sba[5] < 2)
     {
       if (forwardAccel > 0)
@@ -343,52 +311,40 @@ internal partial class MainCanvas : Canvas
       forwardAccel = 1;
     else if (MainCanvas.m_swaKey[0] >= 160)
       forwardAccel = step * ms / 384;
-    int num = forwardAccel <= (MainCanvas.m_sbaKey[0] & 2) / 2 ? (MainCanvas.m_sbaKey[0] & 2) / 2 : forwardAccel;
-    int forwardAccel1 = num;
+    if (forwardAccel < (MainCanvas.m_sbaKey[0] & 2) / 2)
+      forwardAccel = (MainCanvas.m_sbaKey[0] & 2) / 2;
 
     int backwardAccel = 0;
     if (MainCanvas.m_sbaKey[1] == 1)
       backwardAccel = 1;
     else if (MainCanvas.m_swaKey[1] >= 160)
       backwardAccel = step * ms / 384;
-    int cx1;
-    if (backwardAccel > (MainCanvas.m_sbaKey[1] & 2) / 2)
-      cx1 = backwardAccel;
-    else
-      cx1 = (MainCanvas.m_sbaKey[1] & 2) / 2;
-    int backwardAccel1 = cx1;
+    if (backwardAccel < (MainCanvas.m_sbaKey[1] & 2) / 2)
+      backwardAccel = (MainCanvas.m_sbaKey[1] & 2) / 2;
 
     int leftAccel = 0;
     if (MainCanvas.m_sbaKey[2] == 1)
       leftAccel = 1;
     else if (MainCanvas.m_swaKey[2] >= 160)
       leftAccel = step * ms / 384;
-    int cx2;
-    if (leftAccel > (MainCanvas.m_sbaKey[2] & 2) / 2)
-      cx2 = leftAccel;
-    else
-      cx2 = (MainCanvas.m_sbaKey[2] & 2) / 2;
-    int leftAccel1 = cx2;
+    if (leftAccel < (MainCanvas.m_sbaKey[2] & 2) / 2)
+      leftAccel = (MainCanvas.m_sbaKey[2] & 2) / 2;
 
     int rightAccel = 0;
     if (MainCanvas.m_sbaKey[3] == 1)
       rightAccel = 1;
     else if (MainCanvas.m_swaKey[3] >= 160)
       rightAccel = step * ms / 384;
-    int cx3;
-    if (rightAccel > (MainCanvas.m_sbaKey[3] & 2) / 2)
-      cx3 = rightAccel;
-    else
-      cx3 = (MainCanvas.m_sbaKey[3] & 2) / 2;
-    int rightAccel1 = cx3;
+    if (rightAccel < (MainCanvas.m_sbaKey[3] & 2) / 2)
+      rightAccel = (MainCanvas.m_sbaKey[3] & 2) / 2;
     if (this.m_sba[5] < 2)
     {
       int cx4 = 0;
       int cy1 = 0;
       int num1;
-      if (forwardAccel1 > 0 && this.m_sdwa[13] < Map.getRYMax())
+      if (forwardAccel > 0 && this.m_sdwa[13] < Map.getRYMax())
       {
-        int num2 = forwardAccel1 * this.m_swa[7];
+        int num2 = forwardAccel * this.m_swa[7];
         int cy2;
         if (num2 < Map.getRYMax() - this.m_sdwa[13])
           cy2 = num2;
@@ -405,9 +361,9 @@ internal partial class MainCanvas : Canvas
       else
         num1 = cx4;
       int num4 = num1;
-      if (backwardAccel1 > 0 && this.m_sdwa[13] > 0)
+      if (backwardAccel > 0 && this.m_sdwa[13] > 0)
       {
-        int num2 = backwardAccel1 * this.m_swa[7];
+        int num2 = backwardAccel * this.m_swa[7];
         int cy2;
         if (num2 < this.m_sdwa[13])
           cy2 = num2;
@@ -423,9 +379,9 @@ internal partial class MainCanvas : Canvas
         this.m_bRepaint = 1;
       }
       int num7;
-      if (leftAccel1 > 0 && this.m_sdwa[14] > 0)
+      if (leftAccel > 0 && this.m_sdwa[14] > 0)
       {
-        int num2 = leftAccel1 * this.m_swa[7];
+        int num2 = leftAccel * this.m_swa[7];
         int cy2;
         if (num2 < this.m_sdwa[14])
           cy2 = num2;
@@ -441,9 +397,9 @@ internal partial class MainCanvas : Canvas
       else
         num7 = cy1;
       int num8 = num7;
-      if (rightAccel1 > 0 && this.m_sdwa[14] < Map.getRXMax())
+      if (rightAccel > 0 && this.m_sdwa[14] < Map.getRXMax())
       {
-        int num2 = rightAccel1 * this.m_swa[7];
+        int num2 = rightAccel * this.m_swa[7];
         int cy2;
         if (num2 < Map.getRXMax() - this.m_sdwa[14])
           cy2 = num2;
@@ -519,14 +475,14 @@ internal partial class MainCanvas : Canvas
           else
             num2 = this.m_swa[7] * 500;
         }
-        int ry2 = ry + -num1 * forwardAccel1;
-        int cy2 = cy1 + -num2 * forwardAccel1;
-        int ry3 = ry2 + num1 * backwardAccel1;
-        int cy3 = cy2 + num2 * backwardAccel1;
-        int ry4 = ry3 + -num2 * leftAccel1;
-        int cy4 = cy3 + num1 * leftAccel1;
-        ry = ry4 + num2 * rightAccel1;
-        cy1 = cy4 + -num1 * rightAccel1;
+        int ry2 = ry + -num1 * forwardAccel;
+        int cy2 = cy1 + -num2 * forwardAccel;
+        int ry3 = ry2 + num1 * backwardAccel;
+        int cy3 = cy2 + num2 * backwardAccel;
+        int ry4 = ry3 + -num2 * leftAccel;
+        int cy4 = cy3 + num1 * leftAccel;
+        ry = ry4 + num2 * rightAccel;
+        cy1 = cy4 + -num1 * rightAccel;
       }
       else
       {

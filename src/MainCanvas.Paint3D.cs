@@ -3,13 +3,13 @@ internal partial class MainCanvas : Canvas
 
     public Model createModel(int t)
     {
-        Model model_0 = null;
+        Model model = null;
         int[] baUnopTriVerts;
         int[] baUnopQuadVerts;
         int[] baInopTriVerts;
         int[] baInopQuadVerts;
         int[] baAttOnTriVerts;
-        Texture texture_0 = null;
+        Texture texture = null;
         int[] baUnopTriCols = null;
         int[] baAttOnTriCols = null;
         int[] baInopTriCols = null;
@@ -30,89 +30,89 @@ internal partial class MainCanvas : Canvas
         int[] baInopTriVerts_0 = null;
         int[] baInopTriCols_0 = null;
         int[] baInopQuadVerts_0 = null;
-        int i_1;
+        int ti;
 
-        model_0 = new Model();
-        model_0.m_gr = new Group();
-        model_0.m_prTN = createPrimitive(t, 3, 0);
-        if (model_0.m_prTN != null)
+        model = new Model();
+        model.m_gr = new Group();
+        model.m_prTN = createPrimitive(t, Primitive.PRIMITIVE_TRIANGLES, 0);
+        if (model.m_prTN != null)
         {
-            model_0.m_gr.addElement(model_0.m_prTN);
+            model.m_gr.addElement(model.m_prTN);
         }
-        model_0.m_prQN = createPrimitive(t, 4, 0);
-        if (model_0.m_prQN != null)
+        model.m_prQN = createPrimitive(t, Primitive.PRIMITIVE_QUADS, 0);
+        if (model.m_prQN != null)
         {
-            model_0.m_gr.addElement(model_0.m_prQN);
+            model.m_gr.addElement(model.m_prQN);
         }
         if (m_bBuNorNow != 0)
         {
-            model_0.m_prTP = createPrimitive(t, 3, 512);
-            if (model_0.m_prTP != null)
+            model.m_prTP = createPrimitive(t, Primitive.PRIMITIVE_TRIANGLES, Primitive.NORMAL_PER_FACE);
+            if (model.m_prTP != null)
             {
-                model_0.m_gr.addElement(model_0.m_prTP);
+                model.m_gr.addElement(model.m_prTP);
             }
-            model_0.m_prQP = createPrimitive(t, 4, 512);
-            if (model_0.m_prQP != null)
+            model.m_prQP = createPrimitive(t, Primitive.PRIMITIVE_QUADS, Primitive.NORMAL_PER_FACE);
+            if (model.m_prQP != null)
             {
-                model_0.m_gr.addElement(model_0.m_prQP);
+                model.m_gr.addElement(model.m_prQP);
             }
         }
         if (t == 13 || t == 20 || t == 15 || t == 23 || t == 25 ||
             t == 27 || t == 38 || t == 39 || t == 4)
         {
-            i_1 = 0;
+            ti = 0;
             if (t == 13)
             {
-                i_1 = 0;
+                ti = 0;
             }
             if (t == 20)
             {
-                i_1 = 1;
+                ti = 1;
             }
             if (t == 15)
             {
-                i_1 = 2;
+                ti = 2;
             }
             if (t == 23)
             {
-                i_1 = 3;
+                ti = 3;
             }
             if (t == 25)
             {
-                i_1 = 4;
+                ti = 4;
             }
             if (t == 27)
             {
-                i_1 = 5;
+                ti = 5;
             }
             if (t == 38)
             {
-                i_1 = 6;
+                ti = 6;
             }
             if (t == 39)
             {
-                i_1 = 7;
+                ti = 7;
             }
             if (t == 4)
             {
-                i_1 = 8;
+                ti = 8;
             }
-            texture_0 = (Texture)m_texMain[i_1];
-            if (model_0.m_prTN != null)
+            texture = (Texture)m_texMain[ti];
+            if (model.m_prTN != null)
             {
-                model_0.m_prTN.setTexture(texture_0);
+                model.m_prTN.setTexture(texture);
             }
-            if (model_0.m_prTP != null)
+            if (model.m_prTP != null)
             {
-                model_0.m_prTP.setTexture(texture_0);
+                model.m_prTP.setTexture(texture);
             }
-            if (model_0.m_prQN != null)
+            if (model.m_prQN != null)
             {
-                model_0.m_prQN.setTexture(texture_0);
+                model.m_prQN.setTexture(texture);
             }
-            if (model_0.m_prQP != null)
+            if (model.m_prQP != null)
             {
-                model_0.m_prQP.setTexture(texture_0);
+                model.m_prQP.setTexture(texture);
             }
         }
         if (t == 13)
@@ -142,7 +142,7 @@ internal partial class MainCanvas : Canvas
             baUnopTriCols[7] = 63;
             baUnopQuadVerts = new int[1];
             baUnopQuadVerts[0] = -1;
-            createModel_main(model_0, baUnopTriVerts, baUnopTriCols,
+            createModel_main(model, baUnopTriVerts, baUnopTriCols,
                              baUnopQuadVerts);
         }
         else if (t == 20)
@@ -172,7 +172,7 @@ internal partial class MainCanvas : Canvas
             baAttOnTriCols[7] = 63;
             baAttOnQuadVerts = new int[1];
             baAttOnQuadVerts[0] = -1;
-            createModel_main(model_0, baAttOnTriVerts, baAttOnTriCols,
+            createModel_main(model, baAttOnTriVerts, baAttOnTriCols,
                              baAttOnQuadVerts);
         }
         else if (t == 15)
@@ -202,7 +202,7 @@ internal partial class MainCanvas : Canvas
             baInopTriCols[7] = 63;
             baInopQuadVerts = new int[1];
             baInopQuadVerts[0] = -1;
-            createModel_main(model_0, baInopTriVerts, baInopTriCols,
+            createModel_main(model, baInopTriVerts, baInopTriCols,
                              baInopQuadVerts);
         }
         else if (t == 23)
@@ -232,7 +232,7 @@ internal partial class MainCanvas : Canvas
             baInopTriCols_0[7] = 63;
             baInopQuadVerts_0 = new int[1];
             baInopQuadVerts_0[0] = -1;
-            createModel_main(model_0, baInopTriVerts_0, baInopTriCols_0,
+            createModel_main(model, baInopTriVerts_0, baInopTriCols_0,
                              baInopQuadVerts_0);
         }
         else if (t == 25)
@@ -552,7 +552,7 @@ internal partial class MainCanvas : Canvas
             baUnopTriVerts[13] = -1;
             baUnopTriVerts[14] = -1;
             baUnopTriVerts[15] = -1;
-            createModel_main(model_0, baUnopQuadVerts, baUnopQuadCols,
+            createModel_main(model, baUnopQuadVerts, baUnopQuadCols,
                              baUnopTriVerts);
         }
         else if (t == 38)
@@ -802,7 +802,7 @@ internal partial class MainCanvas : Canvas
             baBaseQuadVerts[8] = 0;
             baBaseQuadVerts[9] = 0;
             baBaseQuadVerts[10] = 0;
-            createModel_main(model_0, baBaseTriVerts, baBaseTriCols,
+            createModel_main(model, baBaseTriVerts, baBaseTriCols,
                              baBaseQuadVerts);
         }
         else if (t == 27)
@@ -1008,7 +1008,7 @@ internal partial class MainCanvas : Canvas
             baFloorQuadVerts[6] = 0;
             baFloorQuadVerts[7] = 0;
             baFloorQuadVerts[8] = 0;
-            createModel_main(model_0, baFloorTriVerts, baFloorTriCols,
+            createModel_main(model, baFloorTriVerts, baFloorTriCols,
                              baFloorQuadVerts);
         }
         else if (t == 39)
@@ -1214,7 +1214,7 @@ internal partial class MainCanvas : Canvas
             baLandQuadVerts[6] = 0;
             baLandQuadVerts[7] = 0;
             baLandQuadVerts[8] = 0;
-            createModel_main(model_0, baLandTriVerts, baLandTriCols,
+            createModel_main(model, baLandTriVerts, baLandTriCols,
                              baLandQuadVerts);
         }
         else if (t == 4)
@@ -1288,33 +1288,33 @@ internal partial class MainCanvas : Canvas
             baRefQuadVerts[0] = -1;
             baRefQuadVerts[1] = -1;
             baRefQuadVerts[2] = -1;
-            createModel_main(model_0, baRefTriVerts, baRefTriCols,
+            createModel_main(model, baRefTriVerts, baRefTriCols,
                              baRefQuadVerts);
         }
         else
         {
-            model_0.setColor(
+            model.setColor(
                 readBuildingColor(t));
-            model_0.useColor(0);
+            model.useColor(0);
         }
-        return model_0;
+        return model;
     }
 
     public Primitive createPrimitive(int[] ia, int type)
     {
-        int i_2;
-        int i_3;
-        int i_4;
-        int i_5;
+        int i;
+        int ip;
+        int iv;
+        int n;
         int len;
         int step;
-        Primitive primitive_0 = null;
-        int i_7;
-        Primitive primitive_1;
+        Primitive pr = null;
+        int attr;
+        Primitive ret;
         int[] indices = null;
 
         len = 0;
-        if (type == 3)
+        if (type == Primitive.PRIMITIVE_TRIANGLES)
         {
             step = 3;
         }
@@ -1322,54 +1322,54 @@ internal partial class MainCanvas : Canvas
         {
             step = 4;
         }
-        i_2 = 0;
-        while (i_2 < ia.Length)
+        i = 0;
+        while (i < ia.Length)
         {
-            if (ia[i_2] == step)
+            if (ia[i] == step)
             {
                 len++;
             }
-            i_2 += ia[i_2] * 3 +
+            i += ia[i] * 3 +
                 1;
         }
         if (len == 0)
         {
-            primitive_1 = null;
+            ret = null;
         }
         else
         {
-            i_7 = 0;
+            attr = 0;
             if (m_bBuNorNow != 0)
             {
-                i_7 = 512;
+                attr = Primitive.NORMAL_PER_FACE;
             }
-            primitive_0 = new Primitive(type,
-                                        i_7 | 2048, len);
-            indices = primitive_0.getVertexArray();
-            i_3 = 0;
-            i_5 = 0;
-            while (i_3 < ia.Length)
+            pr = new Primitive(type,
+                                        attr | Primitive.COLOR_PER_FACE, len);
+            indices = pr.getVertexArray();
+            ip = 0;
+            n = 0;
+            while (ip < ia.Length)
             {
-                if (ia[i_3] != step)
+                if (ia[ip] != step)
                 {
-                    i_3 += ia[i_3] * 3 +
+                    ip += ia[ip] * 3 +
                         1;
                 }
                 else
                 {
-                    for (i_4 = i_5 * step * 3; i_4 < (i_5 + 1) * step * 3; i_4++)
+                    for (iv = n * step * 3; iv < (n + 1) * step * 3; iv++)
                     {
-                        i_3 = i_3 + 1;
-                        indices[i_4] = ia[i_3];
+                        ip = ip + 1;
+                        indices[iv] = ia[ip];
                     }
-                    i_5++;
-                    i_3++;
+                    n++;
+                    ip++;
                 }
             }
-            createNormalArray(primitive_0);
-            primitive_1 = primitive_0;
+            createNormalArray(pr);
+            ret = pr;
         }
-        return primitive_1;
+        return ret;
     }
     // ---------------------------------------------------------------- 3D paint
     // The picture of m_sba[5] >= 2 (2 quarter view in 45° steps, 3 free quarter view, 4 perspective) and of the

@@ -36,7 +36,7 @@ class MainWindow : System.Windows.Forms.Form
 	MainCanvas m_mc;
 	uint m_dwLast;
 	string m_sTyped = "";	// text typed since the last tick, handed to the game as the IME did
-	readonly System.Collections.Generic.List<int> m_laRelease = new System.Collections.Generic.List<int>();	// keys released since the last tick
+	readonly System.Collections.Generic.List<int> m_listRelease = new System.Collections.Generic.List<int>();	// keys released since the last tick
 
 	public MainWindow(string[] files)
 	{
@@ -103,8 +103,8 @@ class MainWindow : System.Windows.Forms.Form
 		m_sTyped = "";
 		m_mc.wm_timer(ms);
 		if (state == 14) m_dwLast = Module1.timeGetTime();	// the time making the map took is not the game's (startGame_main2 restarts m_dwLastRefresh too)
-		foreach (int k in m_laRelease) m_mc.m_btaKey[k] = 0;
-		m_laRelease.Clear();
+		foreach (int k in m_listRelease) m_mc.m_btaKey[k] = 0;
+		m_listRelease.Clear();
 	}
 
 	// Keys.* to the PC scan code (+0x100 for extended keys), as Canvas.getKeypadState reads them.
@@ -127,7 +127,7 @@ class MainWindow : System.Windows.Forms.Form
 			if (s_iaKey[i] == (int)e.KeyCode)
 			{
 				if (down != 0) m_mc.m_btaKey[s_iaKey[i + 1]] = 1;
-				else m_laRelease.Add(s_iaKey[i + 1]);	// a press shorter than a tick still counts once
+				else m_listRelease.Add(s_iaKey[i + 1]);	// a press shorter than a tick still counts once
 			}
 		e.Handled = true;
 	}

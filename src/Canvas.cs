@@ -21,64 +21,64 @@ public unsafe void repaint()
 }
 public int getKeypadState()
 {
-    int scrollPress;
-    if(m_btaKey[0x52]>0){scrollPress=1;}
-    else{scrollPress=0;}
-    int up;
-    if((m_btaKey[0x4f]|m_btaKey[59])>0){up=1;}
-    else{up=0;}
-    int down;
-    if((m_btaKey[0x50]|m_btaKey[60])>0){down=1;}
-    else{down=0;}
-    int right;
-    if((m_btaKey[0x51]|m_btaKey[61])>0){right=1;}
-    else{right=0;}
-    int left;
-    if((m_btaKey[0x4b]|m_btaKey[62])>0){left=1;}
-    else{left=0;}
-    int select;
-    if((m_btaKey[0x4c]|m_btaKey[63])>0){select=1;}
-    else{select=0;}
-    int kana;
-    if((m_btaKey[0x4d]|m_btaKey[64])>0){kana=1;}
-    else{kana=0;}
-    int zenkaku;
-    if((m_btaKey[0x47]|m_btaKey[65])>0){zenkaku=1;}
-    else{zenkaku=0;}
-    int match;
-    if((m_btaKey[0x48]|m_btaKey[66])>0){match=1;}
-    else{match=0;}
-    int cancel;
-    if((m_btaKey[0x49]|m_btaKey[67])>0){cancel=1;}
-    else{cancel=0;}
-    int ok;
-    if((m_btaKey[28]|m_btaKey[284])>0){ok=1;}
-    else{ok=0;}
-    int scrollRelease;
-    if(m_btaKey[309]>0){scrollRelease=1;}
-    else{scrollRelease=0;}
-    int scrollDrag;
-    if(m_btaKey[78]>0){scrollDrag=1;}
-    else{scrollDrag=0;}
-    int full;
-    if((m_btaKey[55]|m_btaKey[40]|m_btaKey[87])>0){full=1;}
-    else{full=0;}
-    int leftShort;
-    if((m_btaKey[74]|m_btaKey[4]|m_btaKey[88])>0){leftShort=1;}
-    else{leftShort=0;}
-    int downShort;
-    if(m_btaKey[336]>0){downShort=1;}
-    else{downShort=0;}
-    int upShort;
-    if(m_btaKey[328]>0){upShort=1;}
-    else{upShort=0;}
-    int leftLong;
-    if(m_btaKey[331]>0){leftLong=1;}
-    else{leftLong=0;}
-    int rightLong;
-    if(m_btaKey[333]>0){rightLong=1;}
-    else{rightLong=0;}
-    int state=scrollPress+up*2+down*4+right*8+left*16+select*32+kana*64+zenkaku*128+match*256+cancel*512+ok*0x100000+scrollRelease*0x200000+scrollDrag*0x400000+full*1024+leftShort*2048+downShort*0x80000+upShort*0x20000+leftLong*0x10000+rightLong*0x40000;
+    int key0;
+    if(m_btaKey[0x52]>0){key0=1;}
+    else{key0=0;}
+    int key1;
+    if((m_btaKey[0x4f]|m_btaKey[59])>0){key1=1;}
+    else{key1=0;}
+    int key2;
+    if((m_btaKey[0x50]|m_btaKey[60])>0){key2=1;}
+    else{key2=0;}
+    int key3;
+    if((m_btaKey[0x51]|m_btaKey[61])>0){key3=1;}
+    else{key3=0;}
+    int key4;
+    if((m_btaKey[0x4b]|m_btaKey[62])>0){key4=1;}
+    else{key4=0;}
+    int key5;
+    if((m_btaKey[0x4c]|m_btaKey[63])>0){key5=1;}
+    else{key5=0;}
+    int key6;
+    if((m_btaKey[0x4d]|m_btaKey[64])>0){key6=1;}
+    else{key6=0;}
+    int key7;
+    if((m_btaKey[0x47]|m_btaKey[65])>0){key7=1;}
+    else{key7=0;}
+    int key8;
+    if((m_btaKey[0x48]|m_btaKey[66])>0){key8=1;}
+    else{key8=0;}
+    int key9;
+    if((m_btaKey[0x49]|m_btaKey[67])>0){key9=1;}
+    else{key9=0;}
+    int keySelect;
+    if((m_btaKey[28]|m_btaKey[284])>0){keySelect=1;}
+    else{keySelect=0;}
+    int keySoft1;
+    if(m_btaKey[309]>0){keySoft1=1;}
+    else{keySoft1=0;}
+    int keySoft2;
+    if(m_btaKey[78]>0){keySoft2=1;}
+    else{keySoft2=0;}
+    int keyAsterisk;
+    if((m_btaKey[55]|m_btaKey[40]|m_btaKey[87])>0){keyAsterisk=1;}
+    else{keyAsterisk=0;}
+    int keyPound;
+    if((m_btaKey[74]|m_btaKey[4]|m_btaKey[88])>0){keyPound=1;}
+    else{keyPound=0;}
+    int keyDown;
+    if(m_btaKey[336]>0){keyDown=1;}
+    else{keyDown=0;}
+    int keyUp;
+    if(m_btaKey[328]>0){keyUp=1;}
+    else{keyUp=0;}
+    int keyLeft;
+    if(m_btaKey[331]>0){keyLeft=1;}
+    else{keyLeft=0;}
+    int keyRight;
+    if(m_btaKey[333]>0){keyRight=1;}
+    else{keyRight=0;}
+    int state=key0+key1*2+key2*4+key3*8+key4*16+key5*32+key6*64+key7*128+key8*256+key9*512+keySelect*0x100000+keySoft1*0x200000+keySoft2*0x400000+keyAsterisk*1024+keyPound*2048+keyDown*0x80000+keyUp*0x20000+keyLeft*0x10000+keyRight*0x40000;
     return state;
 }
 public virtual unsafe void processIMEEvent(sbyte* s)

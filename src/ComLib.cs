@@ -3,22 +3,22 @@ using System.IO;
 class ComLib {
 static public  unsafe J_String connectHttp(sbyte *s,sbyte[] b){
 	HttpConnection hc=null;
-	sbyte[] t2=null;
-	sbyte[] t4=new sbyte[0];
+	sbyte[] buf=null;
+	sbyte[] sba=new sbyte[0];
 	InputStream is2=null;
-	int t3=0;
-	J_String sj1=null;
+	int n=0;
+	J_String str=null;
 	try{
 		hc = TUFile.connectHttp(s,b);
-		t2=new sbyte[1024];
+		buf=new sbyte[1024];
 		is2	= hc.openInputStream();
-		while((t3=is2.read(t2))>0){t4=TUJLib.arrayresize(t4,t4.Length+t3);System.Array.Copy(t2,0,t4,t4.Length-t3,t3);}
+		while((n=is2.read(buf))>0){sba=TUJLib.arrayresize(sba,sba.Length+n);System.Array.Copy(buf,0,sba,sba.Length-n,n);}
 		is2.close();
-		sj1=new J_String(t4);
+		str=new J_String(sba);
 		hc.close();
 	}catch(IOException){
 		return null;
 	}
-	return sj1;
+	return str;
 }
 }

@@ -76,7 +76,7 @@ class DJFont : System.IDisposable
     {
         if (m_hf != null)
         {
-            Module1.DeleteObject((void*)m_hf);
+            Module1.DeleteObject(m_hf);
             m_hf = null;
         }
     }
@@ -85,7 +85,7 @@ class DJFont : System.IDisposable
     {
         if (m_hf != null)
         {
-            Module1.DeleteObject((void*)m_hf);
+            Module1.DeleteObject(m_hf);
             m_hf = null;
         }
     }
@@ -110,15 +110,13 @@ class DJFont : System.IDisposable
 	{
 		DJFont	w=null;
 		w=new DJFont(type,wi,he);
-		DJFont	w2=w;
-		return w2;
+		return w;
 	}
 	static public DJFont getFont(int type)		//<! 
 	{
 		DJFont	w=null;
 		w=new DJFont(type);
-		DJFont	w2=w;
-		return w2;
+		return w;
 	}
 	public int getHeight()		//<! 
 	{

@@ -15,23 +15,23 @@ class FastMath
 	}
 	static public float acos(float a)		//<! 
 	{
-		float w = (float)(Module1.acosf(a)*180.0/3.141592653589793);
+		float w = (float)(Module1.acosf(a)*180.0/System.Math.PI);
 		return w;
 	}
 	static public float asin(float a)		//<! 
 	{
-		float w = (float)(Module1.asinf(a)*180.0/3.141592653589793);
+		float w = (float)(Module1.asinf(a)*180.0/System.Math.PI);
 		return w;
 	}
 	static public float cos(float a)		//<! 
 	{
-		float w = (float)(Module1.cos(a*3.141592653589793/180.0));
+		float w = (float)(Module1.cos(a*System.Math.PI/180.0));
 
 		return w;
 	}
 	static public float sin(float a)		//<! 
 	{
-		float w = (float)(Module1.sin(a*3.141592653589793/180.0));
+		float w = (float)(Module1.sin(a*System.Math.PI/180.0));
 		return w;
 	}
 	static public float sqrt(float x)		//<! 

@@ -8,11 +8,10 @@ unsafe class Graphics_GL:Graphics
 	{
 		int r,g,b;
 
-		r=c>>16;
-		g=(int)(byte)((c>>8)&0xff);
-		b=(int)(byte)((c>>0)&0xff);
-		int col=(b<<16)|(g<<8)|r;
-		return col;
+		b=c>>16;
+		g=(c>>8)&0xff;
+		r=c&0xff;
+		return (r<<16)|(g<<8)|b;
 	}
 	/*constructor*/
 	public Graphics_GL(){}

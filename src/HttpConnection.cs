@@ -67,9 +67,7 @@ unsafe partial class HttpConnection
 
 	public DataOutputStream openDataOutputStream()
 	{
-		DataOutputStream ba=m_dos;
-		DataOutputStream dos=ba;
-		return dos;
+		return m_dos;
 	}
 
 	public void close()
@@ -85,7 +83,6 @@ unsafe partial class HttpConnection
 			m_dos = new DataOutputStream(); m_dis = new DataInputStream();
 			J_String p=null;
 			p=new J_String(url);
-			J_String cc=new J_String(p);
-			if(init(cc)==0)throw new IOException();
+			if(init(p)==0)throw new IOException();
 		}
 }

@@ -150,7 +150,7 @@ class J_String
 			return  (ushort)((((ushort)m_ca[wk])<<8)|(byte)m_ca[wk+1]);
 		}else{
 #if PC
-			return  (ushort)(sbyte)m_ca[wk];
+			return  (ushort)m_ca[wk];
 #else
 			return  (ushort)m_ca[wk];
 #endif

@@ -6,7 +6,7 @@ partial class MainCanvas : Canvas
 	public DJFont m_fontS;
 	public DJFont m_fontT;
 	
-	public int RND_type;
+	public int RND_seed;
 	public int RND_count;
 	
 	public int m_iState;
@@ -752,14 +752,14 @@ partial class MainCanvas : Canvas
 	{
 		if(RND_count < 1 || RND_count > 2047) {
 			RND_count = RND_count % 2047;
-			RND_type++;
+			RND_seed++;
 		}
 		
-		if(RND_type < 0 || RND_type > 4095)
-			RND_type = RND_type % 4095;
+		if(RND_seed < 0 || RND_seed > 4095)
+			RND_seed = RND_seed % 4095;
 		
 		RND_count++;
-		int r = (1561650090 - RND_type)/RND_count;
+		int r = (1561650090 - RND_seed)/RND_count;
 		RND_count += n;
 		return r % n;
 	}

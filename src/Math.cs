@@ -8,8 +8,7 @@ class Math
 		int		w=(int)(Module1.atan2f(a,b)*2048.0/3.14159265);
 		if(w<0)
 			w=w+4096;
-		int		w2=w;
-		return w2;
+		return w;
 	}
 
 	static public float sqrt(float x)		//<! 

@@ -41,26 +41,26 @@ public Model(int[] pol,int[] lig,byte nor,int[] col):base()
 {
 int[] counts;
 counts=null;
-counts=addPrimitive(pol,lig,nor,0x800);
+counts=addPrimitive(pol,lig,nor,Primitive.COLOR_PER_FACE);
 m_gr=new Group();
 if(counts[0]!=0)
 {
-setColor(m_prTN,pol,lig,nor,col,3,(byte)0);
+setColor(m_prTN,pol,lig,nor,col,3,0);
 m_gr.addElement(m_prTN);
 }
 if(counts[1]!=0)
 {
-setColor(m_prQN,pol,lig,nor,col,4,(byte)0);
+setColor(m_prQN,pol,lig,nor,col,4,0);
 m_gr.addElement(m_prQN);
 }
 if(counts[2]!=0)
 {
-setColor(m_prTP,pol,lig,nor,col,3,(byte)1);
+setColor(m_prTP,pol,lig,nor,col,3,1);
 m_gr.addElement(m_prTP);
 }
 if(counts[3]!=0)
 {
-setColor(m_prQP,pol,lig,nor,col,4,(byte)1);
+setColor(m_prQP,pol,lig,nor,col,4,1);
 m_gr.addElement(m_prQP);
 }
 }
@@ -74,19 +74,19 @@ counts=null;
 counts=countPrimitive(pol,lig,nor);
 if(counts[0]!=0)
 {
-m_prTN=createPrimitive(pol,lig,nor,3,param,counts[0]);
+m_prTN=createPrimitive(pol,lig,nor,Primitive.PRIMITIVE_TRIANGLES,param,counts[0]);
 }
 if(counts[1]!=0)
 {
-m_prQN=createPrimitive(pol,lig,nor,4,param,counts[1]);
+m_prQN=createPrimitive(pol,lig,nor,Primitive.PRIMITIVE_QUADS,param,counts[1]);
 }
 if(counts[2]!=0)
 {
-m_prTP=createPrimitive(pol,lig,nor,3,param|0x200,counts[2]);
+m_prTP=createPrimitive(pol,lig,nor,Primitive.PRIMITIVE_TRIANGLES,param|Primitive.NORMAL_PER_FACE,counts[2]);
 }
 if(counts[3]!=0)
 {
-m_prQP=createPrimitive(pol,lig,nor,4,param|0x200,counts[3]);
+m_prQP=createPrimitive(pol,lig,nor,Primitive.PRIMITIVE_QUADS,param|Primitive.NORMAL_PER_FACE,counts[3]);
 }
 return counts;
 }
@@ -130,14 +130,14 @@ for(;pos<pol.Length;pos+=pol[pos]*3+1,poly+=1)
 {
 if(pol[pos]!=vertexCount)continue;
 if(lig[poly]<0&&nor!=0)
-{if((param&0x200)==0)continue;}
+{if((param&Primitive.NORMAL_PER_FACE)==0)continue;}
 else
-{if((param&0x200)!=0)continue;}
+{if((param&Primitive.NORMAL_PER_FACE)!=0)continue;}
 int j;
 for(j=0;j<vertexCount*3;j+=1)vertices[j+dst*vertexCount*3]=pol[pos+1+j];
 dst+=1;
 }
-if(nor!=0&&(param&0x200)!=0)
+if(nor!=0&&(param&Primitive.NORMAL_PER_FACE)!=0)
 {createNormalArray(p);}
 return p;
 }
@@ -157,7 +157,7 @@ int stride;
 int[] normals=null;
 Vector3D v=null;
 stride=9;
-if(pri.getPrimitiveType()==4)stride=12;
+if(pri.getPrimitiveType()==Primitive.PRIMITIVE_QUADS)stride=12;
 normals=pri.getNormalArray();
 for(poly=0;poly<pri.size();poly+=1)
 {

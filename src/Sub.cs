@@ -6,7 +6,7 @@ static public  sbyte[] m_sba;
 static public  short[] m_swa;
 static public  int[] m_sdwa;
 static public  long[] m_la;
-static public  int RND_type,RND_count;
+static public  int RND_seed,RND_count;
 public const int dDay=86400000;//1日[ms]
 public const int dWeek=604800000;//7日間[ms]
 static public  void create(sbyte[] sba,short[] swa,int[] sdwa,long[] la){
@@ -385,13 +385,13 @@ static public  int pow_2_16(int n){
 static public  int RND_get(int n){
 	if(RND_count<1 || RND_count>2047){
 		RND_count%=2047;
-		RND_type+=n;
+		RND_seed+=n;
 	}
-	if(RND_type<0 || RND_type>65535){
-		RND_type%=65535;
+	if(RND_seed<0 || RND_seed>65535){
+		RND_seed%=65535;
 	}
 	RND_count++;
-	int t1	= (1561650090-RND_type)/RND_count;
+	int t1	= (1561650090-RND_seed)/RND_count;
 		RND_count+=n;
 	return t1%n;
 }

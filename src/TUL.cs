@@ -5,7 +5,7 @@
 
 class TUL
 {
-	static public int RND_type;		// 乱数ジェネレータの種
+	static public int RND_seed;		// 乱数ジェネレータの種
 	static public int RND_count;		// 呼ばれた回数
 	static public int RND_get(int n)		//<! 
 	{
@@ -17,14 +17,14 @@ class TUL
 			// 一定を超えると、n の除数を加算
 			if(RND_count<1||RND_count>2047) {
 				RND_count=RND_count%2047;
-				RND_type=RND_type+n;
+				RND_seed=RND_seed+n;
 			}
 			// type の増減が一定を超えると、65535で除算し調整
-			if(RND_type<0||RND_type>65535) {
-				RND_type=RND_type%65535;
+			if(RND_seed<0||RND_seed>65535) {
+				RND_seed=RND_seed%65535;
 			}
 			RND_count=RND_count+1;
-			int y=(1561650090-RND_type)/RND_count;
+			int y=(1561650090-RND_seed)/RND_count;
 			RND_count=RND_count+n;
 			ret=y%n;
 		}

@@ -144,8 +144,8 @@ partial class Graphics3D
 					if(obj.m_texture!=null)
 					{
 					Win32.glTexCoord2f(
-							obj.m_texture[i*3*2+j*2+0]/(float)(obj.m_iTexW-1)
-						,	obj.m_texture[i*3*2+j*2+1]/(float)(obj.m_iTexH-1)
+							(float)(obj.m_texture[i*3*2+j*2+0]/(float)(obj.m_iTexW-1))
+						,	(float)(obj.m_texture[i*3*2+j*2+1]/(float)(obj.m_iTexH-1))
 						);
 					}
 					m_glVertex3iv(obj.m_vertex,i*3*3+j*3);
@@ -177,8 +177,8 @@ partial class Graphics3D
 					if(obj.m_texture!=null)
 					{
 					Win32.glTexCoord2f(
-							obj.m_texture[i*4*2+j*2+0]/(float)(obj.m_iTexW-1)
-						,	obj.m_texture[i*4*2+j*2+1]/(float)(obj.m_iTexH-1)
+							(float)(obj.m_texture[i*4*2+j*2+0]/(float)(obj.m_iTexW-1))
+						,	(float)(obj.m_texture[i*4*2+j*2+1]/(float)(obj.m_iTexH-1))
 						);
 					}
 					m_glVertex3iv(obj.m_vertex,i*4*3+j*3);

@@ -1188,9 +1188,9 @@
             if (w2 < 0) {
                 w2 = -w2;
                 v2 = -v2;
-                return FastMath.atan2(v2, w2)+180;
+                return (float)FastMath.atan2(v2, w2)+180;
             } else {
-                return FastMath.atan2(v2, w2);
+                return (float)FastMath.atan2(v2, w2);
             }
 
 
@@ -1236,12 +1236,12 @@
 
         r = (float)((x) / sqrt_f(size));
 
-        r = FastMath.acos(r);
+        r = (float)FastMath.acos(r);
 
         if (y >= 0) {
             return r;
         } else {
-            return 360 - r;
+            return (float)(360 - r);
         }
 
     }
@@ -1274,12 +1274,12 @@
 
         r = (float)((x) / sqrt_f(size));
 
-        r = FastMath.acos(r);
+        r = (float)FastMath.acos(r);
 
         if (y >= 0) {
             return r;
         } else {
-            return 360 - r;
+            return (float)(360 - r);
         }
 
     }
@@ -2306,7 +2306,7 @@
     }
 
     static public float sqrt_f(float f) {
-        return FastMath.sqrt(f);
+        return (float)FastMath.sqrt(f);
     }
 
     static public int sqrti_sqw(long a) {

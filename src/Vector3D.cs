@@ -40,9 +40,9 @@ public void cross(Vector3D v)
     y=m_y;
     z=m_z;
 
-    m_x=y*v.m_z-z*v.m_y;
-    m_y=z*v.m_x-x*v.m_z;
-    m_z=x*v.m_y-y*v.m_x;
+    m_x=(float)(y*v.m_z-z*v.m_y);
+    m_y=(float)(z*v.m_x-x*v.m_z);
+    m_z=(float)(x*v.m_y-y*v.m_x);
 }
 
 public float getX(){return m_x;}

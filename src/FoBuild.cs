@@ -95,7 +95,8 @@ class FoBuild {
 		}
 
 		public static float getCZ(int n){
-			return ((m_fz[n]+(float)m_tz[n])/2);
+			float z=((m_fz[n]+(float)m_tz[n])/2);
+			return z;
 		}
 		public static float getCY(int n){
 			return (float)(((double)(float)m_fy[n]+(float)m_ty[n])/2);
